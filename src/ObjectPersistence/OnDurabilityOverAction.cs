@@ -1,0 +1,7 @@
+namespace ObjectPersistence
+{
+    /// <summary>
+    /// Lives in ObjectPersistence although its file sits under ThreadManagement.
+    /// </summary>
+    public delegate void OnDurabilityOverAction();
+}

@@ -1,0 +1,7 @@
+namespace ObjectPersistence
+{
+    /// <summary>
+    /// Parameterless callback delegate.
+    /// </summary>
+    public delegate void OutHandler();
+}

@@ -1,0 +1,12 @@
+namespace ObjectPersistence
+{
+	/// <summary>
+	/// Lightest is zero and is the default tone.
+	/// </summary>
+	public enum SkinTone
+	{
+		Lightest,
+		Light,
+		LeastLight
+	}
+}
