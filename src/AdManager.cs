@@ -376,8 +376,8 @@ public class AdManager : MonoBehaviour
 		return !string.IsNullOrEmpty(name)
 			&& name != "." && name != ".."
 			&& name.IndexOf('/') < 0 && name.IndexOf('\\') < 0
-			&& name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0
-			&& name == Path.GetFileName(name);
+			&& name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0
+			&& name == System.IO.Path.GetFileName(name);
 	}
 	#endregion
 }

@@ -176,7 +176,7 @@ public class BatAction
 	/// Depth, direction and location change only for a hit, so other results keep the previous
 	/// values.
 	/// </summary>
-	public void ForceResult( AtBat? result, HitDepth? depth, HitDirection? direction )
+	public void ForceResult( AtBat? result, HitDepth? depth = null, HitDirection? direction = null )
 	{
 		m_result = result;
 		if (m_result == AtBat.HitBall && m_result != null)

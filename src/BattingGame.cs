@@ -116,7 +116,8 @@ public class BattingGame : MonoBehaviour
     bool m_bBallTouchedStrikeZone;
     int m_swingCount;
     bool m_midSwipeMeasureDone = false;
-    float m_grounderSwipeThreshold; // distance in percent screenHeight
+    [SerializeField]
+    float m_grounderSwipeThreshold = 0.05f; // distance as a fraction of screenHeight
     enum SwingType { Grounder, LineDrive, Normal, SweetSpot, PopFly }
     SwingType m_swingType = SwingType.Normal;
     float[][][] m_swingResultMatrix = {
@@ -646,7 +647,7 @@ public class BattingGame : MonoBehaviour
             {
                 if (Input.GetMouseButtonDown(0))
                 {
-                    m_batter.StartSwing();
+                    m_batter.StartSwing(1f);
                     m_bSwingDetected = true;
                     m_vStartSwipePos = Input.mousePosition;
 

@@ -63,11 +63,6 @@ public class BuySkill : ScreenBase
          // One above the next level's raw threshold, so the skill lands just inside that level.
          skillToTrain.RawValue = (int)Skill.LevelToRawValue( skillToTrain.ToLevel() + 1 ) + 1;
       }
-      else
-      {
-         //Buy MLBucks
-         CYVERAGameState.Instance.MLBucks += 100;
-      }
          
       // Both paths return to the Hub, so this screen never shows an updated offer after a
       // purchase.

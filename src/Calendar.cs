@@ -385,7 +385,7 @@ public class Calendar : ScreenBase
 
       // Date formats as e.g. "June 5" with the suffix appended, giving "June 5th".
       string dateString = string.Format( "{0}Are you sure you want to sim to {1}{2}?", benchString, m_calendar.Date.ToString( "MMMM d" ), Utilities.GetNumberSuffix( m_calendar.Date.Day ) );
-      ModalPopup popup = PopupFactory.CreateModalPopup( dateString, "SIM TO DATE", new Vector2( 180, 200 ) );
+      ModalPopup popup = PopupFactory.CreateModalPopup( dateString, "SIM TO DATE", new Vector2( 180, 200 ), PopupButtons.YesNo );
 
       StartCoroutine( popup.GetResult( ( result ) =>
       {

@@ -519,7 +519,7 @@ public class Career : ScreenBase
 					
 					// The year rank uses season games played, and the career rank below uses
 					// career games played.
-					int rank = statRankingData.GetPlayerRanking(humanPlayer, stats[i].Type, (int)gamesPlayedSeasonstatValue, playersInTier);
+					int rank = statRankingData.GetPlayerRanking(humanPlayer, stats[i].Type, (int)gamesPlayedSeasonstatValue, playersInTier, true);
 					
 					// These stat types always show "---" instead of a rank. The rank sorts rely on
 					// that exact text.

@@ -69,8 +69,8 @@ public class CareerBar : MonoBehaviour {
 			bar.sliderValue = 0f;
 		}
 		
-		// The Learning tier is labelled "A".
-		if (tier == Tier.Learning) {
+		// The A_Advanced tier is labelled "A".
+		if (tier == Tier.A_Advanced) {
 			label.text = "A";
 			highlightLabel.text = "A";
 		}

@@ -38,7 +38,7 @@ public class CareerEvaluationPanel : MonoBehaviour
 	public void UpdateInfo()
 	{
 		Tier currentLeague = CYVERAGameState.Instance.HumanPlayer.Team.TeamTier;
-		if(currentLeague == Tier.Novice)
+		if(currentLeague == Tier.A_Advanced)
 		{
 			demotionLeagueLabel.text = "---";
 		}else{
@@ -57,9 +57,9 @@ public class CareerEvaluationPanel : MonoBehaviour
 		}
 		
 		var desiredTier = dataManager.Promoter.SelectTier(CYVERAGameState.Instance.HumanPlayer);
-		// Checked before the general comparisons, so an CYVERA player whose selected tier is Novice
+		// Checked before the general comparisons, so an CYVERA player whose selected tier is A_Advanced
 		// shows full lower bars.
-		if(currentLeague == Tier.CYVERA && desiredTier == Tier.Novice)
+		if(currentLeague == Tier.CYVERA && desiredTier == Tier.A_Advanced)
 		{
 			demotionLeagueSlider.sliderValue = 1;
 			currentLeagueSlider.sliderValue = 1;

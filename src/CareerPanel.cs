@@ -121,8 +121,8 @@ public class CareerPanel : MonoBehaviour
         Tier playerTier = ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Team.TeamTier;
         Tier selectTier = dataManager.Promoter.SelectTier(ObjectPersistence.CYVERAGameState.Instance.HumanPlayer);
         float perc = dataManager.Promoter.GetSelectedTierPercentage(ObjectPersistence.CYVERAGameState.Instance.HumanPlayer);
-        // No selected tier while still at CYVERA tier is read as a career not yet started.
-        if (selectTier == Tier.None && playerTier == Tier.CYVERA)
+        // A selected lowest tier while still at CYVERA tier is read as a career not yet started.
+        if (selectTier == Tier.A_Advanced && playerTier == Tier.CYVERA)
         {
             msg = "(Career has not yet begun.)";
         }

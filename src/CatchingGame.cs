@@ -465,7 +465,7 @@ public class CatchingGame : MonoBehaviour
 		//
 		// Setup camera movment
 		//
-		BoxCollider fieldZone = m_microGamesManager.GetFieldZone(m_match.CurrentBallLocation);
+		SphereCollider fieldZone = m_microGamesManager.GetFieldZone(m_match.CurrentBallLocation);
 
 		// Get set at the pitcher zone
 		Vector3 pitcherPos = m_microGamesManager.PitcherZone.transform.position;
@@ -542,7 +542,7 @@ public class CatchingGame : MonoBehaviour
             // Aim half a unit above the ground so the ball ends its arc at catch height rather
             // than at the ground.
             targetPosition.y += 0.5f;
-            m_ballScript.TweenToPositionArc(targetPosition, m_hitArcHeight, m_hitTargetTime);
+            m_ballScript.TweenToPositionArc(targetPosition, m_hitArcHeight, m_hitTargetTime, null);
 
 			// Set the flag
 			m_ballHit = true;

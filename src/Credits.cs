@@ -107,6 +107,7 @@ public class Credits : ScreenBase
 	
 	public override void TransitionOutComplete()
 	{
+		base.TransitionOutComplete();
 		m_rolling = false;
 		
 		foreach(Transform child in m_CreditsPanel.transform)

@@ -3,7 +3,6 @@ using CYVERA;
 using CYVERA.Network;
 using UnityEngine;
 using ObjectPersistence;
-using Console=CYVERA.Console;
 
 public class CurrencyBar : ScreenBase
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Console=CYVERA.Console;
 
 public class CurrencyPopup : ScreenBase
 {
@@ -108,7 +107,7 @@ public class CurrencyPopup : ScreenBase
 
         PopupFactory.CloseAllLabelPopups();
 
-        ModalPopup popup = PopupFactory.CreateModalPopup("Billing not supported: " + message, "Failure");
+        ModalPopup popup = PopupFactory.CreateModalPopup("Billing not supported: " + message, "Failure", PopupFactory.DefaultSize, PopupButtons.OK);
 
         popup.StartCoroutine(popup.GetResult(delegate(PopupResult result)
         {
@@ -188,7 +187,7 @@ public class CurrencyPopup : ScreenBase
 
         PopupFactory.CloseAllLabelPopups();
 
-        ModalPopup popup = PopupFactory.CreateModalPopup("Failed to retrieve the product list: " + message, "Failure");
+        ModalPopup popup = PopupFactory.CreateModalPopup("Failed to retrieve the product list: " + message, "Failure", PopupFactory.DefaultSize, PopupButtons.OK);
         AudioController.Play("UI_Error");
 
         popup.StartCoroutine(popup.GetResult(delegate(PopupResult result)
@@ -221,7 +220,7 @@ public class CurrencyPopup : ScreenBase
 
         PopupFactory.CloseAllLabelPopups();
 
-        ModalPopup popup = PopupFactory.CreateModalPopup("Purchase failed: " + message, "Failure");
+        ModalPopup popup = PopupFactory.CreateModalPopup("Purchase failed: " + message, "Failure", PopupFactory.DefaultSize, PopupButtons.OK);
 
         popup.StartCoroutine(popup.GetResult(delegate(PopupResult result)
         {
@@ -245,7 +244,7 @@ public class CurrencyPopup : ScreenBase
 
         PopupFactory.CloseAllLabelPopups();
 
-        ModalPopup popup = PopupFactory.CreateModalPopup("Purchase failed: " + message, "Failure");
+        ModalPopup popup = PopupFactory.CreateModalPopup("Purchase failed: " + message, "Failure", PopupFactory.DefaultSize, PopupButtons.OK);
 
         popup.StartCoroutine(popup.GetResult(delegate(PopupResult result)
         {
@@ -282,7 +281,7 @@ public class CurrencyPopup : ScreenBase
 
         NGUITools.Broadcast("OnRefresh");
 
-        ModalPopup popup = PopupFactory.CreateModalPopup(message, "Success");
+        ModalPopup popup = PopupFactory.CreateModalPopup(message, "Success", PopupFactory.DefaultSize, PopupButtons.OK);
 
         popup.StartCoroutine(popup.GetResult(delegate(PopupResult result)
         {

@@ -419,7 +419,7 @@ public class DepthChart : MonoBehaviour {
 		foreach( MatchPlayerMarker player in m_activePlayerMarkers )
 		{
 
-			if( player.OnBase == baseIndex )
+			if( (int)player.OnBase == baseIndex )
 			{
 				markerOnBase = player;
 				++markersOnBase;
@@ -449,7 +449,7 @@ public class DepthChart : MonoBehaviour {
 		//set the correct teams main color on the marker
 		if( team != null )
 		{
-			if( team.Side == TeamType.Home )
+			if( team.Side == TeamSide.Home )
 			{
 				newMarker.m_markerSprite.color = m_matchScreen.HomeTeamMainColor;
 				newMarker.Logo.mainTexture = m_matchScreen.HomeTeamLogo;

@@ -57,7 +57,6 @@ public class EnergyFormBar : MonoBehaviour
 	
 	void OnShortcutClicked() {
 		const int batteryCategory = 0;
-		const int amountSort = 2;
 		float lowPercentage = 0;
 		
 		// Figure out percentage automatically
@@ -81,14 +80,12 @@ public class EnergyFormBar : MonoBehaviour
 			break;
 		}
 		
-		var sortArray = new int[] { batteryCategory, amountSort };
-		
 		var percentage = (float)ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Energy / (float)ObjectPersistence.Constants.MaxEnergy;
-		// At or below the tier's bench level, the item store opens on the battery category sorted
-		// by amount; otherwise it opens with no preset.
+		// At or below the tier's bench level, the item store opens on slot batteryCategory;
+		// otherwise it opens with no preset.
 		if (percentage <= lowPercentage) 
 		{ 
-			ScreenManager.ShowScreen("Items", new object[]{ batteryCategory, sortArray } ); 
+			ScreenManager.ShowScreen("Items", new object[]{ batteryCategory } ); 
 		} 
 		else 
 		{ 

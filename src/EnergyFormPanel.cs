@@ -73,7 +73,7 @@ public class EnergyFormPanel : MonoBehaviour
 		energyBar.ForceToValue(cachedEnergy / ObjectPersistence.Constants.MaxEnergy);
 
 		// The bench indicator shows only when cached energy is strictly below the threshold.
-		if (cachedEnergy < ObjectPersistence.CYVERAGameState.BenchEnergyThreshold)
+		if (cachedEnergy / ObjectPersistence.Constants.MaxEnergy < ObjectPersistence.CYVERAGameState.BenchEnergyThreshold)
 		{
 			energyBar.SetBenchIndicatorActive(true);
 		}

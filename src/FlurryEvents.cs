@@ -175,7 +175,7 @@ public static class FlurryEvents {
 	{
 	}
 	
-	public static void LogEvent(string eventName, System.Collections.Generic.Dictionary<string, string> parameters, bool timed)
+	public static void LogEvent(string eventName, System.Collections.Generic.Dictionary<string, string> parameters, bool timed = false)
 	{
 	}
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using ObjectPersistence;
-using ObjectPersistence.Events;
 
 public class InventoryItem : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ObjectPersistence;
-using ObjectPersistence.Events;
 /// <summary>
 /// Shows one row per distinct item Id, filling the grid one row at a time.
 /// </summary>

@@ -52,7 +52,7 @@ public class MainMenu : ScreenBase
       }
       else
       {
-         playButtonData = new NavigationBar.NavBarButtonData(gameObject, "OnPlayClicked", "PLAY", "Icon_Play", enabled: true);
+         playButtonData = new NavigationBar.NavBarButtonData(gameObject, "OnPlayClicked", "PLAY", "Icon_Play");
       }
 
       NavigationBar.Show(new NavigationBar.NavBarButtonData(gameObject, "OnCareerClicked", "STATISTICS", "Icon_Statistics"),
@@ -196,7 +196,7 @@ public class MainMenu : ScreenBase
          stageTitle = "Postseason";
       }
 
-      if (result == PlayoffResult.NonPlayer)
+      if (result == PlayoffResult.Missed)
       {
          // Your team didn't make it to the {stageTitle}. Better luck next season!
          // 

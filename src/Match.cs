@@ -270,23 +270,23 @@ public class Match {
         m_homeTeam = homeTeam;
         m_awayTeam = awayTeam;
 
-        // A designated hitter is used whenever the home team is Rookie tier, in CYVERA only when the
+        // A designated hitter is used whenever the home team is Class A tier, in CYVERA only when the
         // home team is American League, and in other tiers when either franchise's main team is
         // American League. Both teams always share the same setting.
         m_matchUsesDesignatedHitters = false;
-        if( this.HomeTeam.ITeam.TeamTier == Tier.Rookie )
+        if( this.HomeTeam.ITeam.TeamTier == Tier.A_Advanced )
         {
             m_matchUsesDesignatedHitters = true;
         }
         else if( this.HomeTeam.ITeam.TeamTier == Tier.CYVERA )
         {
-            if( HomeTeam.ITeam.LeagueEnum == League.American )
+            if( HomeTeam.ITeam.LeagueEnum == eLeague.American )
             {
                 m_matchUsesDesignatedHitters = true;
             }
         }
-        else if( this.HomeTeam.ITeam.TeamFranchise.MainTeam.LeagueEnum == League.American ||
-                 this.AwayTeam.ITeam.TeamFranchise.MainTeam.LeagueEnum ==  League.American )
+        else if( this.HomeTeam.ITeam.TeamFranchise.MainTeam.LeagueEnum == eLeague.American ||
+                 this.AwayTeam.ITeam.TeamFranchise.MainTeam.LeagueEnum ==  eLeague.American )
         {
             m_matchUsesDesignatedHitters = true;
         }

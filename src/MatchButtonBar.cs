@@ -11,7 +11,7 @@ public class MatchButtonBar : MonoBehaviour
 	[SerializeField] private string m_onSimSpeedClicked;
 	[SerializeField] private float m_itemActivatedForNumOuts = 0f;	
 	
-	[SerializeField] private UISprite m_itemActivatedFill = null;
+	[SerializeField] private UIFilledSprite m_itemActivatedFill = null;
     [SerializeField] private GameObject m_buttonContainer = null;
 	[SerializeField] private BoxButton[] m_buttons;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SimEnums;
 
 public class MatchScreen : ScreenBase
 {
@@ -586,7 +585,7 @@ public class MatchScreen : ScreenBase
             if (ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Team.TeamFranchise.MainTeam.LeagueEnum == ObjectPersistence.eLeague.National)
             {
                 //Class A and below are set aside for NL Affiliates.
-                if (ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == ObjectPersistence.Tier.ClassAMinors)
+                if (ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == ObjectPersistence.Tier.A_Advanced)
                 {
                     // Range with ints excludes the maximum, so this picks 12 to 25.
                     messageToSend = UnityEngine.Random.Range(12, 26);
@@ -610,7 +609,7 @@ public class MatchScreen : ScreenBase
                 messageToSend = UnityEngine.Random.Range(12, 24);
             }
         }
-        else if (ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == ObjectPersistence.Tier.ClassAMinors)
+        else if (ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == ObjectPersistence.Tier.A_Advanced)
         {
             // This picks 1 to 20.
             messageToSend = UnityEngine.Random.Range(1, 21);

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using SmartFoxClientAPI.Data;
-using Fidelity.Controls;
 using ObjectPersistence;
 
 /// <summary>

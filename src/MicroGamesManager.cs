@@ -532,7 +532,7 @@ public class MicroGamesManager : MonoBehaviour {
         m_tutorial.CurrentBallLocation = (ObjectPersistence.BallLocation)UnityEngine.Random.Range(0, Enums.Length<ObjectPersistence.BallLocation>());
     }
 
-    public void SetupThrowingTutorial(out SimPlayer fielder, out SimPlayer baseman, out UnityEngine.Vector3 targetPos)
+    public void SetupThrowingTutorial(out SimPlayer fielder, out SimPlayer baseman, out UnityEngine.Vector3 targetPos, out SimPlayer runner, out Base targetBase)
     {
         m_tutorial.BattingTeam = m_tutorial.AwayTeam;
         m_tutorial.FieldingTeam = m_tutorial.HomeTeam;
@@ -553,7 +553,9 @@ public class MicroGamesManager : MonoBehaviour {
         {
             throwingBaseIndex = 0;
         }
-        targetPos = GetThrowTargetBasePosition((Base)throwingBaseIndex);
+        runner = m_tutorial.BattingTeam.Lineup[0];
+        targetBase = (Base)throwingBaseIndex;
+        targetPos = GetThrowTargetBasePosition(targetBase);
         fielder = m_tutorial.FieldingTeam.GetPlayer(m_tutorial.CurrentBallLocation);
         baseman = m_tutorial.BaseManager.GetBaseman(throwingBaseIndex);
         // A random ball location can map to the same player who covers the target base, and that

@@ -75,7 +75,7 @@ public class ModalPopup : MonoBehaviour
 	/// </summary>
 	public IEnumerator GetResult(Action<PopupResult> callback)
 	{
-		while (Result == PopupResult.NONE)
+		while (Result == PopupResult.None)
 			yield return null;
 
 		callback(Result);

@@ -19,7 +19,7 @@ public class NavigationBar : ScreenBase
 		public BoxButton.eButtonState	m_state;
         public bool m_isAnimated;
 		
-		public NavBarButtonData(GameObject target, string functionName, string text, string spriteName, bool focusOnClicked, BoxButton.eButtonState state = BoxButton.eButtonState.Enabled, bool isAnimated = false)
+		public NavBarButtonData(GameObject target, string functionName, string text, string spriteName, bool focusOnClicked = false, BoxButton.eButtonState state = BoxButton.eButtonState.Enabled, bool isAnimated = false)
 		{
 			m_target = target;
 			m_functionName = functionName;

@@ -286,14 +286,14 @@ public class NewSelectTeam : ScreenBase
 	/// <summary>
 	/// Previews the starting skill bars for the chosen team and, when a position is given, also
 	/// writes the player's raw skill values. First() throws when no franchise, position or tier
-	/// entry matches, so every team Id and role name must have a creation entry.
+	/// entry matches, so every franchise Id and role name must have a creation entry.
 	/// </summary>
 	private void UpdateSkillBars(ITeam team, string position)
 	{
 		IPlayer player = CYVERAGameState.Instance.HumanPlayer;
 		
 		PlayerCreationObject franchiseSkillData = playerCreationStore.Franchises.Values
-			.Where(creationObj => int.Parse(creationObj.ID) == team.Id)
+			.Where(creationObj => int.Parse(creationObj.ID) == team.TeamFranchise.Id)
 			.ToList()
 			.First();
 		
@@ -371,9 +371,9 @@ public class NewSelectTeam : ScreenBase
 			IPlayer player = selectedTeam.GetPlayersByRole(humanPlayer.Role)[0];
 			player.ChangeTeam(humanPlayer.Team);
 			humanPlayer.ChangeTeam(selectedTeam);
-			// A designated hitter role is cleared when the new team is not a major league team,
+			// A designated hitter role is cleared when the new team is not an American League team,
 			// and the position panel is told the role that remains.
-			if (selectedRole != null && selectedTeam.LeagueEnum != LeagueEnum.MajorLeague && selectedRole.Value == PlayerRole.DesignatedHitter)
+			if (selectedRole != null && selectedTeam.LeagueEnum != eLeague.American && selectedRole.Value == PlayerRole.DesignatedHitter)
 			{
 				selectedRole = null;
 				this.OnPositionSelected(PlayerRole.None);

@@ -25,4 +25,34 @@ public class NumberTexture : PngTexture {
 	/// </summary>
 	/// <value>The digit spacing.</value>
 	public int DigitSpacing = 5;
+
+	/// <summary>
+	/// Material the GPU path draws the digits with.
+	/// </summary>
+	public Material Material;
+
+	private Texture texture;
+
+	/// <summary>
+	/// The digit atlas, decoded from Data on first use and kept.
+	/// </summary>
+	public Texture Texture
+	{
+		get
+		{
+			if (texture == null)
+			{
+				texture = CreateTexture();
+			}
+			return texture;
+		}
+	}
+
+	/// <summary>
+	/// Width, in pixels, every digit is drawn with: that of digit 0.
+	/// </summary>
+	public int NumberSize
+	{
+		get { return DigitWidths[0]; }
+	}
 }

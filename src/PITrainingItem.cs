@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class PITrainingItem : MonoBehaviour
 {
-	private static readonly float MaxBarValue = 100f;
+	private static readonly float MaxBarValue = 1f;
 	private static readonly string EmptySprite = "form_empty";
 	private static readonly string FormFullSprite = "form_full";
 	private static readonly string EnergyFullSprite = "energy_full";
@@ -121,7 +121,7 @@ public class PITrainingItem : MonoBehaviour
     /// </summary>
     private void PrepareEFBar()
     {
-        // Scales the value to bars in one half, e.g. with 10 bars and form 40: 40*10/100/2 = 2
+        // Scales the value to bars in one half, e.g. with 10 bars and form 0.4: 0.4*10/1/2 = 2
         // bars.
         int formBars = Mathf.RoundToInt(form * costBar.GetNumBars() / MaxBarValue / 2f);
         int energyBars = Mathf.RoundToInt(energy * costBar.GetNumBars() / MaxBarValue / 2f);

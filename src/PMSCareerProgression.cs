@@ -62,13 +62,13 @@ public class PMSCareerProgression : MonoBehaviour
     Tier       theoreticalTier = DataManager.Instance.Promoter.SelectTier(CYVERAGameState.Instance.HumanPlayer);
     float       promotionScore = DataManager.Instance.Promoter.GetPromotionScore(CYVERAGameState.Instance.HumanPlayer);
     
-    // Three bars show a window of tiers. Lower leagues, or having no team, show A_Advanced to AAA;
+    // Three bars show a window of tiers. Lower leagues (an A or AA team, or an A placement) show A_Advanced to AAA;
     // otherwise the bars show AA to CYVERA. A single bar shows only the tier the player would be
     // placed in.
     if (careerBars.Length == 3)
     {
       if (theoreticalTier != Tier.CYVERA &&
-          (teamTier == Tier.Inactive || teamTier == Tier.AA || theoreticalTier == Tier.Inactive))
+          (teamTier == Tier.A_Advanced || teamTier == Tier.AA || theoreticalTier == Tier.A_Advanced))
       {
         careerBars[0].UpdateInfo(Tier.A_Advanced, false);
         careerBars[1].UpdateInfo(Tier.AA, false);

@@ -70,7 +70,7 @@ public class PMSSkillItem : MonoBehaviour
     currentSkillLevel.text = oldSkill.ToLevel().ToString();
     nextSkillLevel.text = (oldSkill.ToLevel() + 1).ToString();
     
-    if (oldSkill.GroupType == SkillGroupType.Any)
+    if (oldSkill.GroupType == SkillGroupType.None)
     {
       icon.gameObject.SetActive(false);
       skillLabel.text = "OVR";

@@ -769,10 +769,10 @@ public class PitchingGame : MonoBehaviour
 
                             if (m_bSimMetrics)
                                 Metrics.Instance.PrintLineToFile(m_match, Metrics.Hash(Metric.AtBatOutcomes, "MG", Metric.AtBatOutcomes_Result, m_hitResult.ToString()));
-                        }
 
-                        //This should be refactored added to the game minigame setup instead
-                        m_match.MatchScreen.MatchSimulation.BallCountThisPlay = this.BallCount;
+                            //This should be refactored added to the game minigame setup instead
+                            m_match.MatchScreen.MatchSimulation.BallCountThisPlay = this.BallCount;
+                        }
 
                         m_microGamesManagerFSM.SendEvent("GameComplete");
                         // Return so that nothing else touches this object once the FSM has been

@@ -1,4 +1,3 @@
-using Assets.Scripts.Hub.UI;
 using ObjectPersistence;
 using UnityEngine;
 

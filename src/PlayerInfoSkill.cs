@@ -26,7 +26,7 @@ public class PlayerInfoSkill : MonoBehaviour
 		}
 
         int skillLevel = 0;
-        if (skillGroup == ObjectPersistence.SkillGroupType.OVR)
+        if (skillGroup == ObjectPersistence.SkillGroupType.None)
         {
             skillLevel = ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.GetSkill(ObjectPersistence.SkillType.OVR).ToEffectiveLevel();
         }

@@ -1,4 +1,3 @@
-using Assets.Scripts.Hub.Store;
 using UnityEngine;
 
 /// <summary>

@@ -489,7 +489,7 @@ public class PostMatchSummary : ScreenBase
 		
 		if (human.RoleGroup == PlayerRoleGroup.Pitcher)
 		{
-			if (human.Team.TeamFranchise.MainTeam.LeagueEnum == ObjectPersistence.LeagueEnum.MajorLeague)
+			if (human.Team.TeamTier == Tier.CYVERA)
 				statGroupIndex = 0; // Pitcher CYVERA stats
 			else
 				statGroupIndex = 1; // Pitcher minor league states

@@ -136,7 +136,7 @@ public class PreMatchLobby : ScreenBase
 
     private void OnItemSlotClicked(GameObject source)
     {
-        ItemSlot slot = source.FindInParents<ItemSlot>();
+        ItemSlot slot = NGUITools.FindInParents<ItemSlot>(source);
 
         // The panel slides out before the items screen opens for the slot.
         useItemPanel.GetComponent<TransitionTranslation>().TransitionOut();
@@ -179,7 +179,7 @@ public class PreMatchLobby : ScreenBase
                     {
                         stage = DataManager.Instance.AAPlayoffStores[CYVERAGameState.Instance.HumanPlayer.Team.League].CurrentStage;
                     }
-                    else if (CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == Tier.SingleA)
+                    else if (CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == Tier.A_Advanced)
                     {
                         stage = DataManager.Instance.SingleAPlayoffStores[CYVERAGameState.Instance.HumanPlayer.Team.League].CurrentStage;
                     }
@@ -287,7 +287,7 @@ public class PreMatchLobby : ScreenBase
                 {
                     store = DataManager.Instance.AAPlayoffStores[CYVERAGameState.Instance.HumanPlayer.Team.League];
                 }
-                else if (CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == Tier.SingleA)
+                else if (CYVERAGameState.Instance.HumanPlayer.Team.TeamTier == Tier.A_Advanced)
                 {
                     store = DataManager.Instance.SingleAPlayoffStores[CYVERAGameState.Instance.HumanPlayer.Team.League];
                 }

@@ -403,7 +403,7 @@ public class PurchasePopup : ScreenBase
         itemIcon.MakePixelPerfect();
 
         //	Calculate quantity - can only purchase 99 of each
-        this.limit = 99 - ObjectPersistence.CYVERAGameState.Instance.GetNumItemsOwned(item.Id);
+        this.limit = Mathf.Max(0, 99 - ObjectPersistence.CYVERAGameState.Instance.GetNumItemsOwned(item.Id));
         if (this.quantity > limit)
         {
             this.quantity = limit;
@@ -533,14 +533,14 @@ public class PurchasePopup : ScreenBase
         iTween.MoveTo(quantityOnes.gameObject, iTween.Hash("islocal", true, "position", onesStartPosition, "time", PurchasePopup.DigitAnimationTime, "easetype", "easeOutQuad"));
     }
     
-    private void ConsumeCost(ObjectPersistence.Cost cost)
+    private bool ConsumeCost(ObjectPersistence.Cost cost)
     {
-        // Rechecks against live balances. If the check fails, nothing is deducted and the purchase
-        // below still proceeds.
+        // Rechecks against live balances. If the check fails, nothing is deducted and nothing is
+        // bought.
         if (!CanAfford(cost))
         {
             Debug.LogWarning("Something's wrong. We're trying to consume a cost we can't afford.", this);
-            return;
+            return false;
         }
 
         if (cost.CurrencyType == ObjectPersistence.CurrencyType.InGameCurrency)
@@ -552,6 +552,7 @@ public class PurchasePopup : ScreenBase
         {
             ObjectPersistence.CYVERAGameState.Instance.MLBucks -= Mathf.RoundToInt(cost.Amount);
         }
+        return true;
     }
 
     private void OnYesClicked()
@@ -560,7 +561,10 @@ public class PurchasePopup : ScreenBase
         if (canAfford)
         {
             //	Subtract the cost
-            ConsumeCost(itemCost);
+            if (!ConsumeCost(itemCost))
+            {
+                return;
+            }
 
             //	Based on the purchase type, do the actual purchase
             if (mode == Mode.Repair)

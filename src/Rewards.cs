@@ -336,11 +336,10 @@ public class Rewards : ScreenBase
 
         if (SimManager.Instance.EndOfPlayoffs)
         {
-            // Adds one MVPReward per Tier value whenever the season MVP stat equals 1, so one MVP
-            // season queues a trophy for every tier.
+            // Adds one MVPReward for each tier whose season MVP stat equals 1.
             foreach (Tier tier in System.Enum.GetValues(typeof(Tier)))
             {
-                if (CYVERAGameState.Instance.HumanPlayer.GetSeasonStat(PlayerStatType.MVP).Value == 1)
+                if (CYVERAGameState.Instance.HumanPlayer.GetSeasonStat(PlayerStatType.MVP, tier).Value == 1)
                 {
                     rewards.Enqueue(new MVPReward(tier));
                 }
@@ -396,7 +395,7 @@ public class Rewards : ScreenBase
         {
             foreach (Tier tier in System.Enum.GetValues(typeof(Tier)))
             {
-                if (CYVERAGameState.Instance.HumanPlayer.GetSeasonStat(PlayerStatType.MVP).Value == 1)
+                if (CYVERAGameState.Instance.HumanPlayer.GetSeasonStat(PlayerStatType.MVP, tier).Value == 1)
                 {
                     rewards.Enqueue(new MVPReward(tier));
                 }
@@ -414,10 +413,9 @@ public class Rewards : ScreenBase
             }
             else if (DataManager.Instance.AAAPlayoffStore.PlayoffsAreOver())
             {
-                // The champion is read from the CYVERA PlayoffDataStore, not from AAAPlayoffStore.
-                if (DataManager.Instance.PlayoffDataStore.Champion() == CYVERAGameState.Instance.HumanPlayer.Team && !sAAAWinnerShown)
+                if (DataManager.Instance.AAAPlayoffStore.Champion() == CYVERAGameState.Instance.HumanPlayer.Team && !sAAAWinnerShown)
                 {
-                    rewards.Enqueue(new StageReward(AAAStage.League, AAAStage.League));
+                    rewards.Enqueue(new StageReward(AAAStage.Championship, AAAStage.Championship));
                     sAAAWinnerShown = true;
                 }
             }
@@ -447,7 +445,7 @@ public class Rewards : ScreenBase
         {
             foreach (Tier tier in System.Enum.GetValues(typeof(Tier)))
             {
-                if (CYVERAGameState.Instance.HumanPlayer.GetSeasonStat(PlayerStatType.MVP).Value == 1)
+                if (CYVERAGameState.Instance.HumanPlayer.GetSeasonStat(PlayerStatType.MVP, tier).Value == 1)
                 {
                     rewards.Enqueue(new MVPReward(tier));
                 }

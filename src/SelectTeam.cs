@@ -262,10 +262,10 @@ public class SelectTeam : ScreenBase
     {
         IPlayer player = CYVERAGameState.Instance.HumanPlayer;
 
-        // First throws if no franchise ID parses to this team's Id, and int.Parse throws on a
-        // non-numeric ID.
+        // First throws if no franchise ID parses to this team's franchise Id, and int.Parse throws
+        // on a non-numeric ID.
         PlayerCreationObject creationTeamStats = playerCreationStore.Franchises.Values
-                                                         .Where(creationObj => int.Parse(creationObj.ID) == team.Id)
+                                                         .Where(creationObj => int.Parse(creationObj.ID) == team.TeamFranchise.Id)
                                                          .ToList().First();
 
         PlayerCreationObject creationPosStats = null;

@@ -69,7 +69,7 @@ public class SimManager : MonoBehaviour
     // used to cancel sim to date
     private eSimToDateState m_simToDateState = eSimToDateState.Inactive;
 
-    private Tier m_simStartTier = Tier.Beginner;
+    private Tier m_simStartTier = Tier.A_Advanced;
 
     private eSimToDateCancelReason m_simToDateCancelReason = eSimToDateCancelReason.None;
 

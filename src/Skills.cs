@@ -107,10 +107,7 @@ public class Skills : ScreenBase
                     popup.Close();
                     if(result == PopupResult.Yes)
                     {
-                        // The upgrade tabs are hidden so the store opens on items that can refill
-                        // energy.
-                        int[] hideTabs = new int[] { (int)ItemContainer.ItemState.UpgradeHitPitch, (int)ItemContainer.ItemState.UpgradeEngLuck };
-                        ScreenManager.ShowScreen("Items", new object[] { (int)ItemContainer.ItemState.Default, hideTabs });
+                        ScreenManager.ShowScreen("Items", new object[] { (int)ItemContainer.ItemState.Default });
                     }
                 }));
 
@@ -150,7 +147,7 @@ public class Skills : ScreenBase
 	{
 		// Saved once the bar animation ends, so a trained value is written after it is shown.
 		CYVERAGameState.Instance.SaveAsThread(Application.persistentDataPath + "/CYVERAGameState.xml");
-		m_dataManager.PlayerDataStore.SaveToFile(m_dataManager.playerXmlFile, m_dataManager.playerStatFile);
+		m_dataManager.PlayerDataStore.SaveToFile(m_dataManager.playerXmlFile, m_dataManager.playerStatFile, true);
 	}
 
 	void UpdateItems()

@@ -14,7 +14,7 @@ public class SkillsSummaryBar : MonoBehaviour
         // Pitchers list Pitching first and everyone else lists Batting first. m_skills must hold
         // at most four entries.
         SkillGroupType[] sgtArr;
-        if (ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.RoleGroup == RoleGroupType.Pitcher)
+        if (ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.RoleGroup == PlayerRoleGroup.Pitcher)
         {
             SkillGroupType[] pitcherArr = { SkillGroupType.Pitching, SkillGroupType.Fielding, SkillGroupType.Batting, SkillGroupType.Running };
             sgtArr = pitcherArr;

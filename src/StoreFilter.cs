@@ -50,7 +50,7 @@ public class StoreFilter : MonoBehaviour {
 
                     if ((currentGear == EquipmentType.Bat && itemType != ItemType.Batting) ||
                         (currentGear == EquipmentType.Glove && itemType == ItemType.Running) ||
-                        (currentGear == EquipmentType.Shoes && itemType == ItemType.Batting))
+                        (currentGear == EquipmentType.Footwear && itemType == ItemType.Batting))
                     {
                         isEnabled = false;
                     }
@@ -73,7 +73,7 @@ public class StoreFilter : MonoBehaviour {
                     // agree.
                     if ((equipmentType == EquipmentType.Bat && currentSkill != ItemType.Batting) ||
                         (equipmentType == EquipmentType.Glove && currentSkill == ItemType.Running) ||
-                        (equipmentType == EquipmentType.Shoes && currentSkill == ItemType.Batting))
+                        (equipmentType == EquipmentType.Footwear && currentSkill == ItemType.Batting))
                     {
                         isEnabled = false;
                     }

@@ -392,7 +392,7 @@ public class StorePanel : MonoBehaviour {
 			CYVERAGameState.Instance.MLBucks -= Mathf.RoundToInt(si.cost.Amount);
 			break;
 		case CurrencyType.RealMoney:
-			break;
+			return;
 		}
 
 		switch(si.type) {
@@ -406,7 +406,7 @@ public class StorePanel : MonoBehaviour {
 			break;
 		case StoreItem.Type.Equipment:
 			Debug.Log("Buy: " + si.equipment.Name);
-			CYVERAGameState.Instance.PurchaseEquipment(si.equipment);
+			Equipment boughtEquipment = CYVERAGameState.Instance.PurchaseEquipment(si.equipment);
 
 			ModalPopup popup = PopupFactory.CreateModalPopup(
 				"Would you like to equip " + si.equipment.Name + " now?",
@@ -442,7 +442,7 @@ public class StorePanel : MonoBehaviour {
 								CYVERAGameState.Instance.TakeOffEquipmentByType(si.equipment.EquipmentType);
 							}
 						}
-						CYVERAGameState.Instance.PutOnEquipment(si.equipment);
+						CYVERAGameState.Instance.PutOnEquipment(boughtEquipment);
 						UpdateInfo();
 					}
 					popup.Close();

@@ -97,7 +97,7 @@ public class TeamStatRow : MonoBehaviour {
         
             // Games behind is half the sum of the win and loss gaps. For example, a leader at
             // 50-30 and a team at 45-35 gives (5 + 5) / 2 = 5.0.
-            float gamesBack = (Mathf.Abs(leaderWins - wins) + Mathf.Abs(leaderLosses - losses)) / 2f;
+            float gamesBack = ((leaderWins - wins) + (losses - leaderLosses)) / 2f;
             if(gamesBack > 0)
             {
                 m_gamesBehind.text = gamesBack.ToString("F1");

@@ -92,6 +92,8 @@ public class ThrowingGame : MonoBehaviour {
     private bool m_runnersSent = false;                     // When true, runners have already been sent to their appropriate targets for the simulation
     private bool m_wasLate = false;
     private ThrowAction m_throwAction;
+    private SimPlayer m_runner;
+    private Base m_targetBase;
 
     public bool m_printAccuracy = false;                      // If should print accuracy to the screen (testing purposes only)
     public Vector3 CameraPosition
@@ -155,12 +157,14 @@ public class ThrowingGame : MonoBehaviour {
             m_simFielder = m_throwAction.Fielder;
             m_simBaseman = m_throwAction.Baseman;
 
-            targetBasePostion = m_microGamesManager.GetThrowTargetBasePosition((Base)m_throwAction.TargetBase.Value);
+            m_runner = m_throwAction.Runner;
+            m_targetBase = (Base)m_throwAction.TargetBase.Value;
+            targetBasePostion = m_microGamesManager.GetThrowTargetBasePosition(m_targetBase);
         }
         else
         {
             m_match = m_microGamesManager.Tutorial;
-            m_microGamesManager.SetupThrowingTutorial(out m_simFielder, out m_simBaseman, out targetBasePostion);
+            m_microGamesManager.SetupThrowingTutorial(out m_simFielder, out m_simBaseman, out targetBasePostion, out m_runner, out m_targetBase);
         }
         m_match.DidPlayDefenseMiniGameLastPlay = true;
         m_match.LastMiniGamePlayed = Match.MiniGameType.Throwing;
@@ -376,7 +380,7 @@ public class ThrowingGame : MonoBehaviour {
         {
             if (!m_runnersSent)
             {
-				m_microGamesManager.ProcessBaseRunnerForThrowingGame(m_throwAction.Runner, true, m_runnerSpeed, (Base)m_throwAction.TargetBase.Value, m_match);
+				m_microGamesManager.ProcessBaseRunnerForThrowingGame(m_runner, true, m_runnerSpeed, m_targetBase, m_match);
                 m_runnersSent = true;
             }
 

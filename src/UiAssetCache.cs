@@ -170,8 +170,8 @@ public class UiAssetCache : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The forced team applies only for this one call; later calls fall back to the player's own
-	/// team and home flag.
+	/// The forced team and home flag apply only for this one call; later calls fall back to the
+	/// player's own team at home.
 	/// </summary>
 	public static void CachePlayerUniformAsTeam(ITeam team, bool home)
 	{
@@ -179,6 +179,7 @@ public class UiAssetCache : MonoBehaviour
 		instance.forceTeamHome = home;
 		CachePlayerUniform();
 		instance.forceTeam = null;
+		instance.forceTeamHome = true;
 	}
 
 	public static void CachePlayerUniform()
@@ -193,7 +194,7 @@ public class UiAssetCache : MonoBehaviour
 
 		// CYVERA franchise teams use the "A" uniform folder, e.g. "A/<ShortName>-Home".
 		var levelString = team.TeamTier.ToString();
-		if (team.TeamTier == TeamTier.CYVERAFranchise)
+		if (team.TeamTier == Tier.CYVERA)
 		{
 			levelString = "A";
 		}

@@ -23,7 +23,7 @@ public class BallTapManagerWithAcc : MonoBehaviour {
 	}
 	
 	// Update is called once per frame
-	void Update () {
+	void LateUpdate () {
 		transform.rotation = Quaternion.AngleAxis(-90, Vector3.right);
 
 

@@ -23,7 +23,7 @@ public class BallTapManagerWithAccWithTap : MonoBehaviour {
 	}
 	
 	// Update is called once per frame
-	void Update () {
+	void LateUpdate () {
 		transform.rotation = Quaternion.AngleAxis(-90, Vector3.right);
 		// Only one swing per pitch is allowed. The yaw is the ball's z at release.
 		if (Input.GetMouseButtonUp(0) && (GameEventManager.TriggerCanSwing()) && !bwawt.tweakables.m_swinged)

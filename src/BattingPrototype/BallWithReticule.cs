@@ -293,10 +293,8 @@ public class BallWithReticule : MonoBehaviour{
 		else if(m_bIsThrown && !m_bIsHit){
 			if(m_bIsSwinging == true && m_missSwinging == false)
 			{
-				// Hits only while a swing inside the hit window is active. Because the test
-				// compares z against the min distance on both sides, it is true for any z except
-				// exactly that value, so the hit fires on the first frame after the swing.
-				if(transform.position.z < tweakables.m_hitZoneMinDistance || transform.position.z > tweakables.m_hitZoneMinDistance)
+				// Hits only while a swing inside the hit window is active.
+				if(transform.position.z < tweakables.m_hitZoneMinDistance)
 				{
 					HitBall(m_hitPoint, m_hitDistance);
 				}

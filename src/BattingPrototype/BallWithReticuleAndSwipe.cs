@@ -681,7 +681,7 @@ namespace BattingPrototype
 		
 		else if (m_bIsThrown && !m_bIsHit && m_bIsSwinging && m_missSwinging == false)
 		{
-			if (transform.position.z < tweakables.m_hitZoneMinDistance || transform.position.z > tweakables.m_hitZoneMinDistance)
+			if (transform.position.z < tweakables.m_hitZoneMinDistance)
 			{
 				HitBall(m_hitPoint, m_hitDistance);
 			}

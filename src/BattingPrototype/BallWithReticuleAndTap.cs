@@ -523,7 +523,7 @@ namespace BattingPrototype
 			}
 			else if(m_bIsThrown && !m_bIsHit && m_bIsSwinging && !m_missSwinging) // we are throwing and there has been no collision yet
 			{ 
-				if(transform.position.z < tweakables.m_hitZoneMinDistance || transform.position.z > tweakables.m_hitZoneMinDistance)
+				if(transform.position.z < tweakables.m_hitZoneMinDistance)
 				{
 					HitBall(m_hitPoint, m_hitDistance);
 				}

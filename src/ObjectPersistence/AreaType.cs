@@ -1,4 +1,3 @@
-using Revolution;
 
 namespace ObjectPersistence
 {

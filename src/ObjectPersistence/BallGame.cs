@@ -24,6 +24,11 @@ namespace ObjectPersistence
             this.AwayScore = awayScore;
         }
 
+        public BallGame(int id, BallGameDate date, ITeam homeclubTeam, ITeam visitorTeam, BallGameStatus status)
+            : this(id, date, homeclubTeam, visitorTeam, status, 0, 0)
+        {
+        }
+
         public BallGame(BallGameDate date, ITeam homeclubTeam, ITeam visitorTeam, BallGameStatus status, int homeScore, int awayScore)
             : this(-1, date, homeclubTeam, visitorTeam, status, homeScore, awayScore)
         {

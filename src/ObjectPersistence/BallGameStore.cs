@@ -184,7 +184,7 @@ namespace ObjectPersistence
 		
 		public void LoadFromFile(string pathToFile, TeamStore teamStore)
 		{
-			Stream stream = File.OpenRead(pathToFile);
+			Stream stream = Encryption.DecryptStream(File.OpenRead(pathToFile));
 			LoadFromStream(stream, teamStore);
 		}
 

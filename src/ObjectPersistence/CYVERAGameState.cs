@@ -174,6 +174,8 @@ namespace ObjectPersistence
 			this.HumanPlayer = null;
 			this.GamesToSkip = 0;
 			this.GamesLeftToSkip = 0;
+			this.MLBucks = 0;
+			this.InGameCurrency = 0;
 			
 			// Any other fields get set by LoadFromDocument.
 		}
@@ -380,6 +382,8 @@ namespace ObjectPersistence
 			this._equipmentPurchased.Clear();
 			
 			this._facilitiesPurchased.Clear();
+			this.UnlockedSkillGroupTraining.Clear();
+			this.UnlockedSkillTraining.Clear();
 
 			// This loop ends only if each Remove takes that effect out of ActiveEffects. The Clear
 			// below then runs on an already empty list.
@@ -850,7 +854,7 @@ namespace ObjectPersistence
 				{
 					if (this.ActiveEffects.Contains(effect))
 					{
-						this.ActiveEffects.Remove(effect);
+						effect.Remove();
 					}
 				}
 				// The item's slot is cleared only when no other copy with the same id remains. The
@@ -883,7 +887,9 @@ namespace ObjectPersistence
 				if (this._equipmentOn.Contains(equip))
 				{
 					this._equipmentOn.Remove(equip);
+					equip.Disable();
 					this._equipmentOn.Add(cloneOfEquip);
+					cloneOfEquip.Enable();
 				}
 				
 				this._equipmentPurchased.Remove(equip);
@@ -1238,8 +1244,7 @@ namespace ObjectPersistence
 			int itemId;
 			
 			// The item lists, equipment, facilities and unlocked-skill lists are appended to, not
-			// reset, by this method. Clear empties items, equipment and facilities, but not the
-			// unlocked lists.
+			// reset, by this method; Clear empties them.
 			foreach (XElement itemElement in itemElements)
 			{
 				itemId = Convert.ToInt32(itemElement.Value);

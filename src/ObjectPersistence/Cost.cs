@@ -20,7 +20,7 @@ namespace ObjectPersistence
 
         #region Constructors
 
-        public Cost(float amount, CurrencyType type, float discount)
+        public Cost(float amount, CurrencyType type, float discount = -1f)
         {
             this.Amount = amount;
             this.CurrencyType = type;

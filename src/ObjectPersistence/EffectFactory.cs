@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Xml.Linq;
-using Com.MLBAM.Portal2.core.validation;
 using System;
 
 namespace ObjectPersistence

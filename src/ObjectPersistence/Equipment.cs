@@ -69,6 +69,7 @@ namespace ObjectPersistence
             this.Cost = Cost.CreateCost(equipElement.Element("Cost"));
             this.Durability = new Durability(equipElement.Element("Durability"));
             this.IconName = equipElement.Element("Icon").Value;
+            if (equipElement.Element("Rating") != null) this.DurabilityRating = Convert.ToInt32(equipElement.Element("Rating").Value);
             this.EquipmentType = (EquipmentType)Enum.Parse(typeof(EquipmentType), equipElement.Attribute("type").Value.ToUpper(), true);
 
             // Only gloves read a skill category; every other type stays None even if the element

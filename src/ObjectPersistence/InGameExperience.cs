@@ -74,12 +74,12 @@ namespace ObjectPersistence {
         }
 
         /// <summary>
-        /// Any outcome other than Steal becomes UnsupportedEvent, which normally has no table
+        /// Any outcome other than Positive (a successful steal) becomes UnsupportedEvent, which normally has no table
         /// entries, so updating with it changes nothing.
         /// </summary>
         public static InGameEvent StealAttempToEvent(Outcome outcome) {
             switch(outcome){
-                case Outcome.Steal:
+                case Outcome.Positive:
                     return InGameEvent.StealAttemptYes;
                 default:
                     return InGameEvent.UnsupportedEvent;

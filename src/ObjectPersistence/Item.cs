@@ -185,6 +185,7 @@ namespace ObjectPersistence
             if (Durability != null)
             {
                 Durability.OnDurabilityOverEvent += removeSelfFromItems;
+                Durability.Hook();
                 Used = true;
             }
             else

@@ -1,13 +1,8 @@
-using Legacy.Legends.Common;
-using Legacy.Legends.Utility;
-using Legacy.Legends.Common.Logging;
-using CYVERA.MVP.HomeScreen.PlayoffHelpers;
 using MoreLinq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Legacy.Legends.RetailClient.Service;
 
 
 namespace ObjectPersistence

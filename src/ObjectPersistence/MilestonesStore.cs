@@ -250,7 +250,7 @@ namespace ObjectPersistence {
 				// has no Reward entry.
 				if (newSeasonCheck % milestone.recurringGoal == 0)
 				{
-					RewardPlayer(new MilestoneAwarded(statType, milestone.recurringGoal,
+					RewardPlayer(new MilestoneAwarded(statType, newSeasonCheck,
 						milestone.recurringReward[player.Team.TeamTier], player.Team.TeamTier, false));
 				}
 			}
@@ -346,7 +346,7 @@ namespace ObjectPersistence {
 				{FlurryEvents.Player_Reward_Tier, Language.Get("Tier_"+award.Tier.ToString())}
             };
 
-			FlurryEvents.LogEvent(FlurryEvents.Player_Reward_Name, FlurryParams, false);
+			FlurryEvents.LogEvent(FlurryEvents.Player_Reward, FlurryParams, false);
 		}
 	}
 }

@@ -133,8 +133,8 @@ namespace ObjectPersistence
 			return statRankingEntries.ContainsKey(key);
 		}
 
-		// Rank a player with the given type and value
-		public int GetPlayerRanking(IPlayer player, PlayerStatType type, int gamesPlayed, int numOfPlayers)
+		// Rank a player with the given type and value (the season value when season is set)
+		public int GetPlayerRanking(IPlayer player, PlayerStatType type, int gamesPlayed, int numOfPlayers, bool season = false)
 		{
 			// Both the first and last tables must exist for the player's tier; the same key object
 			// is reused by flipping IsFirst.
@@ -162,7 +162,7 @@ namespace ObjectPersistence
 			}
 
 			float[] remappedArray = GetRemappedArray (firstArray, lastArray, scale);
-			float value = GetRankingFromArray(remappedArray, player.GetStat(type).Value);
+			float value = GetRankingFromArray(remappedArray, (season ? player.GetSeasonStat(type) : player.GetStat(type)).Value);
 			// Turns the 0..1 percentile into a rank where 1 is best. With 30 players, value 1
 			// gives rank 1, value 0 gives rank 30 and value 0.5 gives (int)15.5 = 15.
 			return (int)((1 - value) * (numOfPlayers-1) + 1);

@@ -140,10 +140,10 @@ namespace ObjectPersistence {
       seasonStatProviders.Add(Tier.AAA, new SeasonStatProvider(this, Tier.AAA));
       seasonStatProviders.Add(Tier.CYVERA, new SeasonStatProvider(this, Tier.CYVERA));
 
-      careerStatProviders.Add(Tier.A_Advanced, new SeasonStatProvider(this, Tier.A_Advanced));
-      careerStatProviders.Add(Tier.AA, new SeasonStatProvider(this, Tier.AA));
-      careerStatProviders.Add(Tier.AAA, new SeasonStatProvider(this, Tier.AAA));
-      careerStatProviders.Add(Tier.CYVERA, new SeasonStatProvider(this, Tier.CYVERA));
+      careerStatProviders.Add(Tier.A_Advanced, new SeasonStatProvider(this, Tier.A_Advanced, true));
+      careerStatProviders.Add(Tier.AA, new SeasonStatProvider(this, Tier.AA, true));
+      careerStatProviders.Add(Tier.AAA, new SeasonStatProvider(this, Tier.AAA, true));
+      careerStatProviders.Add(Tier.CYVERA, new SeasonStatProvider(this, Tier.CYVERA, true));
 
       if (stats != null) {
         // When stats are given they fill both the career and season sets.
@@ -523,7 +523,7 @@ namespace ObjectPersistence {
         var totalWeight = Promoter.Instance.GetSkillRequirementSum(this);
 
         foreach (SkillType skillTypeOne in Enum.GetValues(typeof(SkillType))) {
-          if (skillTypeOne != SkillType.OVR && skillTypeOne != SkillType.None &&
+          if (skillTypeOne != SkillType.OVR && skillTypeOne != SkillType.ENERGY &&
               skillTypeOne != SkillType.FORM) {
             var skillWeight = Promoter.Instance.GetSkillRequirementValue(this, skillTypeOne);
             // A value of -1 marks a skill that does not count toward OVR for this player.
@@ -556,7 +556,7 @@ namespace ObjectPersistence {
       }
 
       // Reports the raw stored energy, which may be above MaxEnergy.
-      if (type == SkillType.None) {
+      if (type == SkillType.ENERGY) {
         return new Skill {
           Owner = this, RawValue = _energy
         };

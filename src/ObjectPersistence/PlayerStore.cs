@@ -125,8 +125,8 @@ namespace ObjectPersistence
 				(PlayerRole)Enum.Parse(typeof(PlayerRole), playerElement.Element("FieldPosition").Value),
 				skills,
 				null,
-				team, playerElement.Element ("EnergyTrainingBuff") == null ? 0f : Convert.ToSingle (playerElement.Element ("EnergyTrainingBuff").Value),
-				playerElement.Element ("FormTrainingBuff") == null ? 0f : Convert.ToSingle (playerElement.Element ("FormTrainingBuff").Value),
+				team, playerElement.Element ("FormTrainingBuff") == null ? 0f : Convert.ToSingle (playerElement.Element ("FormTrainingBuff").Value),
+				playerElement.Element ("EnergyTrainingBuff") == null ? 0f : Convert.ToSingle (playerElement.Element ("EnergyTrainingBuff").Value),
 				playerElement.Element ("PerformanceAvg") == null ? 0f : Convert.ToSingle (playerElement.Element ("PerformanceAvg").Value),
 				playerElement.Element ("PerformanceAvgSmoothed") == null ? Player.PerformanceAvgSmoothedDefault : Convert.ToSingle (playerElement.Element ("PerformanceAvgSmoothed").Value),
 				playerElement.Element ("PerformanceScoreLatest") == null ? 0 : Convert.ToSingle (playerElement.Element ("PerformanceScoreLatest").Value),
@@ -181,7 +181,7 @@ namespace ObjectPersistence
 
 		public IPlayer CreatePlayer(string name, int age, int number, Handedness hand, SkinTone tone, PlayerRole role, Skill[] skills, Dictionary<Tier, IPlayerStat[]> stats, ITeam team, float energyBuff, float formBuff)
 		{
-			Player player = new Player(name, age, number, hand, tone, role, skills, stats, team, energyBuff, formBuff);
+			Player player = new Player(name, age, number, hand, tone, role, skills, stats, team, formBuff, energyBuff);
 			// AddPlayer assigns a fresh id only when the player's id is negative; otherwise a
 			// clash throws.
 			AddPlayer(player);
@@ -190,7 +190,7 @@ namespace ObjectPersistence
 
 		public IPlayer CreatePlayer(string name, int age, int number, Handedness hand, SkinTone tone, PlayerRole role, Skill[] skills, Dictionary<Tier, IPlayerStat[]> stats, float energyBuff, float formBuff)
 		{
-			Player player = new Player(name, age, number, hand, tone, role, skills, stats, energyBuff, formBuff);
+			Player player = new Player(name, age, number, hand, tone, role, skills, stats, formBuff, energyBuff);
 			AddPlayer(player);
 			return player;
 		}
@@ -435,9 +435,7 @@ namespace ObjectPersistence
 						var hand = (Handedness)reader.ReadByte();
 						var tone = (SkinTone)reader.ReadByte();
 						var role = (PlayerRole)reader.ReadByte();
-						// The form buff comes before the energy buff, which is the reverse of the
-						// constructor's argument order; the swap keeps this read matching
-						// SaveToFile.
+						// The form buff comes before the energy buff, as SaveToFile writes them.
 						var fromBuff = reader.ReadSingle();
 						var energyBuff = reader.ReadSingle();
 						var perfAvg = reader.ReadSingle();
@@ -446,7 +444,7 @@ namespace ObjectPersistence
 						var perfCount = reader.ReadInt32();
 
 						Player p = new Player(id, name, age, number, hand, tone, role, skills, null, team,
-							                     energyBuff, fromBuff, perfAvg, perfSmoothed, perfLatest, perfCount);
+							                     fromBuff, energyBuff, perfAvg, perfSmoothed, perfLatest, perfCount);
 
 						// The field order here mirrors SaveToFile.
 						p.Energy = reader.ReadInt32();
@@ -495,10 +493,8 @@ namespace ObjectPersistence
 						{
 							writer.Write((byte)tier);
 
-							// Both tier loops write the season stat provider's stats; the reader
-							// treats the first block as career stats.
-							writer.Write((uint)playerModel.GetSeasonStatProviderByTier(tier).StoredStats.Count);
-							foreach (var stat in playerModel.GetSeasonStatProviderByTier(tier).StoredStats.Values)
+							writer.Write((uint)playerModel.GetStatProviderByTier(tier).StoredStats.Count);
+							foreach (var stat in playerModel.GetStatProviderByTier(tier).StoredStats.Values)
 							{
 								writer.Write((ushort)stat.Type);
 								writer.Write(stat.Value);

@@ -95,8 +95,8 @@ namespace ObjectPersistence
         public static string GetSeriesTitle(Tier tier, PlayOffStage playoffStage)
         {
             string Title = string.Empty;
-            string league = Bridge.CYVERAGameState.Instance.HumanPlayer.Team.League;
-            string division = Bridge.CYVERAGameState.Instance.HumanPlayer.Team.Division;
+            string league = CYVERAGameState.Instance.HumanPlayer.Team.League;
+            string division = CYVERAGameState.Instance.HumanPlayer.Team.Division;
             switch (playoffStage)
             {
                 case PlayOffStage.Wildcard:
@@ -109,7 +109,7 @@ namespace ObjectPersistence
                     Title = league + " " + Language.Get("SeriesName_League");
                     break;
                 case PlayOffStage.World:
-                    if (tier == Tier.A)
+                    if (tier == Tier.A_Advanced)
                     {
                         Title = "A-Advanced Championship Series";
                     }
@@ -175,7 +175,7 @@ namespace ObjectPersistence
         /// </summary>
         private int HumanHasPriority(ITeam team)
         {
-            if (team == Bridge.CYVERAGameState.Instance.HumanPlayer.Team)
+            if (team == CYVERAGameState.Instance.HumanPlayer.Team)
             {
                 return 10;
             }
@@ -272,10 +272,10 @@ namespace ObjectPersistence
 
         public PlayoffResult GetUserPlayoffResult()
         {
-            var userGames = GetBallGamesByTeam(Bridge.CYVERAGameState.Instance.HumanPlayer.Team);
+            var userGames = GetBallGamesByTeam(CYVERAGameState.Instance.HumanPlayer.Team);
             if (userGames == null || userGames.Count == 0)
                 return PlayoffResult.Missed;
-            if (Bridge.CYVERAGameState.Instance.HumanPlayer.Team == Champion())
+            if (CYVERAGameState.Instance.HumanPlayer.Team == Champion())
                 return PlayoffResult.Won;
             return PlayoffResult.Eliminated;
         }
@@ -340,7 +340,7 @@ namespace ObjectPersistence
 
             NLDivisionWinners.Add(bestSecondPlaceTeamsN[0]);
             NLDivisionWinners.Add(bestSecondPlaceTeamsN[1]);
-            ITeam humanTeam = Bridge.CYVERAGameState.Instance.HumanPlayer.Team;
+            ITeam humanTeam = CYVERAGameState.Instance.HumanPlayer.Team;
             // Only applies to a major-league user club found in neither list. Inserting at 0 makes
             // the list six long, so the old fourth club becomes a wildcard entrant and the old
             // fifth drops out.
@@ -494,7 +494,7 @@ namespace ObjectPersistence
         {
             // Each round starts the day after the current game date, so it never shares a day with
             // the games that ended the previous round.
-            BallGameDate startDate = new BallGameDate(Bridge.CYVERAGameState.Instance.CurrentDate);
+            BallGameDate startDate = new BallGameDate(CYVERAGameState.Instance.CurrentDate);
 
             startDate.Advance();
 
@@ -519,7 +519,7 @@ namespace ObjectPersistence
         {
             for (int i = 0; i < teams.Length; i++)
             {
-                if (teams[i] == Bridge.CYVERAGameState.Instance.HumanPlayer.Team)
+                if (teams[i] == CYVERAGameState.Instance.HumanPlayer.Team)
                 {
                     return true;
                 }
@@ -644,7 +644,7 @@ namespace ObjectPersistence
 
                 CurrentStage = nextStage;
 
-                StageHasJustFinished = _allGames.Where(game => game.Status == BallGameStatus.Scheduled && (game.HomeclubTeam == Bridge.CYVERAGameState.Instance.HumanPlayer.Team || game.VisitorTeam == Bridge.CYVERAGameState.Instance.HumanPlayer.Team)).Select(game => game.Id).ToArray().Length > 0; ;
+                StageHasJustFinished = _allGames.Where(game => game.Status == BallGameStatus.Scheduled && (game.HomeclubTeam == CYVERAGameState.Instance.HumanPlayer.Team || game.VisitorTeam == CYVERAGameState.Instance.HumanPlayer.Team)).Select(game => game.Id).ToArray().Length > 0; ;
             }
         }
 

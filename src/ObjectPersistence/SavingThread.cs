@@ -18,19 +18,23 @@ namespace ObjectPersistence
 		}
 
 		/// <summary>
-		/// Blocks until the new thread reports alive, so Save returns only after saving has
-		/// started, not finished.
+		/// Saves run one at a time; a failed save is logged, as the engine does for a worker thread.
 		/// </summary>
+		internal static readonly object FileLock = new object();
+
 		public void Save()
 		{
 			saving = new Thread(new ThreadStart(DoSave));
 			saving.Start();
-			while (!saving.IsAlive) ;
 		}
 
         void DoSave()
 		{
-			GameState.SaveToFile(PathToFile);
+			lock (FileLock)
+			{
+				try { GameState.SaveToFile(PathToFile); }
+				catch (System.Exception e) { UnityEngine.Debug.LogError(e.ToString()); }
+			}
 		}
 	}
 }

@@ -47,7 +47,9 @@ namespace ThreadManagement
 		// Wrap an action in another action to handle a final status update
 		private void wrappedAction()
 		{
-			_action();
+			// A failure is logged, as the engine does, and the worker still reports finished.
+			try { _action(); }
+			catch (System.Exception e) { Debug.LogError(e.ToString()); }
 
 			_status = ThreadStatus.Finished;
 		}

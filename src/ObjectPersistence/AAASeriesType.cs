@@ -1,0 +1,13 @@
+namespace ObjectPersistence
+{
+	public enum AAASeriesType
+	{
+		InternationalDivisionA,
+		InternationalDivisionB,
+		AmericanDivisionA,
+		AmericanDivisionB,
+		AmericanLeague,
+		InternationalLeague,
+		Championship
+	}
+}

@@ -1,0 +1,14 @@
+namespace ObjectPersistence
+{
+	/// <summary>
+	/// Order matches AtBatWeight.ToArray.
+	/// </summary>
+	public enum AtBat
+	{
+		Out,
+		Walk,
+		HitBall,
+		HitByPitch,
+		WildPitch
+	}
+}

@@ -1,0 +1,10 @@
+namespace ObjectPersistence
+{
+	public enum CurrencyType
+	{
+		InGameCurrency,
+		MLBucks,
+		RealMoney,
+		Free
+	}
+}

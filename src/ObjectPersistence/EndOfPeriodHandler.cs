@@ -1,0 +1,4 @@
+namespace ObjectPersistence
+{
+    public delegate void EndOfPeriodHandler();
+}

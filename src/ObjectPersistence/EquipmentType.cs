@@ -1,0 +1,11 @@
+namespace ObjectPersistence
+{
+	public enum EquipmentType
+	{
+		Bat,
+		Glove,
+		HeadWear,
+		Footwear,
+		Accessory
+	}
+}

@@ -1,0 +1,10 @@
+namespace ObjectPersistence
+{
+	public enum FieldBase
+	{
+		Home,
+		First,
+		Second,
+		Third
+	}
+}

@@ -1,0 +1,9 @@
+namespace ObjectPersistence
+{
+	public enum FieldResult
+	{
+		CaughtOut,
+		Fielded,
+		Error
+	}
+}

@@ -1,0 +1,12 @@
+namespace ObjectPersistence
+{
+	public enum FieldRole
+	{
+		Pitcher,
+		Catcher,
+		Batter,
+		Fielder,
+		Baseman,
+		Runner
+	}
+}

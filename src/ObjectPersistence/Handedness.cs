@@ -1,0 +1,9 @@
+namespace ObjectPersistence
+{
+	public enum Handedness
+	{
+		Right,
+		Left,
+		Switch
+	}
+}

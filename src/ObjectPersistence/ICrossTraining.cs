@@ -1,0 +1,8 @@
+namespace ObjectPersistence
+{
+    public interface ICrossTraining
+    {
+        float Multiplier { get; set; }
+        TrainingType Type { get; }
+    }
+}

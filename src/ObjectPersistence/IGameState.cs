@@ -1,0 +1,6 @@
+namespace ObjectPersistence
+{
+    public interface IGameState
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObjectPersistence
+{
+    public interface IRequirement
+    {
+        bool IsMet();
+        IRequirement Clone();
+        RequirementType RequirementType { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ObjectPersistence
+{
+    public interface IStatProvider
+    {
+        IPlayerStat GetStat(PlayerStatType type);
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObjectPersistence
+{
+	public enum LowerTierSeriesType
+	{
+		DivisionA,
+		DivisionB,
+		League
+	}
+}

@@ -1,0 +1,8 @@
+namespace ObjectPersistence
+{
+	public enum LowerTierStage
+	{
+		Division,
+		League
+	}
+}
