@@ -37,6 +37,11 @@ public class MicroGames : ScreenBase
 
 	public UILabel              m_debugPrintHUDLabel;
 	
+	protected override void OnShow()
+	{
+		OnShow(new object[0]);
+	}
+
 	/// <summary>
 	/// Colour chips are set only when exactly two args arrive, read as away colour then home
 	/// colour; any other count leaves the chips unchanged.

@@ -712,6 +712,8 @@ public class PitchingGame : MonoBehaviour
 
 
                 m_hitResult = AtBat.Walk;
+                if (!m_bTutorialMode)
+                    m_batAction.AtBatResult = m_hitResult;
                 m_bGameComplete = true;
                 m_resetTime = m_endGameResetTime;
                 m_hud.SetFeedbackText("Ball " + BallCount + "! Batter Walks.");

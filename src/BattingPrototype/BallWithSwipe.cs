@@ -391,7 +391,7 @@ namespace BattingPrototype
 			
 			// The checks run in order, so the first band that matches wins. If hitPoint falls in
 			// none of them, pitch stays 0 and magnitude stays 100.
-			if (hitPoint >= m_grounderMinThreshold)
+			if (hitPoint >= m_grounderMinThreshold && hitPoint < m_grounderMaxThreshold)
 			{
 				pitch = m_grounderPitch;
 				magnitude = m_grounderMagnitude;
@@ -407,7 +407,7 @@ namespace BattingPrototype
 				magnitude = m_sweetSpotMagnitude;
 				m_smokeParticle.particleEmitter.enabled = true; // Smoke appears when ball hit on a 1000% swing
 			}
-			else if (hitPoint < m_popFlyMaxThreshold)
+			else if (hitPoint >= m_popFlyMinThreshold && hitPoint < m_popFlyMaxThreshold)
 			{
 				pitch = m_popFlyPitch;
 				magnitude = m_popFlyMagnitude;

@@ -364,7 +364,7 @@ namespace BattingPrototype
 			
 			// The first band that matches wins. If none match, pitch stays 0 and magnitude stays
 			// 100.
-			if (hitPoint >= m_grounderMinThreshold)
+			if (hitPoint >= m_grounderMinThreshold && hitPoint < m_grounderMaxThreshold)
 			{
 				pitch = m_grounderPitch;
 				magnitude = m_grounderMagnitude;
@@ -380,7 +380,7 @@ namespace BattingPrototype
 				magnitude = m_sweetSpotMagnitude;
 				m_smokeParticle.particleEmitter.enabled = true; // Smoke appears when ball hit on a 1000% swing
 			}
-			else if (hitPoint < m_popFlyMaxThreshold)
+			else if (hitPoint >= m_popFlyMinThreshold && hitPoint < m_popFlyMaxThreshold)
 			{
 				pitch = m_popFlyPitch;
 				magnitude = m_popFlyMagnitude;

@@ -395,7 +395,7 @@ public class BallWithSwipeWithDrag : MonoBehaviour {
 		Vector3 direction = Vector3.forward;
 		// Bands are checked top-down, so overlapping threshold ranges resolve to the earlier band.
 		// A hitPoint that matches no band keeps a pitch of 0 and a magnitude of 100.
-		if(hitPoint >= m_grounderMinThreshold)
+		if(hitPoint >= m_grounderMinThreshold && hitPoint < m_grounderMaxThreshold)
 		{
 			zDegree = m_grounderPitch;
 			magnitude = m_grounderMagnitude;
@@ -417,7 +417,7 @@ public class BallWithSwipeWithDrag : MonoBehaviour {
 
 			m_smokeParticle.particleEmitter.enabled = true;
 		}
-		else if (hitPoint < m_popFlyMaxThreshold)
+		else if (hitPoint >= m_popFlyMinThreshold && hitPoint < m_popFlyMaxThreshold)
 		{
 			zDegree = m_popFlyPitch;
 			magnitude = m_popFlyMagnitude;

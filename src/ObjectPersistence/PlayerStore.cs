@@ -501,9 +501,10 @@ namespace ObjectPersistence
 							}
 						}
 
-						//Latest stat array
+						//Latest stat array. A calculated stat's Value adds the raw stats it reads to the
+						// record, so the loops run over a copy taken before any Value is read.
 						writer.Write((uint)player.LatestRecord.Stats.Count);
-						foreach (var stat in player.LatestRecord.Stats.Values)
+						foreach (var stat in player.LatestRecord.Stats.Values.ToList())
 						{
 							writer.Write((ushort)stat.Type);
 							writer.Write(stat.Value);
@@ -514,7 +515,7 @@ namespace ObjectPersistence
 
 						//Smoothed stat array
 						writer.Write((uint)player.SmoothedRecord.Stats.Count);
-						foreach (var stat in player.SmoothedRecord.Stats.Values)
+						foreach (var stat in player.SmoothedRecord.Stats.Values.ToList())
 						{
 							writer.Write((ushort)stat.Type);
 							writer.Write(stat.Value);

@@ -1,0 +1,98 @@
+// The host's commands (what a player's taps, waits and tilts do) and the printout of the shown screens.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Commands
+    {
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>Runs one command line; returns the screens to print, or null.</summary>
+        public static string Run(string line)
+        {
+            string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            float F(int i) => float.Parse(w[i], CultureInfo.InvariantCulture);
+            switch (w[0].ToLowerInvariant())
+            {
+                case "send":
+                    Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+                    EngineLoop.RunFor(0.5f);
+                    break;
+                case "wait": EngineLoop.RunFor(F(1)); break;
+                case "touch":
+                    EngineLoop.SetPointer(F(1), F(2), true); EngineLoop.Step();
+                    EngineLoop.SetPointer(F(1), F(2), false); EngineLoop.RunFor(0.5f);
+                    break;
+                case "drag":
+                    int steps = Math.Max(2, (int)(F(5) / EngineLoop.FrameTime));
+                    for (int i = 0; i <= steps; i++) EngineLoop.SetPointer(Mathf.Lerp(F(1), F(3), i / (float)steps), Mathf.Lerp(F(2), F(4), i / (float)steps), true);
+                    EngineLoop.SetPointer(F(3), F(4), false);
+                    EngineLoop.RunFor(F(5) + 0.5f);
+                    break;
+                case "tilt": EngineLoop.SetAcceleration(new Vector3(F(1), F(2), F(3))); EngineLoop.RunFor(0.5f); break;
+                case "key": EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); EngineLoop.RunFor(0.5f); break;
+                case "print": break;
+                case "quit": Application.Quit(); return null;
+                default: return "unknown command: " + w[0];
+            }
+            return Print();
+        }
+
+        /// <summary>Sends a message by name to the object, as a button wired to it does; the argument is
+        /// read as the receiving method's parameter type (a number, an enum, a name of an object).</summary>
+        public static void Send(string objectName, string message, string arg = null)
+        {
+            GameObject go = Find(objectName);
+            if (go == null) { Console.WriteLine("no object named " + objectName); return; }
+            if (arg == null) { go.SendMessage(message, SendMessageOptions.DontRequireReceiver); return; }
+            MethodInfo m = go.GetComponents<Component>().Select(c => c.GetType().GetMethod(message, Members, null, new[] { typeof(string) }, null)
+                ?? c.GetType().GetMethods(Members).FirstOrDefault(x => x.Name == message && x.GetParameters().Length == 1)).FirstOrDefault(x => x != null);
+            go.SendMessage(message, m == null ? arg : Convert(arg, m.GetParameters()[0].ParameterType), SendMessageOptions.DontRequireReceiver);
+        }
+
+        static object Convert(string arg, Type type)
+        {
+            if (type == typeof(string) || type == typeof(object)) return arg;
+            if (type.IsEnum) return Enum.Parse(type, arg, true);
+            if (type == typeof(GameObject)) return Find(arg);
+            if (typeof(Component).IsAssignableFrom(type)) return Find(arg)?.GetComponent(type);
+            return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>An active object of that name (or path) first, else any.</summary>
+        public static GameObject Find(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+                       .FirstOrDefault(g => g.activeInHierarchy && (g.name == name || EngineLoop.PathOf(g).EndsWith("/" + name)))
+                   ?? EngineLoop.FindAny(name);
+        }
+
+        /// <summary>The shown screens, overlays and popups with the text of their visible labels,
+        /// indented by hierarchy.</summary>
+        public static string Print()
+        {
+            var sb = new StringBuilder();
+            foreach (GameObject root in EngineLoop.Roots().Where(r => r.activeInHierarchy))
+                Walk(root.transform, 0, sb, false);
+            return sb.ToString().TrimEnd();
+        }
+
+        static void Walk(Transform t, int depth, StringBuilder sb, bool inScreen)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            string kind = t.GetComponent<ScreenBase>() is ScreenBase s ? (s.IsOverlay ? "overlay" : "screen")
+                : t.GetComponent<ModalPopup>() != null || t.GetComponent<LabelPopup>() != null ? "popup" : null;
+            if (kind != null) { sb.AppendLine("[" + kind + " " + t.name + "]"); depth = 0; inScreen = true; }
+            UILabel label = t.GetComponent<UILabel>();
+            if (inScreen && label != null && label.enabled && !string.IsNullOrEmpty(label.text))
+                sb.Append(' ', 2 * depth + 2).Append(t.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
+            for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), depth + 1, sb, inScreen);
+        }
+    }
+}
