@@ -1,6 +1,7 @@
 // The scene builders: what the scene files held. "DeviceCheck" is the first scene; "Master" holds
 // the managers; each screen name builds that screen, the way a screen scene did.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ObjectPersistence;
@@ -8,10 +9,23 @@ using UnityEngine;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
+        /// <summary>Wiring a screen's scene file held, by screen name; each part of the host adds its own.</summary>
+        static readonly Dictionary<string, Action<GameObject>> s_wiring = new Dictionary<string, Action<GameObject>>();
+
+        static partial void RegisterBoot();
+        static partial void RegisterCareer();
+        static partial void RegisterMatch();
+        static partial void RegisterSeason();
+        static partial void RegisterStore();
+        static partial void RegisterMicroGames();
+        static partial void RegisterPrototypes();
+        static partial void RegisterHub();
+
         public static void RegisterAll()
         {
+            s_wiring.Clear();
             EngineLoop.RegisterScene("DeviceCheck", () => new GameObject("DeviceCheck").AddComponent<DeviceCheck>());
             EngineLoop.RegisterScene("Master", BuildMaster);
             foreach (Type t in typeof(ScreenBase).Assembly.GetTypes().Where(t => typeof(ScreenBase).IsAssignableFrom(t) && !t.IsAbstract))
@@ -23,6 +37,7 @@ namespace Host
             EngineLoop.RegisterScene("Items", () => BuildScreen("Items", typeof(ItemsScreen)));
             EngineLoop.RegisterPrefab("ModalPopup", () => new GameObject("ModalPopup", typeof(ModalPopup)));
             EngineLoop.RegisterPrefab("LabelPopup", () => new GameObject("LabelPopup", typeof(LabelPopup)));
+            RegisterBoot(); RegisterCareer(); RegisterMatch(); RegisterSeason(); RegisterStore(); RegisterMicroGames(); RegisterPrototypes(); RegisterHub();
         }
 
         static void BuildMaster()
@@ -46,6 +61,7 @@ namespace Host
         {
             var go = new GameObject(name, typeof(UIResizer));
             go.AddComponent(type);
+            if (s_wiring.TryGetValue(name, out Action<GameObject> wire)) wire(go);
             return go;
         }
 
