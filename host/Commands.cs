@@ -79,7 +79,11 @@ namespace Host
         {
             var sb = new StringBuilder();
             foreach (GameObject root in EngineLoop.Roots().Where(r => r.activeInHierarchy))
-                Walk(root.transform, 0, sb, false);
+            {
+                bool scene = root.GetComponentInChildren<ScreenBase>() == null && root.GetComponent<UIRoot>() == null && root.GetComponentInChildren<UILabel>() != null;
+                if (scene) sb.AppendLine("[scene " + root.name + "]");
+                Walk(root.transform, 0, sb, scene);
+            }
             return sb.ToString().TrimEnd();
         }
 
@@ -88,10 +92,16 @@ namespace Host
             if (!t.gameObject.activeInHierarchy) return;
             string kind = t.GetComponent<ScreenBase>() is ScreenBase s ? (s.IsOverlay ? "overlay" : "screen")
                 : t.GetComponent<ModalPopup>() != null || t.GetComponent<LabelPopup>() != null ? "popup" : null;
-            if (kind != null) { sb.AppendLine("[" + kind + " " + t.name + "]"); depth = 0; inScreen = true; }
+            string name = t.name.Replace("(Clone)", "");
+            if (kind != null) { sb.AppendLine("[" + kind + " " + name + "]"); depth = 0; inScreen = true; }
             UILabel label = t.GetComponent<UILabel>();
-            if (inScreen && label != null && label.enabled && !string.IsNullOrEmpty(label.text))
-                sb.Append(' ', 2 * depth + 2).Append(t.name).Append(": ").AppendLine(label.text.Replace("\n", " / "));
+            string text = label != null ? (label.enabled ? label.text : null) : t.GetComponent<UIInput>() is UIInput input ? "[" + input.text + "]"
+                : t.GetComponent<UIPopupList>() is UIPopupList list ? "[" + list.selection + "]" : t.GetComponent<UISlider>() is UISlider slider ? slider.sliderValue.ToString("0%") : null;
+            BoxButton button = t.GetComponent<BoxButton>();
+            string state = button == null ? "Enabled" : typeof(BoxButton).GetField("state", Members).GetValue(button).ToString();
+            if (inScreen && !string.IsNullOrEmpty(text) && Mathf.Abs(t.position.x) <= Screen.width)   // not moved off the screen
+                sb.Append(' ', 2 * depth + 2).Append(name).Append(": ").Append(text.Replace("\n", " / "))
+                  .AppendLine(state == "Enabled" ? "" : " (" + state.ToLowerInvariant() + ")");
             for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), depth + 1, sb, inScreen);
         }
     }

@@ -45,6 +45,7 @@ namespace Host
             GameObject root = Persistent(new GameObject("UIRoot", typeof(UIRoot)));
             Camera camera = new GameObject("UICamera", typeof(Camera)).GetComponent<Camera>();
             camera.transform.parent = root.transform;
+            Persistent(new GameObject("Encryption", typeof(Encryption)));   // its key is ready before DataManager reads the saves
             Persistent(new GameObject("DataManager", typeof(DataManager)));
             Persistent(new GameObject("ScreenManager", typeof(ScreenManager))).GetComponent<ScreenManager>().Set("uiCamera", camera);
             Persistent(new GameObject("SimManager", typeof(SimManager))).GetComponent<SimManager>().m_quickSimComputerGames = true;
@@ -52,7 +53,10 @@ namespace Host
             popups.modalPopupPrefab = Resources.Load<GameObject>("ModalPopup");
             popups.labelPopupPrefab = Resources.Load<GameObject>("LabelPopup");
             popups.Set("uiRoot", root.GetComponent<UIRoot>());
-            foreach (Type t in new[] { typeof(UiAssetCache), typeof(CreditsDB), typeof(AdManager), typeof(InitializeVolumes), typeof(Encryption), typeof(CYVERA.Network.DynastyNetwork), typeof(FlurryAndroidManager) })
+            Localization languages = Persistent(new GameObject("Localization", typeof(Localization))).GetComponent<Localization>();
+            languages.languages = new[] { "English", "Spanish" }.Select(n => Resources.Load<TextAsset>("Languages/" + n)).ToArray();
+            languages.startingLanguage = "English";
+            foreach (Type t in new[] { typeof(UiAssetCache), typeof(CreditsDB), typeof(AdManager), typeof(InitializeVolumes), typeof(CYVERA.Network.DynastyNetwork), typeof(FlurryAndroidManager) })
                 Persistent(new GameObject(t.Name, t));
         }
 
@@ -60,10 +64,13 @@ namespace Host
         public static GameObject BuildScreen(string name, Type type)
         {
             var go = new GameObject(name, typeof(UIResizer));
-            go.AddComponent(type);
+            ((ScreenBase)go.AddComponent(type)).Set("isOverlay", Overlays.Contains(name));
             if (s_wiring.TryGetValue(name, out Action<GameObject> wire)) wire(go);
+            go.AddComponent<PrefabDefaults>();
             return go;
         }
+
+        static readonly string[] Overlays = { "Background", "NavigationBar", "CurrencyBar", "InfoPopup", "CurrencyPopup", "PurchasePopup" };
 
         static GameObject Persistent(GameObject go)
         {
@@ -74,8 +81,23 @@ namespace Host
         /// <summary>Sets a serialized field, as the scene file did.</summary>
         public static T Set<T>(this T target, string field, object value) where T : Component
         {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+            FieldInfo f = null;
+            for (Type t = target.GetType(); f == null; t = t.BaseType) f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            f.SetValue(target, value);
             return target;
+        }
+    }
+
+    /// <summary>What every screen prefab held: TransitionTargets with PlayOnShow off (they never report
+    /// completion; InfoPopup's stays on), and buttons left without a target send to the screen.</summary>
+    class PrefabDefaults : MonoBehaviour
+    {
+        void Awake()
+        {
+            if (GetComponent<InfoPopup>() == null)
+                foreach (TransitionTargets t in GetComponentsInChildren<TransitionTargets>(true)) t.PlayOnShow = false;
+            foreach (BoxButton b in GetComponentsInChildren<BoxButton>(true))
+                if (b.target == null || b.target.name == "target" && b.target.transform.parent == b.transform) b.target = gameObject;
         }
     }
 }

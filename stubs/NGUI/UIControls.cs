@@ -17,6 +17,9 @@ public class UISlider : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
     public string text = "";
+
+    // Typed characters; a backspace removes the last one.
+    void OnInput(string input) { foreach (char c in input) text = c == '\b' ? text.Substring(0, Mathf.Max(0, text.Length - 1)) : text + c; }
 }
 
 // Setting the selection sends functionName(selection) to eventReceiver.
@@ -26,6 +29,9 @@ public class UIPopupList : MonoBehaviour
     public GameObject eventReceiver;
     public string functionName = "OnSelectionChange";
     [SerializeField] string mSelectedItem;
+
+    // A tap on an item of the opened list.
+    void OnItemClick(string item) { selection = item; }
 
     public string selection
     {

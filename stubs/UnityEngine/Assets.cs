@@ -252,7 +252,7 @@ namespace UnityEngine
         }
         public void SetBool(string name, bool v)
         {
-            if (v && !GetBool(name)) m_setAt[name] = Time.time;
+            if (v) m_setAt[name] = Time.time; // each set starts the clip again (the transition would have cleared it)
             m_params[name] = v;
         }
         public bool GetBool(string name) => m_params.TryGetValue(name, out var v) && v is bool b && b;

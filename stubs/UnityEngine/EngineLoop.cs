@@ -54,6 +54,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            ProcessLevelLoads();   // levels a host command queued between frames load at the end of that input's frame
             Time.Advance(FrameTime);
             Input.NextFrame();
             RunStarts();

@@ -71,7 +71,7 @@ namespace UnityEngine
             Collider s = a.Radius > 0 ? a : b, o = s == a ? b : a;
             var core = s is CapsuleCollider cap ? cap.SegmentPoint(o.ClosestPoint(s.Center)) : s.Center;
             var d = core - o.ClosestPoint(core);
-            normal = (d.sqrMagnitude > 1e-10f ? d.normalized : (core - o.Center).normalized) * (s == a ? 1 : -1);
+            normal = (d.sqrMagnitude > 1e-10f ? d.normalized : o is BoxCollider box ? box.ExitNormal(core) : (core - o.Center).normalized) * (s == a ? 1 : -1);
             depth = s.Radius - d.magnitude;
             return depth >= 0;
         }
@@ -200,6 +200,13 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 extents { get => size * 0.5f; set => size = value * 2; }
         internal override Vector3 Center => transform.TransformPoint(center);
+        internal Vector3 ExitNormal(Vector3 p)
+        {
+            var l = transform.InverseTransformPoint(p) - center; var e = size * 0.5f; int axis = 0;
+            for (int i = 1; i < 3; i++) if (e[i] - Mathf.Abs(l[i]) < e[axis] - Mathf.Abs(l[axis])) axis = i;
+            var n = Vector3.zero; n[axis] = l[axis] < 0 ? -1 : 1;
+            return transform.TransformDirection(n).normalized;
+        }
         internal override Vector3 ClosestPoint(Vector3 p)
         {
             var l = transform.InverseTransformPoint(p) - center; var e = size * 0.5f;

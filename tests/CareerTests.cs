@@ -1,0 +1,137 @@
+// A new career from the title screen, the main menu it opens on, and continuing it at the next start.
+using System.IO;
+using System.Linq;
+using ObjectPersistence;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CareerTests
+    {
+        /// <summary>From the shown title: NEW GAME, welcome OK, a team, a position, the name, CONFIRM.</summary>
+        static string NewCareer(string team, string position, string first, string last)
+        {
+            TestGame.Do("send continueButton OnClick");
+            TestGame.Do("wait 1");
+            TestGame.Do("send okButton OnClick");
+            TestGame.Do("send " + team + " OnClick");
+            TestGame.Do("send " + position + " OnClick");
+            TestGame.Do("send playerInfoButton OnClick");
+            TestGame.Do("send firstNameInput OnInput " + first);
+            TestGame.Do("send lastNameInput OnInput " + last);
+            TestGame.Do("send NavButton4 OnClick");
+            return TestGame.Do("wait 3");
+        }
+
+        static IPlayer Human => CYVERAGameState.Instance.HumanPlayer;
+
+        [Fact]
+        public void NewCareerTakesTheLastTeamPositionAndNameChosenAndWaitsForBothNames()
+        {
+            TestGame.Start();
+            TestGame.Do("send continueButton OnClick");
+            TestGame.Do("wait 1");
+            TestGame.Do("send okButton OnClick");
+            TestGame.Do("send 00_Team OnClick");
+            TestGame.Do("send 03_Team OnClick");
+            TestGame.Do("send 01_Position OnClick");
+            Assert.Contains("positionButton: CATCHER", TestGame.Do("send 02_Position OnClick"));
+            TestGame.Do("send playerInfoButton OnClick");
+            Assert.Contains("NavButton4: CONFIRM (disabled)", TestGame.Do("send firstNameInput OnInput Ann"));
+            Assert.Contains("[screen NewSelectTeam]", TestGame.Do("send NavButton4 OnClick"));
+            Assert.Equal(0, PlayerPrefs.GetInt("PlayerCreated", 0));
+            Assert.Contains("NavButton4: CONFIRM", TestGame.Do("send lastNameInput OnInput Lee"));
+            TestGame.Do("send NavButton4 OnClick");
+            Assert.Contains("[screen MainMenu]", TestGame.Do("wait 3"));
+
+            Assert.Equal("Ann Lee", Human.Name);
+            Assert.Equal(PlayerRole.Catcher, Human.Role);
+            Assert.Equal("Anchors", Human.Team.TeamFranchise.Name);
+            Assert.Equal(Tier.A_Advanced, Human.Team.TeamTier);
+            Assert.Equal(new[] { 0, 43, 52, 66 }, CYVERAGameState.Instance.EquipmentWorn.Select(e => e.Id).OrderBy(i => i));
+            Assert.Equal(0, CYVERAGameState.Instance.GetItemInSlot(0).Id);
+            Assert.Equal(1, PlayerPrefs.GetInt("PlayerCreated", 0));
+            Assert.True(File.Exists(Application.persistentDataPath + "/CYVERAGameState.xml"));
+        }
+
+        [Fact]
+        public void NewGameOverACareerAsksFirstAndCarriesTheCurrenciesIntoTheNextOne()
+        {
+            TestGame.Start();
+            NewCareer("00_Team", "03_Position", "Bo", "Ray");
+            CYVERAGameState.Instance.InGameCurrency = 1234;
+            CYVERAGameState.Instance.MLBucks = 56;
+            string shown = TestGame.Do("send CurrencyBar OnCloseClicked");
+            Assert.Contains("continueButton: CONTINUE", shown);
+            Assert.Contains("caption: NEW GAME", TestGame.Do("send newGameButton OnClick"));
+            Assert.DoesNotContain("[popup", TestGame.Do("send noButton OnClick"));
+            Assert.Equal(1, PlayerPrefs.GetInt("PlayerCreated", 0));
+
+            TestGame.Do("send newGameButton OnClick");
+            Assert.Contains("[screen NewSelectTeam]", TestGame.Do("send yesButton OnClick"));
+            TestGame.Do("wait 1");
+            TestGame.Do("send okButton OnClick");
+            TestGame.Do("send 05_Team OnClick");
+            TestGame.Do("send 01_Position OnClick");
+            TestGame.Do("send playerInfoButton OnClick");
+            TestGame.Do("send firstNameInput OnInput Cy");
+            TestGame.Do("send lastNameInput OnInput Dee");
+            TestGame.Do("send NavButton4 OnClick");
+            shown = TestGame.Do("wait 3");
+            Assert.Contains("nameLabel: Cy Dee", shown);
+            Assert.Equal("Badgers", Human.Team.TeamFranchise.Name);
+            Assert.Equal(PlayerRole.Pitcher, Human.Role);
+            Assert.Equal(1234, CYVERAGameState.Instance.InGameCurrency);
+            Assert.Equal(56, CYVERAGameState.Instance.MLBucks);
+        }
+
+        [Fact]
+        public void MainMenuShowsPlayerGearNavigationCurrenciesAndNews()
+        {
+            TestGame.Start();
+            string shown = NewCareer("02_Team", "06_Position", "Dan", "Fox");
+            Assert.Contains("[screen MainMenu]", shown);
+            Assert.Contains("nameLabel: Dan Fox", shown);
+            Assert.Contains("positionLabel: " + Constants.RoleToShortString(PlayerRole.Shortstop), shown);
+            Assert.Contains("tierCurrent: A", shown);
+            foreach (var slot in new[] { EquipmentType.HeadWear, EquipmentType.Glove, EquipmentType.Footwear, EquipmentType.Accessory })
+                if (Human.GetEquipmentInSlot(slot) is Equipment worn) Assert.Contains("itemNameLabel: " + worn.Name, shown);
+            Assert.Contains("equipmentSlotsLabel: 4 of 4 SLOTS USED", shown);
+            Assert.Contains("description: " + CYVERAGameState.Instance.GetItemInSlot(0).Title, shown);
+            Assert.Contains("facilitiesButton: FACILITIES", shown);
+            foreach (string nav in new[] { "NavButton1: STATISTICS", "NavButton2: MILESTONES", "NavButton3: TRAINING", "NavButton4: PLAY" })
+                Assert.Contains(nav, shown);
+            Assert.Contains("coinLabel: (coin)" + CYVERAGameState.Instance.InGameCurrency, shown);
+            Assert.Contains("buckLabel: (buck)" + CYVERAGameState.Instance.MLBucks, shown);
+            Assert.Contains("monthLabel: " + CYVERAGameState.Instance.CurrentDate.ToMonthString().ToUpper(), shown);
+
+            Assert.DoesNotContain("news: ", shown);
+            ScreenManager.ShowScreen("MainMenu");   // the ticker is rebuilt when the bar shows again
+            Assert.Contains("news: NEXT GAME", TestGame.Do("wait 1"));
+        }
+
+        [Fact]
+        public void ContinueAtTheNextStartShowsTheSameCareer()
+        {
+            TestGame.Start();
+            NewCareer("04_Team", "08_Position", "Eve", "Gil");
+            TestGame.Do("wait 5");
+            int team = Human.Team.Id, games = DataManager.Instance.BallGameDataStore.GetBallGamesInTier(Tier.A_Advanced).Count();
+            string date = CYVERAGameState.Instance.CurrentDate.ToString();
+            long coins = CYVERAGameState.Instance.InGameCurrency;
+
+            string shown = TestGame.Start(keepData: true);
+            Assert.Contains("continueButton: CONTINUE", shown);
+            Assert.Contains("newGameButton: NEW GAME", shown);
+            TestGame.Do("send continueButton OnClick");
+            shown = TestGame.Do("wait 2");
+            Assert.Contains("[screen MainMenu]", shown);
+            Assert.Contains("nameLabel: Eve Gil", shown);
+            Assert.Contains("coinLabel: (coin)" + coins, shown);
+            Assert.Equal(team, Human.Team.Id);
+            Assert.Equal(date, CYVERAGameState.Instance.CurrentDate.ToString());
+            Assert.Equal(games, DataManager.Instance.BallGameDataStore.GetBallGamesInTier(Tier.A_Advanced).Count());
+        }
+    }
+}
