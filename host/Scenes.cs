@@ -56,8 +56,11 @@ namespace Host
             Localization languages = Persistent(new GameObject("Localization", typeof(Localization))).GetComponent<Localization>();
             languages.languages = new[] { "English", "Spanish" }.Select(n => Resources.Load<TextAsset>("Languages/" + n)).ToArray();
             languages.startingLanguage = "English";
-            foreach (Type t in new[] { typeof(UiAssetCache), typeof(CreditsDB), typeof(AdManager), typeof(InitializeVolumes), typeof(CYVERA.Network.DynastyNetwork), typeof(FlurryAndroidManager) })
+            foreach (Type t in new[] { typeof(UiAssetCache), typeof(CreditsDB), typeof(AdManager), typeof(InitializeVolumes), typeof(CYVERA.Network.DynastyNetwork), typeof(FlurryAndroidManager), typeof(PlayHavenReward) })
                 Persistent(new GameObject(t.Name, t));
+            AdManager ads = EngineLoop.FindAny("AdManager").GetComponent<AdManager>();   // the default ads (blank art)
+            ads.m_defaultNewsFeedAdTexture = Resources.Load<Texture2D>("Ads/DefaultNewsFeedAd");
+            ads.m_defaultLoadingAdTexture = Resources.Load<Texture2D>("Ads/DefaultLoadingAd");
         }
 
         /// <summary>A screen root: the screen's class on an object of the screen's name, with its UIResizer.</summary>

@@ -336,6 +336,8 @@ public class AdManager : MonoBehaviour
 	IEnumerator RetrieveAllAds()
 	{
 		yield return StartCoroutine(RetrieveAdsAtLink(m_basePlatformSpecificURL, m_newsFeedAdsURL, m_newsFeedAds, m_unusedNewsFeedAdsIdx));
+		yield return StartCoroutine(RetrieveAdsAtLink(m_basePlatformSpecificURL, m_loadingScreenAdsURL, m_loadingScreenAds, m_unusedLoadingScreenAds));
+		yield return StartCoroutine(RetrieveAdboards());
 	}
 	
 	/// <summary>

@@ -55,7 +55,7 @@ public class ItemsScreen : ScreenBase
     {
         Background.Show( Background.Opacity.Dark );
         CurrencyBar.Show();
-        NavigationBar.Show( NavigationBar.GetBackButton( gameObject, "OnBackClicked" ) );
+        NavigationBar.Show( NavigationBar.GetBackButton( gameObject, "OnBackClicked" ), null, null, null );
         // args[0] must be a boxed int slot index (0 to 2); the parameterless OnShow passes 0. Any
         // other type throws on the cast.
         currentSlot = (int)args[0];

@@ -24,24 +24,19 @@ namespace Game.Tests
         [Fact]
         public void Experiment()
         {
-            o.WriteLine(NewCareer());
+            NewCareer();
             Errors();
             var gs = CYVERAGameState.Instance;
-            o.WriteLine("date " + gs.CurrentDate + " team " + gs.HumanPlayer.Team.Name + " " + gs.HumanPlayer.Team.TeamTier);
             var sim = SimManager.Instance;
-            var end = new BallGameDate(5, 5, 2014);
-            sim.StartCoroutine(sim.SimToDate(end));
+            sim.StartCoroutine(sim.SimToDate(new BallGameDate(5, 5, 2014)));
             for (int i = 0; i < 20; i++) { EngineLoop.RunFor(2); if (Host.Commands.Find("noButton") != null) TestGame.Do("send noButton OnClick"); }
             Errors();
             o.WriteLine("date " + gs.CurrentDate + " state " + sim.SimToDateState + " " + sim.SimToDateCancelReason + " simmed " + sim.UserGamesSimmed);
-            o.WriteLine(Host.Commands.Print());
-            o.WriteLine(TestGame.Do("send NavButton1 OnClick"));
-            Errors();
-            o.WriteLine(TestGame.Do("send NavButton1 OnClick"));
-            for (int i = 0; i < 10; i++) { EngineLoop.RunFor(2); if (Host.Commands.Find("noButton") != null) TestGame.Do("send noButton OnClick"); }
-            Errors();
-            o.WriteLine("date " + gs.CurrentDate + " state " + sim.SimToDateState + " " + sim.SimToDateCancelReason + " simmed " + sim.UserGamesSimmed + " playoffs " + sim.IsPlayoffs);
-            o.WriteLine(Host.Commands.Print());
+            foreach (string c in new[] { "send NavButton1 OnClick", "send NavButton1 OnClick", "wait 3", "send collectButton OnClick", "wait 3", "send NavButton2 OnClick", "send NavButton1 OnClick", "send NavButton4 OnClick", "wait 3" })
+            {
+                o.WriteLine("> " + c); o.WriteLine(TestGame.Do(c)); Errors();
+                o.WriteLine("date " + gs.CurrentDate + " playoffs " + sim.IsPlayoffs + " end " + sim.EndOfSeason + " ready " + gs.IsReadyToStartNewSeason);
+            }
         }
     }
 }
