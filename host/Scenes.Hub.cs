@@ -91,7 +91,7 @@ namespace Host
                 GameObject info = HubNode(go, "playerInfoPanel", typeof(CreatePlayerInfoPanel));
                 HubButton(info, "createButton", "OnCreateClicked", info, "CREATE");
                 select.Set("contentPanel", content).Set("positionContainerTable", positions.transform).Set("playerInfoPanel", info.GetComponent<CreatePlayerInfoPanel>());
-                HubAlone(go, "MainMenu", "Background", "CurrencyBar", "NavigationBar");
+                HubAlone(go, "MainMenu", "MicroGames", "Background", "CurrencyBar", "NavigationBar");
             };
             s_wiring["ExampleMainMenu"] = go =>
             {

@@ -13,11 +13,11 @@ namespace Host
     {
         static readonly Vector3[][] s_pitchPaths =
         {
-            new[] { new Vector3(0, 2, 17.5f), new Vector3(0, 1.6f, 9), new Vector3(0, 1.1f, 0.5f), new Vector3(0, 0.9f, -1.2f) },
-            new[] { new Vector3(0, 2.2f, 17.5f), new Vector3(-1.5f, 2, 9), new Vector3(0.1f, 1, 0.5f), new Vector3(0.3f, 0.8f, -1.2f) },
-            new[] { new Vector3(0, 2, 17.5f), new Vector3(0.8f, 1.6f, 9), new Vector3(1.6f, 1.1f, 0.5f), new Vector3(1.8f, 1, -1.2f) },
-            new[] { new Vector3(0, 2, 17.5f), new Vector3(0, 2.4f, 9), new Vector3(0, 2.5f, 0.5f), new Vector3(0, 2.5f, -1.2f) },
-            new[] { new Vector3(0, 2, 17.5f), new Vector3(1, 2, 9), new Vector3(0, 1, 0.5f), new Vector3(0, 0.8f, -1.2f) },
+            new[] { new Vector3(0, 2, 17.5f), new Vector3(0, 1.6f, 9), new Vector3(0, 1.1f, 0.5f), new Vector3(0, 0.9f, -2.5f) },
+            new[] { new Vector3(0, 2.2f, 17.5f), new Vector3(-1.5f, 2, 9), new Vector3(0.1f, 1, 0.5f), new Vector3(0.3f, 0.8f, -2.5f) },
+            new[] { new Vector3(0, 2, 17.5f), new Vector3(0.8f, 1.6f, 9), new Vector3(1.6f, 1.1f, 0.5f), new Vector3(1.8f, 1, -2.5f) },
+            new[] { new Vector3(0, 2, 17.5f), new Vector3(0, 2.4f, 9), new Vector3(0, 2.5f, 0.5f), new Vector3(0, 2.5f, -2.5f) },
+            new[] { new Vector3(0, 2, 17.5f), new Vector3(1, 2, 9), new Vector3(0, 1, 0.5f), new Vector3(0, 0.8f, -2.5f) },
         };
         static readonly string[] s_pitchNames = { "FastBall", "CurveBall", "Slider", "HighBall", "ChangeUp" };
 
@@ -57,7 +57,7 @@ namespace Host
             var handler = At(p.gameObject, "CatchCollider", pos, typeof(SphereCollider), typeof(UnitCollisionHandler)).GetComponent<UnitCollisionHandler>();
             handler.m_player = p;
             var catchZone = (SphereCollider)handler.collider;
-            (catchZone.isTrigger, catchZone.center, catchZone.radius) = (true, Vector3.up, 0.2f);
+            (catchZone.isTrigger, catchZone.center, catchZone.radius) = (true, Vector3.up, 0.35f);
             p.collisionHandler = handler;
             return p;
         }
@@ -162,7 +162,7 @@ namespace Host
                 game.m_camera = Cam(go, "CatchingCamera", new Vector3(0, 35, 16), Quaternion.Euler(90, 0, 0));
                 game.m_targetCrosshair = Crosshair(go, "TargetCrosshair", out game.m_targetCrosshairMesh);
                 game.m_normalizedCameraLerpTime = 0.5f;
-                game.m_autoPilotTime = 1f;
+                game.m_autoPilotTime = 0.25f;
                 (game.m_popFlyArcHeight, game.m_popFlyTargetTimeFast, game.m_popFlyTargetTimeSlow) = (25f, 6f, 7f);
                 (game.m_infieldArcHeight, game.m_infieldTargetTimeFast, game.m_infieldTargetTimeSlow) = (6f, 4f, 5f);
                 (game.m_outfieldArcHeight, game.m_outfieldTargetTimeFast, game.m_outfieldTargetTimeSlow) = (15f, 6f, 7f);

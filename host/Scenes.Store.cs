@@ -55,7 +55,7 @@ namespace Host
                 var tabs = Child<UITablePositioned>(go, "tabs").gameObject;
                 foreach (string slot in new[] { "A", "B", "C" })
                     screen.Set("tabSlot" + slot, StoreButton(tabs, "tabSlot" + slot, go, "OnSlot" + slot + "Clicked", "SLOT " + slot));
-                int rows = DataManager.Instance != null && DataManager.Instance.ItemStore != null ? DataManager.Instance.ItemStore.GetItems().Length : 20;
+                int rows = DataManager.Instance?.ItemStore?.GetItems().Length ?? 20;
                 for (int i = 0; i < rows; i++)
                 {
                     var item = Child<ItemItem>(list, "item" + i);
@@ -93,6 +93,9 @@ namespace Host
                 popup.Set("CoinButton", StoreButton(go, "CoinButton", go, "OnButtonClicked", "COINS"));
                 popup.Set("MLBuckButton", StoreButton(go, "MLBuckButton", go, "OnButtonClicked", "BUCKS"));
                 StoreButton(go, "doneButton", go, "OnDoneClicked", "DONE");
+                var offline = Child<UILabel>(go, "noInternetLabel");
+                offline.text = "NO CONNECTION TO THE STORE";
+                popup.Set("noInternetLabel", offline);
                 popup.Set("currencyItemPrefab", Resources.Load<GameObject>("CurrencyUIItem"));
             };
 

@@ -346,10 +346,7 @@ public class CatchingGame : MonoBehaviour
             {
                 m_maxReticuleScale = m_maxReticuleScaleA;
                 m_minReticuleScale = m_minReticuleScaleA;
-                // m_hitTargetTime here is still its field default, because the random flight time
-                // is drawn only after this switch, so the timer threshold does not follow the
-                // ball's real flight time.
-                m_perfectTime = m_hitTargetTime + m_perfectTimeThresholdA;
+                m_perfectTime = m_perfectTimeThresholdA;
 
                 m_fieldTime = m_fieldTimeA;
                 m_ballSpeedMultiplier = m_ballSpeedMultiplierA;
@@ -360,7 +357,7 @@ public class CatchingGame : MonoBehaviour
             {
                 m_maxReticuleScale = m_maxReticuleScaleAA;
                 m_minReticuleScale = m_minReticuleScaleAA;
-                m_perfectTime = m_hitTargetTime + m_perfectTimeThresholdAA;
+                m_perfectTime = m_perfectTimeThresholdAA;
 
                 m_fieldTime = m_fieldTimeAA;
                 m_ballSpeedMultiplier = m_ballSpeedMultiplierAA;
@@ -371,7 +368,7 @@ public class CatchingGame : MonoBehaviour
             {
                 m_maxReticuleScale = m_maxReticuleScaleAAA;
                 m_minReticuleScale = m_minReticuleScaleAAA;
-                m_perfectTime = m_hitTargetTime + m_perfectTimeThresholdAAA;
+                m_perfectTime = m_perfectTimeThresholdAAA;
 
                 m_fieldTime = m_fieldTimeAAA;
                 m_ballSpeedMultiplier = m_ballSpeedMultiplierAAA;
@@ -382,7 +379,7 @@ public class CatchingGame : MonoBehaviour
             {
                 m_maxReticuleScale = m_maxReticuleScaleCYVERA;
                 m_minReticuleScale = m_minReticuleScaleCYVERA;
-                m_perfectTime = m_hitTargetTime + m_perfectTimeThresholdCYVERA;
+                m_perfectTime = m_perfectTimeThresholdCYVERA;
 
                 m_fieldTime = m_fieldTimeCYVERA;
                 m_ballSpeedMultiplier = m_ballSpeedMultiplierCYVERA;
@@ -461,6 +458,7 @@ public class CatchingGame : MonoBehaviour
         // CYVERA (5.5) gives roughly 0.55 to 0.73 seconds. The swap above keeps Random.Range given a
         // low bound first.
         m_hitTargetTime = Random.Range(m_hitTargetTimeFast, m_hitTargetTimeSlow) / m_ballSpeedMultiplier;
+        m_perfectTime += m_hitTargetTime;
 	
 		//
 		// Setup camera movment

@@ -315,6 +315,7 @@ public class Match {
 
         this.BattingTeam = awayTeam;
         this.FieldingTeam = homeTeam;
+        m_baseManager.SetupBasemen( this.FieldingTeam );
 
         m_baseManager.EnableSimDebugLog = m_enableSimDebugLog;
     }
@@ -912,7 +913,7 @@ public class Match {
                     }
 
                     PlayByPlayDataRunAttempt data = 
-                        new PlayByPlayDataRunAttempt( formatText, this.BattingTeam, player, baseIdx, baseIdx + player.DesiredBasesToRun );
+                        new PlayByPlayDataRunAttempt( formatText, this.BattingTeam, player, baseIdx, ( baseIdx + player.DesiredBasesToRun ) % 4 );
                     this.UpdatePlayByPlayView<object>( data );
                 }
             }
@@ -1307,7 +1308,7 @@ public class Match {
         this.CurrentBallLocation = BallLocation.CatcherZone;
 
         // The announced base is where the runner is headed, the current base plus bases to run.
-        this.PlayByPlayBaseStealAttempt( runner, currentBase + runner.DesiredBasesToRun );
+        this.PlayByPlayBaseStealAttempt( runner, ( currentBase + runner.DesiredBasesToRun ) % 4 );
     }
 
     public void HandleStrikeOut( BatAction action )

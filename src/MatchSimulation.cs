@@ -812,6 +812,7 @@ public class MatchSimulation : MonoBehaviour
 			if(bShouldStopDecrementingGames == false)
 			{
 				ObjectPersistence.IPlayer player = ObjectPersistence.CYVERAGameState.Instance.HumanPlayer;
+				player.IncrementStat(ObjectPersistence.PlayerStatType.GamesPlayed, 1.0f);
 
 				int initialScoreBoost = 0;
 				int performanceRatingForCurrencyBoost = 1;

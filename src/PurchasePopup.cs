@@ -669,8 +669,8 @@ public class PurchasePopup : ScreenBase
                         break;
                     case Type.Facility:
                         var facility = target as ObjectPersistence.Facility;
-                        //	Make the purchase because we just bought a shiny new facility
-                        ObjectPersistence.CYVERAGameState.Instance.PurchaseFacility(facility);
+                        //	Make the purchase because we just bought a shiny new facility: the upgrade shown above
+                        ObjectPersistence.CYVERAGameState.Instance.PurchaseFacility(DataManager.Instance.FacilityStore.GetFacilityById(facility.Id + 1));
 
                         flurryParams = 
                             new Dictionary<string, string>

@@ -922,7 +922,7 @@ public class SimManager : MonoBehaviour
         DataManager.Instance.BallGameDataStore.SaveToFile( DataManager.Instance.gameXmlFile );
         DataManager.Instance.PlayerDataStore.SaveToFile( DataManager.Instance.playerXmlFile, DataManager.Instance.playerStatFile, true );
         DataManager.Instance.TeamDataStore.SaveToFile( DataManager.Instance.teamXmlFile );
-        CYVERAGameState.Instance.SaveToFile( DataManager.Instance.gameStateXmlFile );
+        lock ( SavingThread.FileLock ) CYVERAGameState.Instance.SaveToFile( DataManager.Instance.gameStateXmlFile );
     }
 
     private bool IsEndOfSeason()

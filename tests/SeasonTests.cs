@@ -21,6 +21,13 @@ namespace Game.Tests
 
         void Errors() { foreach (var e in EngineLoop.Errors.Select(e => string.Join(" | ", e.ToString().Split('\n').Take(3))).Distinct()) o.WriteLine("ERR " + e); EngineLoop.Errors.Clear(); }
 
+        void Step(string c)
+        {
+            o.WriteLine("> " + c); o.WriteLine(TestGame.Do(c)); Errors();
+            var gs = CYVERAGameState.Instance; var sim = SimManager.Instance;
+            o.WriteLine("date " + gs.CurrentDate + " playoffs " + sim.IsPlayoffs + " end " + sim.EndOfSeason + " ready " + gs.IsReadyToStartNewSeason + " usersim " + (sim.UserSim != null));
+        }
+
         [Fact]
         public void Experiment()
         {
@@ -28,15 +35,21 @@ namespace Game.Tests
             Errors();
             var gs = CYVERAGameState.Instance;
             var sim = SimManager.Instance;
+            gs.MatchSpeedIndex = 2;
             sim.StartCoroutine(sim.SimToDate(new BallGameDate(5, 5, 2014)));
             for (int i = 0; i < 20; i++) { EngineLoop.RunFor(2); if (Host.Commands.Find("noButton") != null) TestGame.Do("send noButton OnClick"); }
             Errors();
-            o.WriteLine("date " + gs.CurrentDate + " state " + sim.SimToDateState + " " + sim.SimToDateCancelReason + " simmed " + sim.UserGamesSimmed);
-            foreach (string c in new[] { "send NavButton1 OnClick", "send NavButton1 OnClick", "wait 3", "send collectButton OnClick", "wait 3", "send NavButton2 OnClick", "send NavButton1 OnClick", "send NavButton4 OnClick", "wait 3" })
-            {
-                o.WriteLine("> " + c); o.WriteLine(TestGame.Do(c)); Errors();
-                o.WriteLine("date " + gs.CurrentDate + " playoffs " + sim.IsPlayoffs + " end " + sim.EndOfSeason + " ready " + gs.IsReadyToStartNewSeason);
-            }
+            foreach (string c in new[] { "send NavButton1 OnClick", "send NavButton1 OnClick", "wait 3" }) Step(c);
+            while (Host.Commands.Find("collectButton") != null) Step("send collectButton OnClick"); 
+            Step("send NavButton4 OnClick");
+            Step("send NavButton4 OnClick");
+            var t = System.Diagnostics.Stopwatch.StartNew();
+            Step("send MatchScreen OnPlayBtnClicked");
+            for (int i = 0; i < 60 && !(sim.UserSim?.IsComplete() ?? true); i++) EngineLoop.RunFor(5);
+            o.WriteLine("match took " + t.ElapsedMilliseconds + " ms");
+            Step("wait 3");
+            Step("send continueButton OnClick");
+            Step("wait 5");
         }
     }
 }

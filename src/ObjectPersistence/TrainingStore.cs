@@ -76,7 +76,10 @@ namespace ObjectPersistence
 
 		public Cost GetCostForTraining(SkillGroupType group) { return _groups[group].Cost; }
 		public Cost GetCostForRestTraining() { return _rest.Cost; }
-		public float GetEnergy(SkillGroupType group, int consecutiveDays = 1) { return _groups[group].Energy * _groups[group].Training.ConsecutiveDaysMultiplier(consecutiveDays); }
+		public float GetEnergy(SkillGroupType group, int consecutiveDays = 1) { return spent(_groups[group].Energy) * _groups[group].Training.ConsecutiveDaysMultiplier(consecutiveDays); }
+
+		// Energy spent (negative) shrinks by the active energy-loss reductions, e.g. 0.05 makes -0.15 into -0.1425.
+		static float spent(float energy) { return energy < 0 ? energy * (1 - CYVERAGameState.Instance.GetEffectValueSum<EnergyLossReductionEffect>(null)) : energy; }
 		public float GetForm(SkillGroupType group, int consecutiveDays) { return _groups[group].Form * _groups[group].Training.ConsecutiveDaysMultiplier(consecutiveDays); }
 		public float GetRestEnergy(int consecutiveDays) { return _rest.Energy * _rest.Training.ConsecutiveDaysMultiplier(consecutiveDays); }
 		public float GetRestForm(int consecutiveDays) { return _rest.Form * _rest.Training.ConsecutiveDaysMultiplier(consecutiveDays); }
@@ -106,7 +109,7 @@ namespace ObjectPersistence
 				player.GetSkill(st).IncreaseInTraining(entry.Training.BaseEffect * multiplier);
 			}
 
-			float energy = entry.Energy * multiplier * Constants.MaxEnergy;
+			float energy = spent(entry.Energy) * multiplier * Constants.MaxEnergy;
 			float form = entry.Form * multiplier * Constants.MaxForm;
 			if (energy >= 0) player.IncreaseEnergy(energy); else player.DecreaseEnergy(-energy);
 			if (form >= 0) player.IncreaseFormInGame(form); else player.DecreaseFormInGame(-form);
