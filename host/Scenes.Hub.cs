@@ -39,7 +39,7 @@ namespace Host
                 go.GetComponent<Hub>().Set("playerModel", HubNode<UiPlayerModel>(go, "playerModel").Set("skinTones", skins));
                 GameObject cal = HubNode(go, "CalendarPanel", typeof(TransitionTargets), typeof(CalendarPanel));
                 cal.GetComponent<CalendarPanel>().Set("headerButtonBacking", HubNode<UISprite>(cal, "headerButtonBacking", typeof(TeamColorWidget)))
-                    .Set("labelColor", HubTint(cal, "labelColor")).Set("calendarGrid", HubNode<CalendarGrid>(cal, "calendarGrid", typeof(UIGrid)).Set("calendarItemPrefab", HubLoad("Hub/CalendarItem")));
+                    .Set("labelColor", HubTint(cal, "labelColor")).Set("calendarGrid", HubGrid(HubNode<CalendarGrid>(cal, "calendarGrid", typeof(UIGrid)), 7).Set("calendarItemPrefab", HubLoad("Hub/CalendarItem")));
                 HubCareerPanel(go);
                 GameObject news = HubNode(go, "NewsPanel", HubDrag.Append(typeof(NewsPanel)).ToArray());
                 HubNode<UITablePositioned>(news, "newsTable");
@@ -84,7 +84,7 @@ namespace Host
                 foreach (PlayerRole role in Enum.GetValues(typeof(PlayerRole)))
                     if (role != PlayerRole.None)
                     {
-                        PositionContainer p = HubNode<PositionContainer>(positions, role.ToString());
+                        PositionContainer p = HubNode<PositionContainer>(positions, role + "Container");
                         p.positionId = role.ToString();
                         p.Set("positionLabel", HubNode<UILabel>(p.gameObject, "positionLabel")).PositionName = role.ToString().ToUpper();
                     }
@@ -157,8 +157,8 @@ namespace Host
                 .Set("storeItemPrefab", HubLoad("Hub/StoreItem")).Set("storeItemDescriptionPrefab", HubLoad("Hub/StoreItemDescription"))
                 .Set("skillFilterButton", HubButton(go, "skillFilterButton", "OnSkillFilterClicked", go, "").AddComponent<ButtonWrapper>())
                 .Set("gearFilterButton", HubButton(go, "gearFilterButton", "OnGearFilterClicked", go, "").AddComponent<ButtonWrapper>())
-                .Set("skillFilter", HubNode<StoreFilter>(go, "skillFilter").Set("filterItemPrefab", HubLoad("Hub/StoreFilterItem")))
-                .Set("gearFilter", HubNode<StoreFilter>(go, "gearFilter").Set("filterItemPrefab", HubLoad("Hub/StoreFilterItem")))
+                .Set("skillFilter", HubFilter(go, "skillFilter"))
+                .Set("gearFilter", HubFilter(go, "gearFilter"))
                 .Set("storeCategoryButtons", new[] { "items", "facility", "gear", "currency" }.Select(id =>
                 {
                     StoreCategoryButton b = HubButton(go, id, "OnCategoryClicked", go, null).AddComponent<StoreCategoryButton>();
@@ -242,6 +242,21 @@ namespace Host
         }
 
         static void HubPrefab(string name, Action<GameObject> build) => EngineLoop.RegisterPrefab(name, () => { var go = new GameObject(name.Substring(name.IndexOf('/') + 1)); build(go); return go; });
+
+        static StoreFilter HubFilter(GameObject parent, string name)
+        {
+            StoreFilter filter = HubNode<StoreFilter>(parent, name).Set("filterItemPrefab", HubLoad("Hub/StoreFilterItem"));
+            return filter.Set("filterList", HubGrid(HubNode<UIGrid>(filter.gameObject, "filterList"), 1));
+        }
+
+        /// <summary>A grid of PER cells a row, small enough to stay on the screen.</summary>
+        static T HubGrid<T>(T c, int per) where T : Component
+        {
+            UIGrid grid = c.GetComponent<UIGrid>();
+            grid.maxPerLine = per;
+            grid.cellWidth = grid.cellHeight = 40f;
+            return c;
+        }
 
         static void HubMessage(GameObject go, string function)
         {

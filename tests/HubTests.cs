@@ -38,7 +38,6 @@ namespace Game.Tests
             TestGame.Do("send 003_B_NewsItem OnClick");   // OPTIONS
             TestGame.Do("send OptionsPanel OnOptionButtonClicked musicLowButton");
             Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"));
-            TestGame.Do("send OptionsPanel Hide");
             shown = TestGame.Do("send 002_B_NewsItem OnClick");   // HEAD TO HEAD
             Assert.Contains("[screen Login]", shown);
             Assert.Contains("[screen Hub]", TestGame.Do("send Login OnBackClicked"));
@@ -73,7 +72,7 @@ namespace Game.Tests
             Assert.Contains("[screen MatchScreen]", TestGame.Do("send MatchLobbyPanel OnPlayClicked"));
 
             ScreenManager.ShowScreen("Hub");
-            SimManager.Instance.SimToEndOfSeason();
+            SimManager.Instance.EndOfSeason = true;   // as SimManager.SimToEndOfSeason leaves it, without simming a season here
             Assert.Contains("headerLabel: SEASON COMPLETE", TestGame.Do("send Hub OnPlayClicked"));
             Assert.True(PostEvent.EndOfSeasonScreenShown);
             ScreenManager.ShowScreen("Hub");
@@ -90,8 +89,8 @@ namespace Game.Tests
             ITeam team = Object.FindObjectsOfType<TeamContainer>().First().Team;
             Assert.Contains("PositionStep: POSITION", TestGame.Do("send TeamContainer(Clone) OnClick"));
             TestGame.Do("send TeamContainer(Clone) OnClick");
-            Assert.DoesNotContain("(disabled)", TestGame.Do("send Catcher OnClick"));
-            TestGame.Do("send Catcher OnClick");
+            Assert.DoesNotContain("(disabled)", TestGame.Do("send CatcherContainer OnClick"));
+            TestGame.Do("send CatcherContainer OnClick");
             TestGame.Do("send firstNameInput OnInput Sam");
             TestGame.Do("send lastNameInput OnInput Reed");
             TestGame.Do("send createButton OnClick");

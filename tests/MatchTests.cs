@@ -36,15 +36,27 @@ namespace Game.Tests
 
         static bool UserWon(IBallGame g) => (g.HomeclubTeam == Human.Team) == (g.HomeclubScore > g.AwayScore);
 
-        /// <summary>Sims from the calendar to the day of the user's game that many user games ahead, answering the popup Yes.</summary>
-        static string SimToDate(int userGamesAhead)
+        static DateTime UserGameDay(int ahead) => DataManager.Instance.BallGameDataStore.GetBallGamesWithTeam(Human.Team)
+            .Where(g => g.Status == BallGameStatus.Scheduled).Select(g => g.Date.ToDateTime()).Distinct().OrderBy(d => d).ElementAt(ahead);
+
+        /// <summary>On the calendar, picks the day of the user's game that many games ahead and taps SIM TO DATE; returns the Yes/No popup.</summary>
+        static string AskSimTo(int userGamesAhead)
         {
-            var target = DataManager.Instance.BallGameDataStore.GetBallGamesWithTeam(Human.Team).Where(g => g.Status == BallGameStatus.Scheduled)
-                .Select(g => g.Date.ToDateTime()).Distinct().OrderBy(d => d).ElementAt(userGamesAhead);
+            DateTime target = UserGameDay(userGamesAhead);
+            return Do("send " + UnityEngine.Object.FindObjectsOfType<CalendarCell>().First(c => c.Date == target).name + " OnClick", "send NavButton4 OnClick");
+        }
+
+        static string Paused() => Until(() => Do("print").Contains("caption: PAUSED") || SimManager.Instance.SimToDateState == SimManager.eSimToDateState.Inactive, 60)
+            && SimManager.Instance.SimToDateState == SimManager.eSimToDateState.Paused ? Do("print") : null;
+
+        /// <summary>From the main menu: calendar, SIM TO DATE that many user games ahead, Yes, No to every pause, on to the summary.</summary>
+        static void SimAhead(int userGamesAhead)
+        {
             Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
-            Do("send " + UnityEngine.Object.FindObjectsOfType<CalendarCell>().First(c => c.Date == target).name + " OnClick");
-            Assert.Contains("Are you sure you want to sim to", Do("send NavButton4 OnClick"));
-            return Do("send yesButton OnClick");
+            Assert.Contains("Are you sure you want to sim to", AskSimTo(userGamesAhead));
+            Do("send yesButton OnClick");
+            while (Paused() != null) Do("send noButton OnClick");
+            Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
         }
 
         [Fact]
@@ -75,7 +87,7 @@ namespace Game.Tests
             Assert.Equal(0, State.GetNumItemsOwned(0));
             Assert.True(sim.IsSimRunning);
 
-            Assert.True(Until(sim.IsComplete, 400), string.Join("\n", EngineLoop.Errors));
+            Assert.True(Until(sim.IsComplete, 400), sim.GetComponent<PlayMakerFSM>().ActiveStateName + " " + sim.IsSimRunning + string.Join("\n", EngineLoop.Errors) + Do("print"));
             string final = Do("wait 1");
             Assert.True(final.Contains("m_inningLabel: FINAL"), final + string.Join("\n", EngineLoop.Errors));
             Assert.Contains("continueButton: CONTINUE", final);
@@ -102,6 +114,150 @@ namespace Game.Tests
             Assert.Contains("[screen MainMenu]", menu);
             Assert.Contains("LAST GAME: YOU " + (UserWon(game) ? "WON" : "LOST"), menu);
             Assert.Equal(BallGameStatus.Finished, DataManager.Instance.BallGameDataStore.GetBallGamesWithTeam(Human.Team).First(g => g.Id == game.Id).Status);
+        }
+
+        [Fact]
+        public void SimDays()
+        {
+            NewCareer();
+            Equipment cap = Human.EquipmentList[0];
+            cap.Durability.currentAmount = cap.Durability.initialAmount / 10;
+            IBallGame today = SimManager.Instance.UserSim.BallGame;
+            var start = State.CurrentDate.ToDateTime();
+            Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            AskSimTo(3);
+            Do("send yesButton OnClick");
+            Assert.Contains("likely to be demoted", Paused());      // no promotion score yet
+            Do("send noButton OnClick");
+            Assert.Contains("equipment that will soon run out", Paused());
+            Do("send noButton OnClick");
+            Assert.Null(Paused());
+            string summary = Do("wait 2");
+            Assert.Contains("lastGameLabel: SIMMED GAMES", summary);
+            Assert.Equal(3, SimManager.Instance.UserGamesSimmed);
+            Assert.Contains(today, SimManager.Instance.SimToDateGames);
+            Assert.All(SimManager.Instance.SimToDateGames, g => Assert.Equal(BallGameStatus.Finished, g.Status));
+            Assert.All(DataManager.Instance.BallGameDataStore.GetBallGames().Where(g => g.Date.ToDateTime() < State.CurrentDate.ToDateTime() || g.Date.ToDateTime() == State.CurrentDate.ToDateTime() && !SimManager.IsUserGame(g)),
+                g => Assert.Equal(BallGameStatus.Finished, g.Status));
+            Assert.NotEqual(BallGameStatus.Finished, SimManager.Instance.UserSim.BallGame.Status);
+            Assert.True(State.CurrentDate.ToDateTime() > start);
+
+            // benched by low energy: the pause stops the sim on the next game day
+            Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
+            Do("send NavButton4 OnClick", "wait 3");
+            Human.Energy = 5;
+            var before = State.CurrentDate.ToDateTime();
+            Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            AskSimTo(3);
+            Do("send yesButton OnClick");
+            Assert.Contains("benched due to low energy", Paused());
+            Do("send yesButton OnClick");
+            Assert.Null(Paused());
+            Assert.Equal(1, SimManager.Instance.UserGamesSimmed);
+            Assert.Equal(SimManager.eSimToDateCancelReason.Benched, SimManager.Instance.SimToDateCancelReason);
+            Assert.Equal(before.AddDays(1), State.CurrentDate.ToDateTime());
+        }
+
+        [Fact]
+        public void Calendar()
+        {
+            NewCareer();
+            string month = Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            Assert.Contains("monthName: APRIL", month);
+            Assert.Contains("NavButton2: STANDINGS", month);
+            Assert.Contains("vs: ", month);                         // today's computer games are already final
+            Assert.Contains("home: " + Human.Team.Location.ToUpper() + " " + Human.Team.Name.ToUpper(), month.Replace("away: ", "home: "));
+
+            var date = State.CurrentDate.ToDateTime();
+            DateTime target = UserGameDay(2);
+            Assert.Contains("Are you sure you want to sim to April " + target.Day, AskSimTo(2));
+            Do("send noButton OnClick");
+            Assert.Equal(date, State.CurrentDate.ToDateTime());
+            Do("send NavButton4 OnClick", "send yesButton OnClick");
+            while (Paused() != null) Do("send noButton OnClick");
+            Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
+            string summary = Do("wait 1");
+            Assert.Contains("lastGameLabel: SIMMED GAMES", summary);
+            Assert.Contains("statNameLabel: Games", summary);
+            Assert.Equal(target, State.CurrentDate.ToDateTime());
+
+            IBallGame first = SimManager.Instance.SimToDateGames[0];
+            month = Do("send NavButton4 OnClick", "wait 3", "send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            int us = first.HomeclubTeam == Human.Team ? first.HomeclubScore : first.AwayScore, them = first.HomeclubScore + first.AwayScore - us;
+            Assert.Contains("result: " + (us > them ? "W " : "L ") + us + "-" + them, month);
+            string day = Do("send " + UnityEngine.Object.FindObjectsOfType<CalendarCell>().First(c => c.Date == first.Date.ToDateTime()).name + " OnClick");
+            Assert.Contains("vs: " + first.AwayScore + " - " + first.HomeclubScore, day);
+            Assert.Contains("NavButton4: SIM TO DATE (disabled)", day);
+            Assert.Contains("[screen Standings]", Do("send NavButton2 OnClick", "wait 2"));
+        }
+
+        [Fact]
+        public void Standings()
+        {
+            NewCareer();
+            SimAhead(3);
+            Do("send NavButton4 OnClick", "wait 3", "send CurrencyBar OnCalendarButtonClicked", "wait 2", "send NavButton2 OnClick");
+            Assert.True(Until(() => UnityEngine.Object.FindObjectsOfType<TeamStatRow>().Count(r => r.transform.parent.name == "list") == 12, 10));
+            string table = Do("wait 1");
+            Assert.Contains("division: CALIFORNIA LEAGUE NORTHERN", table);
+            Assert.Contains("tabA: A (focused)", table);
+
+            var finished = DataManager.Instance.BallGameDataStore.GetBallGames().Where(g => g.Status == BallGameStatus.Finished).ToList();
+            var rows = UnityEngine.Object.FindObjectsOfType<TeamStatRow>().Where(r => r.transform.parent.name == "list").OrderBy(r => r.name).ToList();
+            var teams = DataManager.Instance.TeamDataStore.GetTeams().Where(t => t.TeamTier == Tier.A_Advanced).ToList();
+            foreach (TeamStatRow row in rows)
+            {
+                string L(string n) => row.transform.GetComponentsInChildren<UILabel>().First(l => l.name == n).text;
+                ITeam team = teams.Single(t => t.Name.ToUpper() == L("teamname"));
+                int wins = finished.Count(g => g.HomeclubTeam == team && g.HomeclubScore > g.AwayScore || g.VisitorTeam == team && g.AwayScore > g.HomeclubScore);
+                int losses = finished.Count(g => g.HomeclubTeam == team && g.HomeclubScore < g.AwayScore || g.VisitorTeam == team && g.AwayScore < g.HomeclubScore);
+                Assert.Equal(wins.ToString(), L("wins"));
+                Assert.Equal(losses.ToString(), L("losses"));
+                Assert.Equal(wins + losses == 0 ? ".000" : string.Format("{0:.000}", (float)wins / (wins + losses)), L("winpercent"));
+                var division = teams.Where(t => t.League == team.League && t.Division == team.Division).ToList();
+                ITeam leader = division.OrderByDescending(t => t.GetStat(TeamStatType.WinPercentage).Value).First();
+                int lw = (int)leader.GetStat(TeamStatType.Wins).Value, ll = (int)leader.GetStat(TeamStatType.Losses).Value;
+                float gb = (lw - wins + losses - ll) / 2f;
+                Assert.Equal(gb > 0 ? gb.ToString("F1") : "-", L("gamesbehind"));
+            }
+            Assert.Equal(finished.Count(g => g.HomeclubTeam.TeamTier == Tier.A_Advanced) * 2, teams.Sum(t => (int)(t.GetStat(TeamStatType.Wins).Value + t.GetStat(TeamStatType.Losses).Value)));
+        }
+
+        /// <summary>Computer games played through the state graph, headless: scores, innings, ending, records and credited runs agree.</summary>
+        [Fact]
+        public void MatchRules()
+        {
+            TestGame.Start("Master");
+            var games = DataManager.Instance.BallGameDataStore.GetBallGames().Where(g => !SimManager.IsUserGame(g)).Take(24).ToList();
+            foreach (IBallGame game in games)
+            {
+                var homePlayers = game.HomeclubTeam.GetPlayers().ToList();
+                var awayPlayers = game.VisitorTeam.GetPlayers().ToList();
+                float Runs(System.Collections.Generic.List<IPlayer> ps) => ps.Sum(p => p.GetStat(PlayerStatType.Runs).Value);
+                float homeRuns = Runs(homePlayers), awayRuns = Runs(awayPlayers);
+                float homeWins = game.HomeclubTeam.GetStat(TeamStatType.Wins).Value, awayLosses = game.VisitorTeam.GetStat(TeamStatType.Losses).Value;
+
+                var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("MatchSimulator"));
+                var sim = go.GetComponent<MatchSimulation>();
+                sim.SetupMatch(game);
+                sim.StartSimulation();
+                Match m = sim.Match;
+
+                Assert.True(sim.IsComplete());
+                Assert.Equal(BallGameStatus.Finished, game.Status);
+                Assert.Equal((m.HomeScore, m.AwayScore), (game.HomeclubScore, game.AwayScore));
+                Assert.NotEqual(m.HomeScore, m.AwayScore);
+                Assert.True(m.CurrentInning + 1 >= 9);
+                // a game ends going into a bottom half the home side leads, or with the visitors ahead after a full extra inning
+                Assert.Equal(m.IsInningBottom, m.HomeScore > m.AwayScore);
+                if (!m.IsInningBottom) Assert.True(m.CurrentInning + 1 >= 10);
+                bool homeWon = m.HomeScore > m.AwayScore;
+                Assert.Equal(homeWins + (homeWon ? 1 : 0), game.HomeclubTeam.GetStat(TeamStatType.Wins).Value);
+                Assert.Equal(awayLosses + (homeWon ? 1 : 0), game.VisitorTeam.GetStat(TeamStatType.Losses).Value);
+                Assert.Equal(m.HomeScore, Runs(homePlayers) - homeRuns);
+                Assert.Equal(m.AwayScore, Runs(awayPlayers) - awayRuns);
+                UnityEngine.Object.Destroy(go);
+            }
         }
     }
 }

@@ -9,7 +9,13 @@ namespace Game.Tests
     public class SeasonTests
     {
         readonly ITestOutputHelper o;
-        public SeasonTests(ITestOutputHelper o) { this.o = o; }
+        public SeasonTests(ITestOutputHelper o) { this.o = new Log(o); }
+        class Log : ITestOutputHelper
+        {
+            readonly ITestOutputHelper o; public Log(ITestOutputHelper o) { this.o = o; }
+            public void WriteLine(string s) { o.WriteLine(s); System.IO.File.AppendAllText("/tmp/season/log.txt", s + "\n"); }
+            public void WriteLine(string f, params object[] a) => WriteLine(string.Format(f, a));
+        }
 
         static string NewCareer()
         {
@@ -45,7 +51,7 @@ namespace Game.Tests
             Step("send NavButton4 OnClick");
             var t = System.Diagnostics.Stopwatch.StartNew();
             Step("send MatchScreen OnPlayBtnClicked");
-            for (int i = 0; i < 60 && !(sim.UserSim?.IsComplete() ?? true); i++) EngineLoop.RunFor(5);
+            for (int i = 0; i < 60 && !(sim.UserSim?.IsComplete() ?? true); i++) { EngineLoop.RunFor(5); o.WriteLine(i + " " + t.ElapsedMilliseconds); }
             o.WriteLine("match took " + t.ElapsedMilliseconds + " ms");
             Step("wait 3");
             Step("send continueButton OnClick");
