@@ -38,10 +38,21 @@ namespace Host
                 var screen = go.GetComponent<NewSelectTeam>();
                 foreach (string tab in new[] { "franchise", "position", "playerInfo" })
                     screen.Set(tab + "Button", Button(go, tab + "Button", "", go, "On" + char.ToUpper(tab[0]) + tab.Substring(1) + "Clicked").GetComponent<BoxButton>());
-                screen.Set("franchisePanel", Child<STFranchisePanel>(go, "franchisePanel")
+                // The three tabs side by side in one strip that the content transition slides; the skill bars slide out on the last.
+                float w = 2 * Screen.width;
+                var content = Child<TransitionTargets>(go, "content");
+                Targets(content, ("HideRight", w), ("Franchise", 0), ("Position", -w), ("PlayerInfo", -2 * w));
+                var skills = Child(go, "skills", typeof(TransitionTargets), typeof(GroupedSkillContainer));
+                Targets(skills.GetComponent<TransitionTargets>(), ("Show", 0), ("Hide", w));
+                screen.Set("contentTransition", content).Set("skillsTransition", skills.GetComponent<TransitionTargets>()).Set("skillContainer", skills.GetComponent<GroupedSkillContainer>());
+                screen.Set("franchisePanel", Child<STFranchisePanel>(content.gameObject, "franchisePanel")
                     .Set("teamContainerPrefab", Resources.Load<GameObject>("TeamContainer").GetComponent<TeamContainer>()));
-                screen.Set("positionPanel", Child<STPositionPanel>(go, "positionPanel")
-                    .Set("positionContainerPrefab", Resources.Load<GameObject>("PositionContainer").GetComponent<PositionContainer>()));
+                var positions = Child<STPositionPanel>(content.gameObject, "positionPanel");
+                positions.transform.localPosition = new Vector3(w, 0, 0);
+                screen.Set("positionPanel", positions.Set("positionContainerPrefab", Resources.Load<GameObject>("PositionContainer").GetComponent<PositionContainer>()));
+                var info = Child<STPlayerInfoPanel>(content.gameObject, "playerInfoPanel");
+                info.transform.localPosition = new Vector3(2 * w, 0, 0);
+                screen.Set("playerInfoPanel", info);
             };
 
             s_wiring["MainMenu"] = go =>

@@ -315,7 +315,6 @@ public class Match {
 
         this.BattingTeam = awayTeam;
         this.FieldingTeam = homeTeam;
-        m_baseManager.SetupBasemen( this.FieldingTeam );
 
         m_baseManager.EnableSimDebugLog = m_enableSimDebugLog;
     }

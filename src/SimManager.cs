@@ -788,6 +788,7 @@ public class SimManager : MonoBehaviour
     {
         // Saved before the season-end stat tick, so a restart resumes at the new-season prompt.
         CYVERAGameState.Instance.IsReadyToStartNewSeason = true;
+        m_bEndOfPlayoffs = true;
 
         // save state HERE! WTAF??
         CYVERAGameState.Instance.SaveToFile( DataManager.Instance.gameStateXmlFile );
@@ -1290,9 +1291,9 @@ public class SimManager : MonoBehaviour
                     bgFirstUpcomingGame = null;
                     bgDate.Advance();
 
-                    // The search gives up after 110 days past the current date, returning that
-                    // date.
-                    if ( ( bgDate.ToInt() - CYVERAGameState.Instance.CurrentDate.ToInt() ) > 110 )
+                    // The search gives up a year past the current date (ToInt is yyyymmdd), so
+                    // it reaches the first game of the next season; it returns that date.
+                    if ( ( bgDate.ToInt() - CYVERAGameState.Instance.CurrentDate.ToInt() ) > 10000 )
                     {
                         break;
                     }

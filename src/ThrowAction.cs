@@ -24,6 +24,7 @@ public class ThrowAction
 
 	// Lead runner first: home, then third, second and first.
 	private static readonly int[]		s_targetOrder = new int[] { 0, 3, 2, 1 };
+	private static readonly PlayerRole[] s_basemanRoles = new PlayerRole[] { PlayerRole.Catcher, PlayerRole.FirstBaseman, PlayerRole.SecondBaseman, PlayerRole.ThirdBaseman };
 	private static readonly BallLocation[] s_baseLocations = new BallLocation[] { BallLocation.CatcherZone, BallLocation.FarRightInfield, BallLocation.RightInfield, BallLocation.FarLeftInfield };
 
 	public ThrowAction( Match match, DataManager dataManager )
@@ -96,7 +97,12 @@ public class ThrowAction
 		// The ball holder throws: the fielder of the catch, the catcher on a steal, or the last baseman.
 		m_fielder = m_match.FieldingTeam.CurrentFielder;
 
+		// Basemen are only set at the first change of sides, so the roles stand in before that.
 		m_baseman = m_match.BaseManager.GetBaseman(target);
+		if (m_baseman == null)
+		{
+			m_baseman = m_match.FieldingTeam.GetPlayer(s_basemanRoles[target]);
+		}
 		// A baseman who fielded the ball himself is covered by the pitcher.
 		if (m_baseman == m_fielder)
 		{

@@ -120,6 +120,8 @@ namespace Game.Tests
             int team = Human.Team.Id, games = DataManager.Instance.BallGameDataStore.GetBallGamesInTier(Tier.A_Advanced).Count();
             string date = CYVERAGameState.Instance.CurrentDate.ToString();
             long coins = CYVERAGameState.Instance.InGameCurrency;
+            int[] gear = CYVERAGameState.Instance.EquipmentWorn.Select(e => e.Id).OrderBy(i => i).ToArray();
+            int[] skills = Enums.Get<SkillType>().Where(t => Human.GetSkill(t) != null).Select(t => Human.GetSkill(t).RawValue).ToArray();
 
             string shown = TestGame.Start(keepData: true);
             Assert.Contains("continueButton: CONTINUE", shown);
@@ -132,6 +134,9 @@ namespace Game.Tests
             Assert.Equal(team, Human.Team.Id);
             Assert.Equal(date, CYVERAGameState.Instance.CurrentDate.ToString());
             Assert.Equal(games, DataManager.Instance.BallGameDataStore.GetBallGamesInTier(Tier.A_Advanced).Count());
+            Assert.Equal(gear, CYVERAGameState.Instance.EquipmentWorn.Select(e => e.Id).OrderBy(i => i));
+            Assert.Equal(0, CYVERAGameState.Instance.GetItemInSlot(0).Id);
+            Assert.Equal(skills, Enums.Get<SkillType>().Where(t => Human.GetSkill(t) != null).Select(t => Human.GetSkill(t).RawValue));
         }
     }
 }

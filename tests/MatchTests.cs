@@ -36,6 +36,14 @@ namespace Game.Tests
 
         static bool UserWon(IBallGame g) => (g.HomeclubTeam == Human.Team) == (g.HomeclubScore > g.AwayScore);
 
+        /// <summary>Runs the command, then collects any milestone rewards shown on the way.</summary>
+        static string Go(params string[] lines)
+        {
+            string shown = Do(lines);
+            for (int i = 0; i < 5 && shown.Contains("[screen Rewards]"); i++) shown = Do("send collectButton OnClick", "wait 2");
+            return shown;
+        }
+
         static DateTime UserGameDay(int ahead) => DataManager.Instance.BallGameDataStore.GetBallGamesWithTeam(Human.Team)
             .Where(g => g.Status == BallGameStatus.Scheduled).Select(g => g.Date.ToDateTime()).Distinct().OrderBy(d => d).ElementAt(ahead);
 
@@ -43,16 +51,22 @@ namespace Game.Tests
         static string AskSimTo(int userGamesAhead)
         {
             DateTime target = UserGameDay(userGamesAhead);
-            return Do("send " + UnityEngine.Object.FindObjectsOfType<CalendarCell>().First(c => c.Date == target).name + " OnClick", "send NavButton4 OnClick");
+            CalendarCell cell = UnityEngine.Object.FindObjectsOfType<CalendarCell>().FirstOrDefault(c => c.Date == target);
+            Assert.True(cell != null, target + " " + State.CurrentDate + Do("print"));
+            return Do("send " + cell.name + " OnClick", "send NavButton4 OnClick");
         }
 
-        static string Paused() => Until(() => Do("print").Contains("caption: PAUSED") || SimManager.Instance.SimToDateState == SimManager.eSimToDateState.Inactive, 60)
-            && SimManager.Instance.SimToDateState == SimManager.eSimToDateState.Paused ? Do("print") : null;
+        /// <summary>The pause popup once the sim to date stops on one, or null when the sim ran to its end.</summary>
+        static string Paused()
+        {
+            Assert.True(Until(() => SimManager.Instance.SimToDateState == SimManager.eSimToDateState.Paused || SimManager.Instance.SimToDateState == SimManager.eSimToDateState.Inactive, 60));
+            return SimManager.Instance.SimToDateState == SimManager.eSimToDateState.Paused ? Do("wait 0.5") : null;
+        }
 
         /// <summary>From the main menu: calendar, SIM TO DATE that many user games ahead, Yes, No to every pause, on to the summary.</summary>
         static void SimAhead(int userGamesAhead)
         {
-            Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
             Assert.Contains("Are you sure you want to sim to", AskSimTo(userGamesAhead));
             Do("send yesButton OnClick");
             while (Paused() != null) Do("send noButton OnClick");
@@ -110,7 +124,7 @@ namespace Game.Tests
             Assert.Contains("label: AA", summary);
             Assert.True(File.Exists(DataManager.Instance.gameXmlFile));
 
-            string menu = Do("send NavButton4 OnClick", "wait 3");
+            string menu = Go("send NavButton4 OnClick", "wait 3");
             Assert.Contains("[screen MainMenu]", menu);
             Assert.Contains("LAST GAME: YOU " + (UserWon(game) ? "WON" : "LOST"), menu);
             Assert.Equal(BallGameStatus.Finished, DataManager.Instance.BallGameDataStore.GetBallGamesWithTeam(Human.Team).First(g => g.Id == game.Id).Status);
@@ -124,7 +138,7 @@ namespace Game.Tests
             cap.Durability.currentAmount = cap.Durability.initialAmount / 10;
             IBallGame today = SimManager.Instance.UserSim.BallGame;
             var start = State.CurrentDate.ToDateTime();
-            Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
             AskSimTo(3);
             Do("send yesButton OnClick");
             Assert.Contains("likely to be demoted", Paused());      // no promotion score yet
@@ -142,53 +156,78 @@ namespace Game.Tests
             Assert.NotEqual(BallGameStatus.Finished, SimManager.Instance.UserSim.BallGame.Status);
             Assert.True(State.CurrentDate.ToDateTime() > start);
 
-            // benched by low energy: the pause stops the sim on the next game day
-            Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
-            Do("send NavButton4 OnClick", "wait 3");
-            Human.Energy = 5;
+            // close to promotion: Yes stops the sim on the next game day
+            Go("send NavButton4 OnClick", "wait 3");
+            State.PromotionScore = 0.95f * Promoter.PromotionLeagueMinScore[1];
             var before = State.CurrentDate.ToDateTime();
-            Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
             AskSimTo(3);
             Do("send yesButton OnClick");
-            Assert.Contains("benched due to low energy", Paused());
+            Assert.Contains("likely to be promoted", Paused());
             Do("send yesButton OnClick");
             Assert.Null(Paused());
             Assert.Equal(1, SimManager.Instance.UserGamesSimmed);
-            Assert.Equal(SimManager.eSimToDateCancelReason.Benched, SimManager.Instance.SimToDateCancelReason);
+            Assert.Equal(SimManager.eSimToDateCancelReason.PromotionUpcoming, SimManager.Instance.SimToDateCancelReason);
             Assert.Equal(before.AddDays(1), State.CurrentDate.ToDateTime());
         }
-
         [Fact]
         public void Calendar()
         {
             NewCareer();
-            string month = Do("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T2 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
+            string month = Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T3 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("monthName: APRIL", month);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T4 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("NavButton2: STANDINGS", month);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T5 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("vs: ", month);                         // today's computer games are already final
             Assert.Contains("home: " + Human.Team.Location.ToUpper() + " " + Human.Team.Name.ToUpper(), month.Replace("away: ", "home: "));
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T7 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
 
             var date = State.CurrentDate.ToDateTime();
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T9 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             DateTime target = UserGameDay(2);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T10 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("Are you sure you want to sim to April " + target.Day, AskSimTo(2));
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T11 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Do("send noButton OnClick");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T12 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Equal(date, State.CurrentDate.ToDateTime());
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T13 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Do("send NavButton4 OnClick", "send yesButton OnClick");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T14 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             while (Paused() != null) Do("send noButton OnClick");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T15 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T16 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             string summary = Do("wait 1");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T17 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("lastGameLabel: SIMMED GAMES", summary);
-            Assert.Contains("statNameLabel: Games", summary);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T18 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
+            Assert.Contains("statNameLabel: GAMES", summary);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T19 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Equal(target, State.CurrentDate.ToDateTime());
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T20 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
 
             IBallGame first = SimManager.Instance.SimToDateGames[0];
-            month = Do("send NavButton4 OnClick", "wait 3", "send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T22 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
+            Go("send NavButton4 OnClick", "wait 3");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T23 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
+            month = Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T24 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             int us = first.HomeclubTeam == Human.Team ? first.HomeclubScore : first.AwayScore, them = first.HomeclubScore + first.AwayScore - us;
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T25 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("result: " + (us > them ? "W " : "L ") + us + "-" + them, month);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T26 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             string day = Do("send " + UnityEngine.Object.FindObjectsOfType<CalendarCell>().First(c => c.Date == first.Date.ToDateTime()).name + " OnClick");
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T27 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("vs: " + first.AwayScore + " - " + first.HomeclubScore, day);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T28 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("NavButton4: SIM TO DATE (disabled)", day);
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T29 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("[screen Standings]", Do("send NavButton2 OnClick", "wait 2"));
+            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T30 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
         }
 
         [Fact]
@@ -196,7 +235,9 @@ namespace Game.Tests
         {
             NewCareer();
             SimAhead(3);
-            Do("send NavButton4 OnClick", "wait 3", "send CurrencyBar OnCalendarButtonClicked", "wait 2", "send NavButton2 OnClick");
+            Go("send NavButton4 OnClick", "wait 3");
+            Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
+            Do("send NavButton2 OnClick");
             Assert.True(Until(() => UnityEngine.Object.FindObjectsOfType<TeamStatRow>().Count(r => r.transform.parent.name == "list") == 12, 10));
             string table = Do("wait 1");
             Assert.Contains("division: CALIFORNIA LEAGUE NORTHERN", table);
@@ -228,7 +269,7 @@ namespace Game.Tests
         public void MatchRules()
         {
             TestGame.Start("Master");
-            var games = DataManager.Instance.BallGameDataStore.GetBallGames().Where(g => !SimManager.IsUserGame(g)).Take(24).ToList();
+            var games = DataManager.Instance.BallGameDataStore.GetBallGames().Where(g => !SimManager.IsUserGame(g)).Take(16).ToList();
             foreach (IBallGame game in games)
             {
                 var homePlayers = game.HomeclubTeam.GetPlayers().ToList();

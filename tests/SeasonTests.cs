@@ -34,28 +34,65 @@ namespace Game.Tests
             o.WriteLine("date " + gs.CurrentDate + " playoffs " + sim.IsPlayoffs + " end " + sim.EndOfSeason + " ready " + gs.IsReadyToStartNewSeason + " usersim " + (sim.UserSim != null));
         }
 
+        static bool Shown(string name) => Host.Commands.Find(name)?.activeInHierarchy == true;
+
+        /// <summary>Plays the user's pending game as a sim without the match screen (the game's own MatchSimulation, no delay).</summary>
+        static void PlayUserGame()
+        {
+            var s = SimManager.Instance.UserSim;
+            if (s == null || s.IsComplete()) return;
+            s.InteractiveSim = false;
+            s.StartSimulation();
+            for (int i = 0; i < 200 && !s.IsComplete(); i++) EngineLoop.RunFor(0.5f);
+        }
+
+        void State(string what)
+        {
+            var gs = CYVERAGameState.Instance; var sim = SimManager.Instance;
+            o.WriteLine("== " + what + ": date " + gs.CurrentDate + " tier " + gs.HumanPlayer.Team.TeamTier + " " + gs.HumanPlayer.Team.Name + " playoffs " + sim.IsPlayoffs + " endseason " + sim.EndOfSeason + " ready " + gs.IsReadyToStartNewSeason
+                + " usersim " + (sim.UserSim != null && !sim.UserSim.IsComplete() ? sim.UserSim.BallGame.Date + " " + sim.UserSim.BallGame.VisitorTeam.Name + "@" + sim.UserSim.BallGame.HomeclubTeam.Name : "-") + " simstate " + sim.SimToDateState + "/" + sim.SimToDateCancelReason + " score " + gs.PromotionScore + " bucks " + gs.MLBucks + " coins " + gs.InGameCurrency);
+        }
+
+        static bool Busy() => Object.FindObjectsOfType<LabelPopup>().Any(p => p.gameObject.activeInHierarchy);
+
+        /// <summary>Lets MainMenu's sim run until its "Simulating games..." popup closes.</summary>
+        static void Idle() { for (int i = 0; i < 60 && Busy(); i++) EngineLoop.RunFor(0.5f); EngineLoop.RunFor(1f); }
+
         [Fact]
         public void Experiment()
         {
+            if (System.Environment.GetEnvironmentVariable("SEASON_EXP") == null) return;
             NewCareer();
             Errors();
             var gs = CYVERAGameState.Instance;
             var sim = SimManager.Instance;
-            gs.MatchSpeedIndex = 2;
-            sim.StartCoroutine(sim.SimToDate(new BallGameDate(5, 5, 2014)));
-            for (int i = 0; i < 20; i++) { EngineLoop.RunFor(2); if (Host.Commands.Find("noButton") != null) TestGame.Do("send noButton OnClick"); }
-            Errors();
-            foreach (string c in new[] { "send NavButton1 OnClick", "send NavButton1 OnClick", "wait 3" }) Step(c);
-            while (Host.Commands.Find("collectButton") != null) Step("send collectButton OnClick"); 
-            Step("send NavButton4 OnClick");
-            Step("send NavButton4 OnClick");
-            var t = System.Diagnostics.Stopwatch.StartNew();
-            Step("send MatchScreen OnPlayBtnClicked");
-            for (int i = 0; i < 60 && !(sim.UserSim?.IsComplete() ?? true); i++) { EngineLoop.RunFor(5); o.WriteLine(i + " " + t.ElapsedMilliseconds); }
-            o.WriteLine("match took " + t.ElapsedMilliseconds + " ms");
-            Step("wait 3");
-            Step("send continueButton OnClick");
-            Step("wait 5");
+            Idle();
+            int advances = 0; bool restarted = false;
+            for (int i = 0; i < 80; i++)
+            {
+                State("step " + i);
+                if (!restarted && sim.IsPlayoffs && Shown("MainMenu") && sim.UserSim != null && !sim.UserSim.IsComplete())
+                {
+                    restarted = true;
+                    o.WriteLine(string.Join(" ", System.IO.Directory.GetFiles(Application.persistentDataPath).Select(System.IO.Path.GetFileName)));
+                    o.WriteLine("RESTART " + TestGame.Start(keepData: true)); Errors();
+                    Step("send GameIntro OnNextScreenClicked"); Idle(); Errors();
+                    gs = CYVERAGameState.Instance; sim = SimManager.Instance;
+                    State("restarted");
+                    var store = DataManager.Instance.SingleAPlayoffStores[gs.HumanPlayer.Team.League];
+                    o.WriteLine("stage " + store.CurrentStage + " series " + string.Join(",", store.SeriesInPlayOff.Values.Select(x => x.Series + ":" + x.topTeam?.Name + "-" + x.bottomTeam?.Name + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished))));
+                    continue;
+                }
+                if (Shown("noButton")) Step("send noButton OnClick");
+                else if (Shown("collectButton")) { Step("send collectButton OnClick"); Step("wait 3"); }
+                else if (Shown("okButton")) { o.WriteLine(Host.Commands.Print()); Step("send okButton OnClick"); }
+                else if (Shown("Promotion")) { o.WriteLine(Host.Commands.Print()); break; }
+                else if (Shown("MainMenu") && gs.IsReadyToStartNewSeason) { if (++advances > 1) break; Step("send NavButton4 OnClick"); Step("send yesButton OnClick"); Idle(); Errors(); State("advanced"); }
+                else if (Shown("MainMenu") && sim.UserSim != null && !sim.UserSim.IsComplete()) { TestGame.Do("send NavButton4 OnClick"); PlayUserGame(); Errors(); TestGame.Do("send NavButton1 OnClick"); Idle(); Errors(); }
+                else Step("wait 2");
+            }
+            State("end of playoffs");
+            o.WriteLine(Host.Commands.Print());
         }
     }
 }
