@@ -1,6 +1,5 @@
 // The new-career screen (franchise, position and player-info panels with their container prefabs)
 // and the main menu (player info panel with career bars, equipment and item slots, facilities).
-using System;
 using System.Linq;
 using ObjectPersistence;
 using UnityEngine;

@@ -78,7 +78,7 @@ namespace Host
                     shrink.enabled = false; shrink.duration = 0.3f; shrink.eventReceiver = buff.gameObject; shrink.callWhenFinished = "HideAnimationFinished";
                     return buff.Set("m_container", shrink.gameObject);
                 }).ToArray());
-                UseItems(go, Child(go, "useItems"));
+                UseItems(go, Child(go, "useItems")).Set("m_matchButtonBar", bar);
             };
             s_wiring["PostMatchSummary"] = go =>
             {
@@ -133,9 +133,10 @@ namespace Host
             EngineLoop.RegisterPrefab("TeamStatRow", () =>
             {
                 var go = new GameObject("team", typeof(TeamStatRow));
-                var row = go.GetComponent<TeamStatRow>().Set("m_statsContainer", Child(go, "stats")).Set("m_backingPercentOfScreen", 0.95f);
+                var stats = Child(go, "stats");
+                var row = go.GetComponent<TeamStatRow>().Set("m_statsContainer", stats).Set("m_backingPercentOfScreen", 0.95f);
                 foreach (string f in new[] { "m_teamCity", "m_teamName", "m_wins", "m_losses", "m_winPercent", "m_gamesBehind" })
-                    row.Set(f, Child<UILabel>(f.Length > 10 || f == "m_wins" || f == "m_losses" ? row.transform.Find("stats").gameObject : go, f.Substring(2).ToLowerInvariant()));
+                    row.Set(f, Child<UILabel>(f.StartsWith("m_team") ? go : stats, f.Substring(2).ToLowerInvariant()));
                 return go;
             });
             s_wiring["Standings"] = go =>
@@ -166,13 +167,13 @@ namespace Host
         static T Manual<T>(T transition) where T : TransitionBase { transition.PlayOnShow = false; return transition; }
 
         /// <summary>The use-item panel with its three slots: a tap on a slot reaches the screen, USE the panel.</summary>
-        static void UseItems(GameObject screen, GameObject parent)
+        static UseItemPanel UseItems(GameObject screen, GameObject parent)
         {
             var panel = Child(parent, "UseItemPanel", typeof(UseItemPanel), typeof(TransitionTranslation));
             Manual(panel.GetComponent<TransitionTranslation>());
             var slots = StoreItemSlots(panel);
             foreach (ItemSlot slot in slots) slot.GetComponentInChildren<UIButtonMessage>().target = screen;
-            panel.GetComponent<UseItemPanel>().Set("m_itemSlots", slots);
+            return panel.GetComponent<UseItemPanel>().Set("m_itemSlots", slots);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Match, season days, calendar and standings, played from a new career through the host's screens.
 using System;
-using System.IO;
 using System.Linq;
 using ObjectPersistence;
 using UnityEngine;
@@ -19,8 +18,9 @@ namespace Game.Tests
         {
             TestGame.Start();
             Do("send continueButton OnClick", "send okButton OnClick", "send 00_Team OnClick", "send NavButton4 OnClick", "send 07_Position OnClick",
-               "send NavButton4 OnClick", "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick", "wait 5");
-            Assert.True(SimManager.Instance.UserSim != null, Do("print"));
+               "send NavButton4 OnClick", "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick");
+            Assert.True(Until(() => SimManager.Instance.UserSim != null, 10), Do("print"));
+            Do("wait 1.5");
         }
 
         /// <summary>Runs frames until done, in steps of a quarter second (the fastest sim speed waits 0.23 s between plays).</summary>
@@ -101,15 +101,18 @@ namespace Game.Tests
             Assert.Equal(0, State.GetNumItemsOwned(0));
             Assert.True(sim.IsSimRunning);
 
-            Assert.True(Until(sim.IsComplete, 400), sim.GetComponent<PlayMakerFSM>().ActiveStateName + " " + sim.IsSimRunning + string.Join("\n", EngineLoop.Errors) + Do("print"));
+            DepthChart bases = UnityEngine.Object.FindObjectOfType<DepthChart>();
+            Assert.True(Until(() => bases.ActivePlayerMarkers.Count > 0, 200));     // a runner on the diagram
+            Assert.True(Until(sim.IsComplete, 400), sim.GetComponent<PlayMakerFSM>().ActiveStateName + string.Join("\n", EngineLoop.Errors));
             string final = Do("wait 1");
-            Assert.True(final.Contains("m_inningLabel: FINAL"), final + string.Join("\n", EngineLoop.Errors));
+            Assert.Contains("m_inningLabel: FINAL", final);
             Assert.Contains("continueButton: CONTINUE", final);
             Assert.Contains("line: The ", final);
             Assert.Equal(BallGameStatus.Finished, game.Status);
-            Assert.Equal(game.HomeclubScore.ToString(), Label(final, "m_homeRunLabel"));
-            Assert.Equal(game.AwayScore.ToString(), Label(final, "homeScoreLabel") == game.HomeclubScore.ToString() ? Label(final, "awayScoreLabel") : "");
-            Assert.True(UnityEngine.Object.FindObjectOfType<DepthChart>().m_baseLocators.Count == 4);
+            Assert.Equal((game.HomeclubScore.ToString(), game.AwayScore.ToString()), (Label(final, "homeScoreLabel"), Label(final, "awayScoreLabel")));
+            Assert.Equal((game.HomeclubScore.ToString(), game.AwayScore.ToString()), (Label(final, "m_homeRunLabel"), Label(final, "m_awayRunLabel")));
+            int Innings(string side) => final.Split('\n').Where(l => l.Trim().StartsWith("m_" + side + "InningLabels: ")).Sum(l => int.Parse(l.Trim().Substring(side.Length + 16)));
+            if (sim.Match.CurrentInning < 9) Assert.Equal((game.HomeclubScore, game.AwayScore), (Innings("home"), Innings("away")));
 
             Do("send continueButton OnClick");
             Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
@@ -122,12 +125,15 @@ namespace Game.Tests
             Assert.Contains("currentCoinsLabel: (coin)" + State.InGameCurrency, summary);
             Assert.Contains("energy: ", summary);
             Assert.Contains("label: AA", summary);
-            Assert.True(File.Exists(DataManager.Instance.gameXmlFile));
 
             string menu = Go("send NavButton4 OnClick", "wait 3");
             Assert.Contains("[screen MainMenu]", menu);
             Assert.Contains("LAST GAME: YOU " + (UserWon(game) ? "WON" : "LOST"), menu);
+
+            long saved = State.InGameCurrency;
+            TestGame.Start(keepData: true);
             Assert.Equal(BallGameStatus.Finished, DataManager.Instance.BallGameDataStore.GetBallGamesWithTeam(Human.Team).First(g => g.Id == game.Id).Status);
+            Assert.Equal(saved, State.InGameCurrency);
         }
 
         [Fact]
@@ -170,64 +176,39 @@ namespace Game.Tests
             Assert.Equal(SimManager.eSimToDateCancelReason.PromotionUpcoming, SimManager.Instance.SimToDateCancelReason);
             Assert.Equal(before.AddDays(1), State.CurrentDate.ToDateTime());
         }
+
         [Fact]
         public void Calendar()
         {
             NewCareer();
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T2 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             string month = Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T3 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("monthName: APRIL", month);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T4 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("NavButton2: STANDINGS", month);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T5 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("vs: ", month);                         // today's computer games are already final
             Assert.Contains("home: " + Human.Team.Location.ToUpper() + " " + Human.Team.Name.ToUpper(), month.Replace("away: ", "home: "));
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T7 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
 
             var date = State.CurrentDate.ToDateTime();
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T9 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             DateTime target = UserGameDay(2);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T10 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("Are you sure you want to sim to April " + target.Day, AskSimTo(2));
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T11 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Do("send noButton OnClick");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T12 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Equal(date, State.CurrentDate.ToDateTime());
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T13 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Do("send NavButton4 OnClick", "send yesButton OnClick");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T14 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             while (Paused() != null) Do("send noButton OnClick");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T15 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T16 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             string summary = Do("wait 1");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T17 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("lastGameLabel: SIMMED GAMES", summary);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T18 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("statNameLabel: GAMES", summary);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T19 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Equal(target, State.CurrentDate.ToDateTime());
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T20 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
 
             IBallGame first = SimManager.Instance.SimToDateGames[0];
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T22 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Go("send NavButton4 OnClick", "wait 3");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T23 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             month = Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T24 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             int us = first.HomeclubTeam == Human.Team ? first.HomeclubScore : first.AwayScore, them = first.HomeclubScore + first.AwayScore - us;
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T25 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("result: " + (us > them ? "W " : "L ") + us + "-" + them, month);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T26 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             string day = Do("send " + UnityEngine.Object.FindObjectsOfType<CalendarCell>().First(c => c.Date == first.Date.ToDateTime()).name + " OnClick");
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T27 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("vs: " + first.AwayScore + " - " + first.HomeclubScore, day);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T28 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("NavButton4: SIM TO DATE (disabled)", day);
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T29 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
             Assert.Contains("[screen Standings]", Do("send NavButton2 OnClick", "wait 2"));
-            System.IO.File.AppendAllText("/tmp/matchw/t.txt", "T30 " + System.Diagnostics.Stopwatch.GetTimestamp() / 1000000 + "\n");
         }
 
         [Fact]

@@ -1,98 +1,365 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ObjectPersistence;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
     public class SeasonTests
     {
-        readonly ITestOutputHelper o;
-        public SeasonTests(ITestOutputHelper o) { this.o = new Log(o); }
-        class Log : ITestOutputHelper
-        {
-            readonly ITestOutputHelper o; public Log(ITestOutputHelper o) { this.o = o; }
-            public void WriteLine(string s) { o.WriteLine(s); System.IO.File.AppendAllText("/tmp/season/log.txt", s + "\n"); }
-            public void WriteLine(string f, params object[] a) => WriteLine(string.Format(f, a));
-        }
-
-        static string NewCareer()
-        {
-            TestGame.Start();
-            foreach (string c in new[] { "send GameIntro OnNextScreenClicked", "send okButton OnClick", "send 00_Team OnClick", "send 04_Position OnClick",
-                "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick" }) TestGame.Do(c);
-            return TestGame.Do("wait 5");
-        }
-
-        void Errors() { foreach (var e in EngineLoop.Errors.Select(e => string.Join(" | ", e.ToString().Split('\n').Take(3))).Distinct()) o.WriteLine("ERR " + e); EngineLoop.Errors.Clear(); }
-
-        void Step(string c)
-        {
-            o.WriteLine("> " + c); o.WriteLine(TestGame.Do(c)); Errors();
-            var gs = CYVERAGameState.Instance; var sim = SimManager.Instance;
-            o.WriteLine("date " + gs.CurrentDate + " playoffs " + sim.IsPlayoffs + " end " + sim.EndOfSeason + " ready " + gs.IsReadyToStartNewSeason + " usersim " + (sim.UserSim != null));
-        }
-
+        static CYVERAGameState Gs => CYVERAGameState.Instance;
+        static SimManager Sim => SimManager.Instance;
         static bool Shown(string name) => Host.Commands.Find(name)?.activeInHierarchy == true;
+        static string Label(string name) => Host.Commands.Find(name).GetComponent<UILabel>().text;
 
-        /// <summary>Plays the user's pending game as a sim without the match screen (the game's own MatchSimulation, no delay).</summary>
-        static void PlayUserGame()
+        /// <summary>A new process: SimManager's playoff file paths are statics set once per process.</summary>
+        static void Start(string scene = null, bool keepData = false)
         {
-            var s = SimManager.Instance.UserSim;
-            if (s == null || s.IsComplete()) return;
+            foreach (string f in new[] { "PlayoffFilePath", "AAAPlayoffFilePath" })
+                typeof(SimManager).GetField(f, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            TestGame.Start(scene, keepData);
+        }
+
+        /// <summary>A new career (second baseman of the first franchise) on MainMenu, its first sim done.</summary>
+        static void NewCareer()
+        {
+            Start();
+            foreach (string c in new[] { "send GameIntro OnNextScreenClicked", "send okButton OnClick", "send 00_Team OnClick", "send 04_Position OnClick",
+                "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick", "wait 3" }) TestGame.Do(c);
+            Idle();
+        }
+
+        /// <summary>Lets MainMenu's sim run until its "Simulating games..." popup closes.</summary>
+        static void Idle()
+        {
+            for (int i = 0; i < 60 && Object.FindObjectsOfType<LabelPopup>().Any(p => p.gameObject.activeInHierarchy); i++) EngineLoop.RunFor(0.5f);
+            EngineLoop.RunFor(1f);
+        }
+
+        /// <summary>PLAY, the user's game played out by its MatchSimulation (no match screen), BACK to MainMenu.</summary>
+        static void PlayGame(bool win = false)
+        {
+            for (int i = 0; i < 9 && Shown("collectButton"); i++) { TestGame.Do("send collectButton OnClick"); TestGame.Do("wait 3"); }
+            Assert.True(Shown("MainMenu") && UserGamePending);
+            TestGame.Do("send NavButton4 OnClick");
+            var s = Sim.UserSim;
+            s.m_bForceUserWin = win;
             s.InteractiveSim = false;
             s.StartSimulation();
             for (int i = 0; i < 200 && !s.IsComplete(); i++) EngineLoop.RunFor(0.5f);
+            TestGame.Do("send NavButton1 OnClick");
+            Idle();
         }
 
-        void State(string what)
+        static bool UserGamePending => Sim.UserSim != null && !Sim.UserSim.IsComplete() && SimManager.IsUserGame(Sim.UserSim.BallGame);
+
+        [Fact]
+        public void SeasonEndsInPlayoffsRewardsAndTheNextSeason()
         {
-            var gs = CYVERAGameState.Instance; var sim = SimManager.Instance;
-            o.WriteLine("== " + what + ": date " + gs.CurrentDate + " tier " + gs.HumanPlayer.Team.TeamTier + " " + gs.HumanPlayer.Team.Name + " playoffs " + sim.IsPlayoffs + " endseason " + sim.EndOfSeason + " ready " + gs.IsReadyToStartNewSeason
-                + " usersim " + (sim.UserSim != null && !sim.UserSim.IsComplete() ? sim.UserSim.BallGame.Date + " " + sim.UserSim.BallGame.VisitorTeam.Name + "@" + sim.UserSim.BallGame.HomeclubTeam.Name : "-") + " simstate " + sim.SimToDateState + "/" + sim.SimToDateCancelReason + " score " + gs.PromotionScore + " bucks " + gs.MLBucks + " coins " + gs.InGameCurrency);
+            NewCareer();
+            ITeam team = Gs.HumanPlayer.Team;
+            ((PlayerStat)Gs.HumanPlayer.GetSeasonStat(PlayerStatType.PlayerOfGame, Tier.A_Advanced)).Value = 3;   // three Player-of-the-Game awards: a season MVP
+            var rewards = new List<(string body, long bucks)>();
+            string caption = null, text = null;
+            int games = 0;
+            bool restarted = false;
+            for (int i = 0; i < 80 && !(Shown("MainMenu") && Gs.IsReadyToStartNewSeason && caption != null); i++)
+            {
+                if (Shown("collectButton"))
+                {
+                    long before = Gs.MLBucks + Gs.InGameCurrency;
+                    string body = Label("text");
+                    TestGame.Do("send collectButton OnClick"); TestGame.Do("wait 3");
+                    rewards.Add((body, Gs.MLBucks + Gs.InGameCurrency - before));
+                }
+                else if (Shown("okButton")) { caption = Label("caption"); text = Label("text"); TestGame.Do("send okButton OnClick"); }
+                else if (!restarted && Sim.IsPlayoffs && Shown("MainMenu") && UserGamePending)
+                {
+                    // quit mid-playoffs and continue the career: the playoff stores come back from their files
+                    var before = DataManager.Instance.SingleAPlayoffStores[team.League].SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)).ToList();
+                    Start(keepData: true);
+                    TestGame.Do("send GameIntro OnNextScreenClicked"); Idle();
+                    restarted = true;
+                    team = Gs.HumanPlayer.Team;
+                    Assert.Equal(before, DataManager.Instance.SingleAPlayoffStores[team.League].SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)));
+                    Assert.True(UserGamePending);
+                }
+                else if (Shown("MainMenu") && UserGamePending) { PlayGame(win: true); games++; }
+                else TestGame.Do("wait 1");
+            }
+            Assert.True(restarted);
+            Assert.True(games >= 11 + 6);   // the regular season and two best-of-five series
+            var store = DataManager.Instance.SingleAPlayoffStores[team.League];
+            Assert.True(store.PlayoffsAreOver());
+            Assert.Same(team, store.Champion());
+            Assert.Equal(PlayoffResult.Won, store.GetUserPlayoffResult());
+            Assert.Equal("VICTORY!", caption);
+            Assert.StartsWith("Your team has won the California League Series!", text);
+            Assert.Contains(("You have advanced from the Division Series! Next you are on to the League Series!", 1L), rewards);
+            Assert.Contains(("You have won the League Series!", 3L), rewards);
+            Assert.Single(rewards, r => r.body.Contains("MVP"));
+            Assert.Contains(("You have been awarded the MVP trophy for your season in A_Advanced!", 10L), rewards);
+            Assert.Contains(rewards, r => r.body.Contains("Games Played") && r.bucks > 0);
+            Assert.True(DataManager.Instance.PlayoffDataStore.PlayoffsAreOver() && DataManager.Instance.AAAPlayoffStore.PlayoffsAreOver()
+                && DataManager.Instance.AAPlayoffStores.Values.Concat(DataManager.Instance.SingleAPlayoffStores.Values).All(s => s.PlayoffsAreOver()));
+            Assert.Equal("ADVANCE", Label("NavButton4"));
+
+            int year = Gs.CurrentDate.Year;
+            TestGame.Do("send NavButton4 OnClick");
+            Assert.Equal("Are you ready to advance to your next season?", Label("text"));
+            TestGame.Do("send yesButton OnClick"); Idle();
+            Assert.Equal("PLAY", Label("NavButton4"));
+            Assert.False(Gs.IsReadyToStartNewSeason);
+            Assert.Equal(new BallGameDate(24, 4, year + 1).ToString(), Gs.CurrentDate.ToString());
+            Assert.True(UserGamePending);
+            Assert.Equal(Gs.CurrentDate.ToString(), Sim.UserSim.BallGame.Date.ToString());
+            var schedule = DataManager.Instance.BallGameDataStore.GetBallGamesByStatus(BallGameStatus.Scheduled);
+            var played = DataManager.Instance.BallGameDataStore.GetBallGamesByStatus(BallGameStatus.Finished);
+            Assert.Equal(11 * 24, schedule.Count + played.Count);   // the template's season again, its first day's other games simmed
+            Assert.All(schedule.Concat(played), g => Assert.Equal(year + 1, g.Date.Year));
+            Assert.All(played, g => Assert.Equal(Gs.CurrentDate.ToString(), g.Date.ToString()));
+            Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*Playoffs*"));
+            Assert.Equal(0, Gs.HumanPlayer.GetSeasonStat(PlayerStatType.GamesPlayed).Value);
+            Assert.Equal(11, Gs.HumanPlayer.GetStat(PlayerStatType.GamesPlayed).Value);   // playoff games leave the totals alone
         }
 
-        static bool Busy() => Object.FindObjectsOfType<LabelPopup>().Any(p => p.gameObject.activeInHierarchy);
+        [Fact]
+        public void PromotionAndRelegationMoveThePlayerBetweenTiers()
+        {
+            NewCareer();
+            Assert.Equal("A_Advanced/ASH-Home", UiAssetCache.CachedUniformName);
+            Gs.PromotionScore = 2f;   // a season of strong games
+            TestGame.Do("send NavButton1 OnClick"); TestGame.Do("send NavButton1 OnClick");
+            Assert.Equal("PROMOTION", Label("header"));
+            Assert.Equal("You have been promoted to the Amberlin Ramblers!", Label("text"));
+            Assert.Equal("DECLINE", Label("button1"));
+            TestGame.Do("send button2 OnClick"); Idle();   // ACCEPT
+            ITeam aa = Gs.HumanPlayer.Team;
+            Assert.Equal(Tier.AA, aa.TeamTier);
+            Assert.Equal("Ramblers", aa.Name);
+            Assert.Same(aa, aa.TeamFranchise.Teams[(int)Tier.AA]);
+            Assert.Contains(Gs.HumanPlayer, aa.GetPlayers());
+            Assert.Equal("AA/ASH-Home", UiAssetCache.CachedUniformName);
+            Assert.Equal("tl_0031", UiAssetCache.PlayerTeamLogo.name);
+            Assert.Equal(Promoter.Instance.GetPromotionBuffer(), Gs.PromotionScore, 3);
+            Assert.True(UserGamePending);
+            Assert.True(Sim.UserSim.BallGame.HomeclubTeam == aa || Sim.UserSim.BallGame.VisitorTeam == aa);
 
-        /// <summary>Lets MainMenu's sim run until its "Simulating games..." popup closes.</summary>
-        static void Idle() { for (int i = 0; i < 60 && Busy(); i++) EngineLoop.RunFor(0.5f); EngineLoop.RunFor(1f); }
+            PlayGame();                  // a day passes before the next transfer check
+            Gs.PromotionScore = 1f;      // a slump
+            TestGame.Do("send NavButton1 OnClick"); TestGame.Do("send NavButton1 OnClick");
+            Assert.Equal("RELEGATION", Label("header"));
+            Assert.Equal("You have been relegated to the Mossbank Sparrows.", Label("text"));
+            Assert.Equal("RENEGOTIATE", Label("button2"));
+            Assert.Equal(Tier.A_Advanced, Gs.HumanPlayer.Team.TeamTier);
+            long bucks = Gs.MLBucks;
+            TestGame.Do("send button2 OnClick");
+            Assert.Equal("(buck)5", Label("costLabel"));
+            TestGame.Do("send yesButton OnClick"); Idle();   // pays the agent: stays in AA
+            Assert.Equal(bucks - 5, Gs.MLBucks);
+            Assert.Equal(Tier.AA, Gs.HumanPlayer.Team.TeamTier);
+            Assert.Equal("AA/ASH-Home", UiAssetCache.CachedUniformName);
+
+            PlayGame();
+            Gs.PromotionScore = 1f; Gs.MLBucks = 4;
+            TestGame.Do("send NavButton1 OnClick"); TestGame.Do("send NavButton1 OnClick");
+            TestGame.Do("send button2 OnClick");
+            Assert.Equal("LOW FUNDS", Label("titleLabel"));
+            TestGame.Do("send noButton OnClick");
+            TestGame.Do("send button1 OnClick"); Idle();    // OKAY
+            Assert.Equal(4, Gs.MLBucks);
+            Assert.Equal(Tier.A_Advanced, Gs.HumanPlayer.Team.TeamTier);
+            Assert.Equal("A_Advanced/ASH-Home", UiAssetCache.CachedUniformName);
+            Assert.Equal("tl_0001", UiAssetCache.PlayerTeamLogo.name);
+        }
+
+        [Fact]
+        public void MilestonesScreenShowsProgressAndRewards()
+        {
+            NewCareer();
+            PlayGame(); PlayGame();
+            Assert.Equal(2, Gs.HumanPlayer.GetStat(PlayerStatType.GamesPlayed).Value);
+            TestGame.Do("send NavButton2 OnClick");
+            var rows = Object.FindObjectsOfType<MilestoneRow>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => int.Parse(r.name.Substring(3))).ToList();
+            Assert.Equal(20, rows.Count);   // ten stats for a second baseman, season and career
+            string Row(int i, string label) => rows[i].transform.Find(label).GetComponent<UILabel>().text;
+            Assert.Equal("GAMES PLAYED [66A1E2]", Row(0, "name"));
+            Assert.Equal("2/10", Row(0, "value"));
+            Assert.Equal("(coin)25", Row(0, "reward"));
+            Assert.Equal("CAREER GAMES PLAYED [66A1E2]", Row(1, "name"));
+            Assert.Equal("2/10", Row(1, "value"));
+            Assert.Equal("(buck)2", Row(1, "reward"));
+            int hits = (int)Gs.HumanPlayer.GetStat(PlayerStatType.Hits).Value;
+            Assert.Equal("CAREER HITS [66A1E2]", Row(13, "name"));
+            Assert.Equal(hits + "/10", Row(13, "value"));
+            Assert.Equal(hits / 10f, rows[13].transform.Find("progress").GetComponent<UISlider>().sliderValue, 3);
+            TestGame.Do("send NavButton1 OnClick");
+            Assert.True(Shown("MainMenu"));
+        }
+
+        [Fact]
+        public void CareerScreenShowsSeasonAndCareerRowsWithRanks()
+        {
+            NewCareer();
+            PlayGame(); PlayGame();
+            TestGame.Do("send NavButton1 OnClick");
+            Assert.True(Shown("Career"));
+            var rows = Object.FindObjectsOfType<StatRow>().Where(r => r.gameObject.activeInHierarchy).ToDictionary(r => r.StatLabel);
+            Assert.Equal(new[] { "HITS", "HR", "RBI" }, rows.Keys.OrderBy(k => k));   // no pitching row for a second baseman
+            IPlayer p = Gs.HumanPlayer;
+            StatRow hits = rows["HITS"];
+            Assert.Equal(p.GetSeasonStat(PlayerStatType.Hits).DisplayValue, hits.YearLabel);
+            Assert.Equal(p.GetStat(PlayerStatType.Hits).DisplayValue, hits.CareerLabel);
+            int players = DataManager.Instance.PlayerDataStore.GetPlayersByTier(Tier.A_Advanced).Count();
+            Assert.Equal(DataManager.Instance.StatRanking.GetPlayerRanking(p, PlayerStatType.Hits, 2, players, true).ToString(), hits.YearRankLabel);
+            Assert.Equal(DataManager.Instance.StatRanking.GetPlayerRanking(p, PlayerStatType.Hits, 2, players).ToString(), hits.CareerRankLabel);
+            Assert.Equal("YEAR 2014 / RANK", Label("2tabYearRank").Replace("\n", " / "));
+            TestGame.Do("send 2tabYearRank OnClick");
+            Assert.Equal(rows.Values.Min(r => int.Parse(r.YearRankLabel)), int.Parse(rows.Values.Single(r => r.name.StartsWith("00_")).YearRankLabel));
+        }
+
+        // ---- rules ----
+
+        static List<(int stage, ITeam top, ITeam bottom, ITeam winner)> Bracket(IEnumerable<(int, ITeam, ITeam, ITeam)> series) => series.ToList();
+
+        /// <summary>Every series is played out, a loser never plays a later stage, the last stage's winner is the champion.</summary>
+        static void AssertPlayedOut(List<(int stage, ITeam top, ITeam bottom, ITeam winner)> series, ITeam champion)
+        {
+            Assert.All(series, x => Assert.True(x.winner != null && (x.winner == x.top || x.winner == x.bottom)));
+            foreach (var x in series)
+            {
+                ITeam loser = x.winner == x.top ? x.bottom : x.top;
+                Assert.DoesNotContain(series, y => y.stage > x.stage && (y.top == loser || y.bottom == loser));
+            }
+            Assert.Same(series.OrderBy(x => x.stage).Last().winner, champion);
+        }
+
+        /// <summary>Each group's team with the most wins made the bracket (a tie may seat either).</summary>
+        static void AssertLeadersQualify(IEnumerable<IGrouping<string, ITeam>> groups, IEnumerable<ITeam> qualified)
+        {
+            foreach (var g in groups)
+            {
+                float best = g.Max(t => t.GetStat(TeamStatType.Wins).Value);
+                Assert.Contains(qualified, t => g.Contains(t) && t.GetStat(TeamStatType.Wins).Value == best);
+            }
+        }
+
+        [Fact]
+        public void PlayoffsSeedAdvanceAndSurviveARestartInEveryTier()
+        {
+            Start("Master");
+            Sim.m_forceWinUserQuickSims = true;
+            ITeam human = Gs.HumanPlayer.Team;   // the default career plays for a top-tier team
+            Assert.Equal(Tier.CYVERA, human.TeamTier);
+            foreach (IBallGame g in DataManager.Instance.BallGameDataStore.GetBallGamesByStatus(BallGameStatus.Scheduled)) new QuickSimulation(g).Simulate();
+            Gs.CurrentDate = new BallGameDate(4, 5, 2014);
+            BallGameDate first = Sim.GetDateForNextUserGame();   // builds every tier's playoffs and plays to the user's first playoff game
+            Sim.SaveState();                                      // as the sim to that date does
+            Assert.True(first.GreaterThan(new BallGameDate(4, 5, 2014)));
+            var topBefore = DataManager.Instance.PlayoffDataStore.SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)).ToList();
+
+            Start("Master", keepData: true);           // a restart mid-playoffs
+            Assert.Equal(topBefore, DataManager.Instance.PlayoffDataStore.SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)));
+            Assert.Equal(first.ToString(), Gs.CurrentDate.ToString());
+            human = Gs.HumanPlayer.Team;
+            Sim.m_forceWinUserQuickSims = true;
+            Gs.GamesLeftToSkip = 99;                              // the user's playoff games are simmed too
+            Sim.GetDateForNextUserGame();
+            Assert.True(Gs.IsReadyToStartNewSeason);
+
+            var teams = DataManager.Instance.TeamDataStore.GetTeams().ToList();
+            var top = DataManager.Instance.PlayoffDataStore;
+            var topSeries = Bracket(top.SeriesInPlayOff.Values.Select(x => ((int)x.Stage, x.topTeam, x.bottomTeam, x.Winner)));
+            Assert.Equal(9, topSeries.Count);
+            var topTeams = topSeries.SelectMany(x => new[] { x.top, x.bottom }).Distinct().ToList();
+            Assert.Equal(10, topTeams.Count);   // per league three division winners and two wildcards
+            AssertLeadersQualify(teams.Where(t => t.TeamTier == Tier.CYVERA).GroupBy(t => t.TeamFranchise.League + t.TeamFranchise.MainTeam.Division), topTeams);
+            AssertPlayedOut(topSeries, top.Champion());
+            Assert.Same(human, top.Champion());
+            Assert.Equal(PlayoffResult.Won, top.GetUserPlayoffResult());
+
+            var aaa = DataManager.Instance.AAAPlayoffStore;
+            var aaaSeries = Bracket(aaa.SeriesInPlayOff.Values.Select(x => ((int)x.Stage, x.topTeam, x.bottomTeam, x.Winner)));
+            Assert.Equal(7, aaaSeries.Count);
+            var aaaTeams = aaaSeries.SelectMany(x => new[] { x.top, x.bottom }).Distinct().ToList();
+            Assert.Equal(8, aaaTeams.Count);
+            Assert.All(aaaTeams, t => Assert.Equal(Tier.AAA, t.TeamTier));
+            AssertLeadersQualify(teams.Where(t => t.TeamTier == Tier.AAA).GroupBy(t => t.League + t.Division), aaaTeams);
+            AssertPlayedOut(aaaSeries, aaa.Champion());
+            Assert.Equal(PlayoffResult.Missed, aaa.GetUserPlayoffResult());
+
+            foreach (var (tier, stores) in new[] { (Tier.AA, DataManager.Instance.AAPlayoffStores), (Tier.A_Advanced, DataManager.Instance.SingleAPlayoffStores) })
+            {
+                Assert.Equal(teams.Where(t => t.TeamTier == tier).Select(t => t.League).Distinct().OrderBy(l => l), stores.Keys.OrderBy(l => l));
+                foreach (var (league, store) in stores.Select(kv => (kv.Key, kv.Value)))
+                {
+                    var series = Bracket(store.SeriesInPlayOff.Values.Select(x => ((int)x.Stage, x.topTeam, x.bottomTeam, x.Winner)));
+                    Assert.Equal(3, series.Count);
+                    var qualified = series.Where(x => x.stage == (int)LowerTierStage.Division).SelectMany(x => new[] { x.top, x.bottom }).ToList();
+                    Assert.Equal(4, qualified.Distinct().Count());
+                    foreach (var div in teams.Where(t => t.TeamTier == tier && t.League == league).GroupBy(t => t.Division))
+                        Assert.Equal(2, qualified.Count(div.Contains));   // the first-half and the second-half leader of each division
+                    AssertPlayedOut(series, store.Champion());
+                    Assert.Equal(PlayoffResult.Missed, store.GetUserPlayoffResult());
+                }
+            }
+        }
+
+        [Fact]
+        public void PromotionThresholdsAndTierLocks()
+        {
+            Start("Master");
+            IPlayer p = Gs.HumanPlayer;
+            Gs.CYVERAMonthTally = 0; Gs.SubCYVERAMonthTally = 0;
+            Gs.ChangeTier(Tier.A_Advanced);
+            var promoter = DataManager.Instance.Promoter;
+            Assert.Same(Promoter.Instance, promoter);
+            foreach (var (score, tier) in new[] { (0f, Tier.A_Advanced), (1.8f, Tier.A_Advanced), (1.81f, Tier.AA), (8f, Tier.AA), (8.01f, Tier.AAA), (20.01f, Tier.CYVERA) })
+            {
+                Gs.PromotionScore = score;
+                Assert.Equal(tier, promoter.SelectTier(p));
+            }
+            Gs.PromotionScore = 2f;
+            Assert.Equal(1, promoter.GetTransferDirection(p, out Tier to));
+            Assert.Equal(Tier.AA, to);
+            Gs.ChangeTier(Tier.AA);
+            Assert.Equal(0, promoter.GetTransferDirection(p, out to));
+            Assert.Equal(1.8f + 0.62f, promoter.GetPromotionBuffer(), 3);   // 10 % into the AA band 1.8..8
+            Assert.Equal(8f - 0.62f, promoter.GetDemotionBuffer(), 3);
+            Gs.PromotionScore = 1f;
+            Assert.Equal(-1, promoter.GetTransferDirection(p, out to));
+
+            Gs.ChangeTier(Tier.A_Advanced);   // the contract clause item: no demotion below AA
+            promoter.ApplyTierLock(Tier.AA);
+            Assert.Equal(Tier.AA, p.Team.TeamTier);
+            Assert.Equal(Tier.AA, promoter.SelectTier(p));
+            promoter.RemoveTierLock(Tier.AA);
+            Assert.Equal(Tier.A_Advanced, p.Team.TeamTier);
+        }
+
+        [Fact]
+        public void RankingsUseGamesPlayedAndTheYearRankTheSeasonStat()
+        {
+            Start("Master");
+            IPlayer p = Gs.HumanPlayer;
+            var ranking = DataManager.Instance.StatRanking;
+            ((PlayerStat)p.GetStat(PlayerStatType.Hits)).Value = 60;        // career hits from past seasons
+            ((PlayerStat)p.GetSeasonStat(PlayerStatType.Hits)).Value = 2;   // a poor start this year
+            Assert.True(ranking.GetPlayerRanking(p, PlayerStatType.Hits, 10, 300, true) > ranking.GetPlayerRanking(p, PlayerStatType.Hits, 10, 300));
+            Assert.True(ranking.GetPlayerRanking(p, PlayerStatType.Hits, 60, 300) > ranking.GetPlayerRanking(p, PlayerStatType.Hits, 1, 300));
+        }
 
         [Fact]
         public void Experiment()
         {
             if (System.Environment.GetEnvironmentVariable("SEASON_EXP") == null) return;
             NewCareer();
-            Errors();
-            var gs = CYVERAGameState.Instance;
-            var sim = SimManager.Instance;
-            Idle();
-            int advances = 0; bool restarted = false;
-            for (int i = 0; i < 80; i++)
-            {
-                State("step " + i);
-                if (!restarted && sim.IsPlayoffs && Shown("MainMenu") && sim.UserSim != null && !sim.UserSim.IsComplete())
-                {
-                    restarted = true;
-                    o.WriteLine(string.Join(" ", System.IO.Directory.GetFiles(Application.persistentDataPath).Select(System.IO.Path.GetFileName)));
-                    o.WriteLine("RESTART " + TestGame.Start(keepData: true)); Errors();
-                    Step("send GameIntro OnNextScreenClicked"); Idle(); Errors();
-                    gs = CYVERAGameState.Instance; sim = SimManager.Instance;
-                    State("restarted");
-                    var store = DataManager.Instance.SingleAPlayoffStores[gs.HumanPlayer.Team.League];
-                    o.WriteLine("stage " + store.CurrentStage + " series " + string.Join(",", store.SeriesInPlayOff.Values.Select(x => x.Series + ":" + x.topTeam?.Name + "-" + x.bottomTeam?.Name + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished))));
-                    continue;
-                }
-                if (Shown("noButton")) Step("send noButton OnClick");
-                else if (Shown("collectButton")) { Step("send collectButton OnClick"); Step("wait 3"); }
-                else if (Shown("okButton")) { o.WriteLine(Host.Commands.Print()); Step("send okButton OnClick"); }
-                else if (Shown("Promotion")) { o.WriteLine(Host.Commands.Print()); break; }
-                else if (Shown("MainMenu") && gs.IsReadyToStartNewSeason) { if (++advances > 1) break; Step("send NavButton4 OnClick"); Step("send yesButton OnClick"); Idle(); Errors(); State("advanced"); }
-                else if (Shown("MainMenu") && sim.UserSim != null && !sim.UserSim.IsComplete()) { TestGame.Do("send NavButton4 OnClick"); PlayUserGame(); Errors(); TestGame.Do("send NavButton1 OnClick"); Idle(); Errors(); }
-                else Step("wait 2");
-            }
-            State("end of playoffs");
-            o.WriteLine(Host.Commands.Print());
+            var log = new System.Text.StringBuilder();
+            void D(string c) { log.AppendLine("> " + c).AppendLine(TestGame.Do(c)); foreach (var e in EngineLoop.Errors) log.AppendLine("ERR " + e.Message + " " + string.Join(" | ", e.StackTrace?.Split('\n').Take(4) ?? new string[0])); EngineLoop.Errors.Clear(); log.AppendLine("tier " + Gs.HumanPlayer.Team.TeamTier + " reason " + Sim.SimToDateCancelReason + " confirmed " + Gs.HasConfirmedPromotion + " date " + Gs.CurrentDate); }
+            foreach (var c in new[] { "send MainMenu OnItemSlotClicked itemSlot1", "send item8/buyBanner OnClick", "send yesButton OnClick", "send item8/useBanner OnClick", "send button1 OnClick", "send NavButton1 OnClick", "wait 3", "send button1 OnClick", "wait 3" }) D(c);
+            File.WriteAllText("/tmp/season/exp.txt", log.ToString());
         }
     }
 }
