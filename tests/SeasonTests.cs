@@ -215,7 +215,7 @@ namespace Game.Tests
             int players = DataManager.Instance.PlayerDataStore.GetPlayersByTier(Tier.A_Advanced).Count();
             Assert.Equal(DataManager.Instance.StatRanking.GetPlayerRanking(p, PlayerStatType.Hits, 2, players, true).ToString(), hits.YearRankLabel);
             Assert.Equal(DataManager.Instance.StatRanking.GetPlayerRanking(p, PlayerStatType.Hits, 2, players).ToString(), hits.CareerRankLabel);
-            Assert.Equal("YEAR 2014 / RANK", Label("2tabYearRank").Replace("\n", " / "));
+            Assert.Equal("YEAR " + Gs.CurrentDate.Year + " / RANK", Label("2tabYearRank").Replace("\n", " / "));
             TestGame.Do("send 2tabYearRank OnClick");
             Assert.Equal(rows.Values.Min(r => int.Parse(r.YearRankLabel)), int.Parse(rows.Values.Single(r => r.name.StartsWith("00_")).YearRankLabel));
         }
@@ -254,10 +254,11 @@ namespace Game.Tests
             ITeam human = Gs.HumanPlayer.Team;   // the default career plays for a top-tier team
             Assert.Equal(Tier.CYVERA, human.TeamTier);
             foreach (IBallGame g in DataManager.Instance.BallGameDataStore.GetBallGamesByStatus(BallGameStatus.Scheduled)) new QuickSimulation(g).Simulate();
-            Gs.CurrentDate = new BallGameDate(4, 5, 2014);
+            BallGameDate last = DataManager.Instance.BallGameDataStore.GetBallGamesByStatus(BallGameStatus.Finished).Select(g => g.Date).OrderBy(d => d.ToInt()).Last();
+            Gs.CurrentDate = new BallGameDate(last);
             BallGameDate first = Sim.GetDateForNextUserGame();   // builds every tier's playoffs and plays to the user's first playoff game
             Sim.SaveState();                                      // as the sim to that date does
-            Assert.True(first.GreaterThan(new BallGameDate(4, 5, 2014)));
+            Assert.True(first.GreaterThan(last));
             var topBefore = DataManager.Instance.PlayoffDataStore.SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)).ToList();
 
             Start("Master", keepData: true);           // a restart mid-playoffs
