@@ -13,7 +13,7 @@ namespace Host
             EngineLoop.RegisterPrefab("MatchSimulator", () =>
             {
                 var go = new GameObject("MatchSimulator", typeof(PlayMakerFSM));
-                go.AddComponent<MatchSimulation>().m_bDisableMiniGames = true;
+                go.AddComponent<MatchSimulation>();
                 return go;
             });
             EngineLoop.RegisterPrefab("PlayByPlayItem", () =>

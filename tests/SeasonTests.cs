@@ -351,16 +351,5 @@ namespace Game.Tests
             Assert.True(ranking.GetPlayerRanking(p, PlayerStatType.Hits, 10, 300, true) > ranking.GetPlayerRanking(p, PlayerStatType.Hits, 10, 300));
             Assert.True(ranking.GetPlayerRanking(p, PlayerStatType.Hits, 60, 300) > ranking.GetPlayerRanking(p, PlayerStatType.Hits, 1, 300));
         }
-
-        [Fact]
-        public void Experiment()
-        {
-            if (System.Environment.GetEnvironmentVariable("SEASON_EXP") == null) return;
-            NewCareer();
-            var log = new System.Text.StringBuilder();
-            void D(string c) { log.AppendLine("> " + c).AppendLine(TestGame.Do(c)); foreach (var e in EngineLoop.Errors) log.AppendLine("ERR " + e.Message + " " + string.Join(" | ", e.StackTrace?.Split('\n').Take(4) ?? new string[0])); EngineLoop.Errors.Clear(); log.AppendLine("tier " + Gs.HumanPlayer.Team.TeamTier + " reason " + Sim.SimToDateCancelReason + " confirmed " + Gs.HasConfirmedPromotion + " date " + Gs.CurrentDate); }
-            foreach (var c in new[] { "send MainMenu OnItemSlotClicked itemSlot1", "send item8/buyBanner OnClick", "send yesButton OnClick", "send item8/useBanner OnClick", "send button1 OnClick", "send NavButton1 OnClick", "wait 3", "send button1 OnClick", "wait 3" }) D(c);
-            File.WriteAllText("/tmp/season/exp.txt", log.ToString());
-        }
     }
 }
