@@ -201,7 +201,6 @@ namespace Game.Tests
                 "send NavButton4 OnClick", "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick", "wait 5", "send NavButton4 OnClick" })
                 TestGame.Do(line);
             MatchSimulation sim = SimManager.Instance.UserSim;
-            sim.m_bDisableMiniGames = false;
             TestGame.Do("send NavButton4 OnClick");
             TestGame.Do("send playButton OnClick");
             // The sim runs until the player comes up to bat: the MicroGames screen opens on the batting game.

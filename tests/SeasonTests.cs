@@ -14,13 +14,7 @@ namespace Game.Tests
         static bool Shown(string name) => Host.Commands.Find(name)?.activeInHierarchy == true;
         static string Label(string name) => Host.Commands.Find(name).GetComponent<UILabel>().text;
 
-        /// <summary>A new process: SimManager's playoff file paths are statics set once per process.</summary>
-        static void Start(string scene = null, bool keepData = false)
-        {
-            foreach (string f in new[] { "PlayoffFilePath", "AAAPlayoffFilePath" })
-                typeof(SimManager).GetField(f, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-            TestGame.Start(scene, keepData);
-        }
+        static void Start(string scene = null, bool keepData = false) => TestGame.Start(scene, keepData);
 
         /// <summary>A new career (second baseman of the first franchise) on MainMenu, its first sim done.</summary>
         static void NewCareer()

@@ -36,7 +36,7 @@ namespace Game.Tests
         {
             foreach (Type t in typeof(ScreenBase).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsInitOnly && !f.IsLiteral && (f.FieldType == t || f.Name.ToLowerInvariant().Contains("instance") || f.Name == "isTestEnvironment"))
+                    if (!f.IsInitOnly && !f.IsLiteral && (f.FieldType == t || f.Name.ToLowerInvariant().Contains("instance") || f.Name == "isTestEnvironment" || f.Name.EndsWith("FilePath")))
                         f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
         }
     }
