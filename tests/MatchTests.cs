@@ -86,6 +86,7 @@ namespace Game.Tests
             Assert.Contains("quantityLabel: x1", items);
 
             MatchSimulation sim = SimManager.Instance.UserSim;
+            sim.m_bDisableMiniGames = true; // hands-off: the player sims the game without its micro games
             IBallGame game = sim.BallGame;
             long coins = State.InGameCurrency;
             string match = Do("send NavButton4 OnClick", "send playButton OnClick", "send SimSpeed OnClick", "send SimSpeed OnClick", "send Effort OnClick");
