@@ -10,19 +10,7 @@ namespace Game.Tests
     public class CareerTests
     {
         /// <summary>From the shown title: NEW GAME, welcome OK, a team, a position, the name, CONFIRM.</summary>
-        static string NewCareer(string team, string position, string first, string last)
-        {
-            TestGame.Do("send continueButton OnClick");
-            TestGame.Do("wait 1");
-            TestGame.Do("send okButton OnClick");
-            TestGame.Do("send " + team + " OnClick");
-            TestGame.Do("send " + position + " OnClick");
-            TestGame.Do("send playerInfoButton OnClick");
-            TestGame.Do("send firstNameInput OnInput " + first);
-            TestGame.Do("send lastNameInput OnInput " + last);
-            TestGame.Do("send NavButton4 OnClick");
-            return TestGame.Do("wait 3");
-        }
+        static string NewCareer(string team, string position, string first, string last) => TestGame.NewCareer(team, position, first, last);
 
         static IPlayer Human => CYVERAGameState.Instance.HumanPlayer;
 

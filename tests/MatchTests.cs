@@ -17,8 +17,7 @@ namespace Game.Tests
         static void NewCareer()
         {
             TestGame.Start();
-            Do("send continueButton OnClick", "send okButton OnClick", "send 00_Team OnClick", "send NavButton4 OnClick", "send 07_Position OnClick",
-               "send NavButton4 OnClick", "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick");
+            TestGame.NewCareer("00_Team", "07_Position");
             Assert.True(Until(() => SimManager.Instance.UserSim != null, 10), Do("print"));
             Do("wait 1.5");
         }

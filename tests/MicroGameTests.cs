@@ -197,9 +197,9 @@ namespace Game.Tests
         {
             TestGame.Start();
             ScreenBlackboard.CurrentMicroGame = MicroGameType.None;
-            foreach (string line in new[] { "send continueButton OnClick", "send okButton OnClick", "send 00_Team OnClick", "send NavButton4 OnClick", "send 07_Position OnClick",
-                "send NavButton4 OnClick", "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick", "wait 5", "send NavButton4 OnClick" })
-                TestGame.Do(line);
+            TestGame.NewCareer("00_Team", "07_Position");
+            TestGame.Do("wait 2");
+            TestGame.Do("send NavButton4 OnClick");
             MatchSimulation sim = SimManager.Instance.UserSim;
             TestGame.Do("send NavButton4 OnClick");
             TestGame.Do("send playButton OnClick");

@@ -20,8 +20,7 @@ namespace Game.Tests
         static void NewCareer()
         {
             Start();
-            foreach (string c in new[] { "send GameIntro OnNextScreenClicked", "send okButton OnClick", "send 00_Team OnClick", "send 04_Position OnClick",
-                "send firstNameInput OnInput Joe", "send lastNameInput OnInput Tester", "send NavButton4 OnClick", "wait 3" }) TestGame.Do(c);
+            TestGame.NewCareer("00_Team", "04_Position");
             Idle();
         }
 

@@ -16,10 +16,7 @@ namespace Game.Tests
         static string NewCareer()
         {
             TestGame.Start();
-            foreach (string line in new[] { "send GameIntro OnNewGameClicked", "send yesButton OnClick", "wait 1", "send okButton OnClick", "send 00_Team OnClick",
-                "send 06_Position OnClick", "send firstNameInput OnInput Sam", "send lastNameInput OnInput Store", "send NavButton4 OnClick" })
-                TestGame.Do(line);
-            string shown = TestGame.Do("wait 3");
+            string shown = TestGame.NewCareer("00_Team", "06_Position", "Sam", "Store");
             Assert.Contains("[screen MainMenu]", shown);
             return shown;
         }

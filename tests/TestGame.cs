@@ -26,6 +26,15 @@ namespace Game.Tests
             return Commands.Print();
         }
 
+        /// <summary>Creates a career from the title screen as a player does; returns the printout after it.</summary>
+        public static string NewCareer(string team, string position, string first = "Joe", string last = "Tester")
+        {
+            foreach (string line in new[] { "send continueButton OnClick", "wait 1", "send okButton OnClick", "send " + team + " OnClick", "send " + position + " OnClick",
+                "send playerInfoButton OnClick", "send firstNameInput OnInput " + first, "send lastNameInput OnInput " + last, "send NavButton4 OnClick" })
+                Do(line);
+            return Do("wait 3");
+        }
+
         /// <summary>Runs a host command line and returns the printout.</summary>
         public static string Do(string line) => Commands.Run(line);
 
