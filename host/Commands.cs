@@ -13,6 +13,18 @@ namespace Host
     {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
+        /// <summary>Runs the frames of these seconds. Frames while the game saves on its worker thread do not count:
+        /// on a device that save takes their time, here they would pass in none.</summary>
+        static void RunFor(float seconds)
+        {
+            for (int frames = Mathf.CeilToInt(seconds / EngineLoop.FrameTime - 1e-4f); frames > 0;)
+            {
+                bool saving = DataManager.Instance != null && DataManager.Instance.IsSaving;
+                EngineLoop.Step();
+                if (saving) System.Threading.Thread.Sleep(1); else frames--;
+            }
+        }
+
         /// <summary>Runs one command line; returns the screens to print, or null.</summary>
         public static string Run(string line)
         {
@@ -22,21 +34,21 @@ namespace Host
             {
                 case "send":
                     Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
-                    EngineLoop.RunFor(0.5f);
+                    RunFor(0.5f);
                     break;
-                case "wait": EngineLoop.RunFor(F(1)); break;
+                case "wait": RunFor(F(1)); break;
                 case "touch":
                     EngineLoop.SetPointer(F(1), F(2), true); EngineLoop.Step();
-                    EngineLoop.SetPointer(F(1), F(2), false); EngineLoop.RunFor(0.5f);
+                    EngineLoop.SetPointer(F(1), F(2), false); RunFor(0.5f);
                     break;
                 case "drag":
                     int steps = Math.Max(2, (int)(F(5) / EngineLoop.FrameTime));
                     for (int i = 0; i <= steps; i++) EngineLoop.SetPointer(Mathf.Lerp(F(1), F(3), i / (float)steps), Mathf.Lerp(F(2), F(4), i / (float)steps), true);
                     EngineLoop.SetPointer(F(3), F(4), false);
-                    EngineLoop.RunFor(F(5) + 0.5f);
+                    RunFor(F(5) + 0.5f);
                     break;
-                case "tilt": EngineLoop.SetAcceleration(new Vector3(F(1), F(2), F(3))); EngineLoop.RunFor(0.5f); break;
-                case "key": EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); EngineLoop.RunFor(0.5f); break;
+                case "tilt": EngineLoop.SetAcceleration(new Vector3(F(1), F(2), F(3))); RunFor(0.5f); break;
+                case "key": EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); RunFor(0.5f); break;
                 case "print": break;
                 case "quit": Application.Quit(); return null;
                 default: return "unknown command: " + w[0];

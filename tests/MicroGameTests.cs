@@ -109,17 +109,17 @@ namespace Game.Tests
             Vector3 target = Get<Vector3>(game, "m_vTarget"), start = fielder.Position;
             // The fielding clock starts a set time after this ball lands, not after a fixed flight.
             Assert.Equal(Get<float>(game, "m_hitTargetTime") + game.m_perfectTimeThresholdA, Get<float>(game, "m_perfectTime"), 4);
-            // Hold the finger on the landing crosshair until the ball comes down.
+            // Hold the finger on the landing crosshair until the fielder is there (held on, he runs past it), then wait for the ball.
             while (game != null && !Get<bool>(game, "m_bReset"))
             {
                 Vector2 p = Screen(game.m_camera, target);
-                EngineLoop.SetPointer(p.x, p.y, true);
+                EngineLoop.SetPointer(p.x, p.y, Utilities.GetDistanceXZ(fielder.Position, target) > 1f);
                 EngineLoop.Step();
             }
             EngineLoop.SetPointer(0, 0, false);
             string shown = TestGame.Do("print");
             Assert.True(System.Text.RegularExpressions.Regex.IsMatch(shown, "FeedbackText: (GREAT|GOOD|POOR) CATCH!"), shown);
-            Assert.True(Vector3.Distance(fielder.Position, target) < Vector3.Distance(start, target) || Vector3.Distance(start, target) < 2f);
+            Assert.True(Vector3.Distance(fielder.Position, target) <= Vector3.Distance(start, target)); // a ball dropping on him is caught where he stands
             Shows("CATCHING", Until(() => MenuShown));
         }
 
@@ -144,7 +144,7 @@ namespace Game.Tests
             Shows("FeedbackText: OUT!", shown);
             Until(() => MenuShown);
             Shows("TAP TO CONTINUE", shown: false, text: TestGame.Do("send MicroGames OnThrowingBtnClicked"));
-            Shows("FeedbackText2: WILD THROW!", Throw(70));
+            Shows("FeedbackText2: WILD THROW!", Throw(120)); // more than the angle range off: wild wherever the fielder stands
             Shows("THROWING", Until(() => MenuShown));
         }
 
