@@ -137,6 +137,7 @@ public class DepthChart : MonoBehaviour {
                 PlayByPlayDataRunAttemptSafeAtHome safeData = playByPlayData as PlayByPlayDataRunAttemptSafeAtHome;
                 MatchPlayerMarker player = GetPlayerOnBase(safeData.m_player.StartingBase, true);
                 player.MarkerState = MatchPlayerMarkerState.Run;
+                player.AnimateBaseRun( m_baseLocators[ 0 ], m_baseLocators, false, m_matchScreen.MatchSimulation.Match.FieldersChoice );
 			break;
 			
 			case PlayByPlayType.BaseRunSafeAtHome:

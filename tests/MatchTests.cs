@@ -114,6 +114,19 @@ namespace Game.Tests
             int Innings(string side) => final.Split('\n').Where(l => l.Trim().StartsWith("m_" + side + "InningLabels: ")).Sum(l => int.Parse(l.Trim().Substring(side.Length + 16)));
             if (sim.Match.CurrentInning < 9) Assert.Equal((game.HomeclubScore, game.AwayScore), (Innings("home"), Innings("away")));
 
+            // The base diagram: with runners on 1st and 2nd, the one on 2nd scores outright, the one on 1st takes 3rd and the batter 2nd.
+            SimTeam away = sim.Match.AwayTeam;
+            SimPlayer runner = away.Lineup[0], next = away.Lineup[1], batter = away.Lineup[2];
+            bases.Reset();
+            bases.ProcessPlayData(new PlayByPlayDataRunAttempt("", away, runner, 0, 2));
+            bases.ProcessPlayData(new PlayByPlayDataRunAttempt("", away, next, 0, 1));
+            MatchPlayerMarker onFirst = bases.GetPlayerOnBase(1);
+            runner.StartingBase = 2;
+            bases.ProcessPlayData(new PlayByPlayDataRunAttemptSafeAtHome("", away, runner));
+            bases.ProcessPlayData(new PlayByPlayDataRunAttempt("", away, next, 1, 3));
+            bases.ProcessPlayData(new PlayByPlayDataRunAttempt("", away, batter, 0, 2));
+            Assert.Same(onFirst, bases.GetPlayerOnBase(3));
+
             Do("send continueButton OnClick");
             Assert.True(Until(() => !TestGame.Find<PostMatchSummary>("PostMatchSummary").collider.enabled, 60));
             string summary = Do("wait 1");
