@@ -9,9 +9,6 @@ namespace Game.Tests
 {
     public class CareerTests
     {
-        /// <summary>From the shown title: NEW GAME, welcome OK, a team, a position, the name, CONFIRM.</summary>
-        static string NewCareer(string team, string position, string first, string last) => TestGame.NewCareer(team, position, first, last);
-
         static IPlayer Human => CYVERAGameState.Instance.HumanPlayer;
 
         [Fact]
@@ -47,7 +44,7 @@ namespace Game.Tests
         public void NewGameOverACareerAsksFirstAndCarriesTheCurrenciesIntoTheNextOne()
         {
             TestGame.Start();
-            NewCareer("00_Team", "03_Position", "Bo", "Ray");
+            TestGame.NewCareer("00_Team", "03_Position", "Bo", "Ray");
             CYVERAGameState.Instance.InGameCurrency = 1234;
             CYVERAGameState.Instance.MLBucks = 56;
             string shown = TestGame.Do("send CurrencyBar OnCloseClicked");
@@ -78,7 +75,7 @@ namespace Game.Tests
         public void MainMenuShowsPlayerGearNavigationCurrenciesAndNews()
         {
             TestGame.Start();
-            string shown = NewCareer("02_Team", "06_Position", "Dan", "Fox");
+            string shown = TestGame.NewCareer("02_Team", "06_Position", "Dan", "Fox");
             Assert.Contains("[screen MainMenu]", shown);
             Assert.Contains("nameLabel: Dan Fox", shown);
             Assert.Contains("positionLabel: " + Constants.RoleToShortString(PlayerRole.Shortstop), shown);
@@ -103,7 +100,7 @@ namespace Game.Tests
         public void ContinueAtTheNextStartShowsTheSameCareer()
         {
             TestGame.Start();
-            NewCareer("04_Team", "08_Position", "Eve", "Gil");
+            TestGame.NewCareer("04_Team", "08_Position", "Eve", "Gil");
             TestGame.Do("wait 5");
             int team = Human.Team.Id, games = DataManager.Instance.BallGameDataStore.GetBallGamesInTier(Tier.A_Advanced).Count();
             string date = CYVERAGameState.Instance.CurrentDate.ToString();

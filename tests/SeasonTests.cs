@@ -14,12 +14,11 @@ namespace Game.Tests
         static bool Shown(string name) => Host.Commands.Find(name)?.activeInHierarchy == true;
         static string Label(string name) => Host.Commands.Find(name).GetComponent<UILabel>().text;
 
-        static void Start(string scene = null, bool keepData = false) => TestGame.Start(scene, keepData);
 
         /// <summary>A new career (second baseman of the first franchise) on MainMenu, its first sim done.</summary>
         static void NewCareer()
         {
-            Start();
+            TestGame.Start();
             TestGame.NewCareer("00_Team", "04_Position");
             Idle();
         }
@@ -72,7 +71,7 @@ namespace Game.Tests
                 {
                     // quit mid-playoffs and continue the career: the playoff stores come back from their files
                     var before = DataManager.Instance.SingleAPlayoffStores[team.League].SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)).ToList();
-                    Start(keepData: true);
+                    TestGame.Start(keepData: true);
                     TestGame.Do("send GameIntro OnNextScreenClicked"); Idle();
                     restarted = true;
                     team = Gs.HumanPlayer.Team;
@@ -242,7 +241,7 @@ namespace Game.Tests
         [Fact]
         public void PlayoffsSeedAdvanceAndSurviveARestartInEveryTier()
         {
-            Start("Master");
+            TestGame.Start("Master");
             Sim.m_forceWinUserQuickSims = true;
             ITeam human = Gs.HumanPlayer.Team;   // the default career plays for a top-tier team
             Assert.Equal(Tier.CYVERA, human.TeamTier);
@@ -254,7 +253,7 @@ namespace Game.Tests
             Assert.True(first.GreaterThan(last));
             var topBefore = DataManager.Instance.PlayoffDataStore.SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)).ToList();
 
-            Start("Master", keepData: true);           // a restart mid-playoffs
+            TestGame.Start("Master", keepData: true);           // a restart mid-playoffs
             Assert.Equal(topBefore, DataManager.Instance.PlayoffDataStore.SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)));
             Assert.Equal(first.ToString(), Gs.CurrentDate.ToString());
             human = Gs.HumanPlayer.Team;
@@ -304,7 +303,7 @@ namespace Game.Tests
         [Fact]
         public void PromotionThresholdsAndTierLocks()
         {
-            Start("Master");
+            TestGame.Start("Master");
             IPlayer p = Gs.HumanPlayer;
             Gs.CYVERAMonthTally = 0; Gs.SubCYVERAMonthTally = 0;
             Gs.ChangeTier(Tier.A_Advanced);
@@ -336,7 +335,7 @@ namespace Game.Tests
         [Fact]
         public void RankingsUseGamesPlayedAndTheYearRankTheSeasonStat()
         {
-            Start("Master");
+            TestGame.Start("Master");
             IPlayer p = Gs.HumanPlayer;
             var ranking = DataManager.Instance.StatRanking;
             ((PlayerStat)p.GetStat(PlayerStatType.Hits)).Value = 60;        // career hits from past seasons
