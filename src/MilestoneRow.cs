@@ -56,12 +56,13 @@ public class MilestoneRow : MonoBehaviour
         }
 
         var humanPlayer = ObjectPersistence.CYVERAGameState.Instance.HumanPlayer;
-        // Progress uses the stat summed over these four tiers.
+        // Progress uses the stat summed over these four tiers: the career's, or for a recurring row the season's.
+        System.Func<ObjectPersistence.PlayerStatType, ObjectPersistence.Tier, ObjectPersistence.IPlayerStat> statOf = scope == Milestones.Scope.Career ? humanPlayer.GetStat : humanPlayer.GetSeasonStat;
         int statValue = Mathf.FloorToInt(
-                humanPlayer.GetStat(stat, ObjectPersistence.Tier.A_Advanced).Value +
-                humanPlayer.GetStat(stat, ObjectPersistence.Tier.AA).Value +
-                humanPlayer.GetStat(stat, ObjectPersistence.Tier.AAA).Value +
-                humanPlayer.GetStat(stat, ObjectPersistence.Tier.CYVERA).Value
+                statOf(stat, ObjectPersistence.Tier.A_Advanced).Value +
+                statOf(stat, ObjectPersistence.Tier.AA).Value +
+                statOf(stat, ObjectPersistence.Tier.AAA).Value +
+                statOf(stat, ObjectPersistence.Tier.CYVERA).Value
             );
 
         int mod_statValue = statValue;

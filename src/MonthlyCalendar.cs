@@ -138,9 +138,7 @@ public class MonthlyCalendar : MonoBehaviour
 	public bool IsUserGameOnSelectedDate()
 	{
 		var result = false;
-		// Only the first game of the day is checked, on the assumption that a user game would be
-		// listed first.
-		if (m_selectedCell.Games.Count > 0 && SimManager.IsUserGame(m_selectedCell.Games[0]))
+		if (m_selectedCell.Games.Exists(SimManager.IsUserGame))
 		{
 			result = true;
 		}

@@ -28,7 +28,9 @@ namespace Game.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("PlayerCreated", 0));
             Assert.Contains("NavButton4: CONFIRM", TestGame.Do("send lastNameInput OnInput Lee"));
             TestGame.Do("send NavButton4 OnClick");
-            Assert.Contains("[screen MainMenu]", TestGame.Do("wait 3"));
+            string menu = TestGame.Do("wait 3");
+            Assert.Contains("[screen MainMenu]", menu);
+            Assert.InRange(int.Parse(menu.Split('\n').First(l => l.Trim().StartsWith("ovrValue: ")).Trim().Substring(10)), 10, 16);   // a catcher starts at the A level too
 
             Assert.Equal("Ann Lee", Human.Name);
             Assert.Equal(PlayerRole.Catcher, Human.Role);
@@ -81,7 +83,7 @@ namespace Game.Tests
             Assert.Contains("positionLabel: " + Constants.RoleToShortString(PlayerRole.Shortstop), shown);
             Assert.Contains("tierCurrent: A", shown);
             foreach (var slot in new[] { EquipmentType.HeadWear, EquipmentType.Glove, EquipmentType.Footwear, EquipmentType.Accessory })
-                if (Human.GetEquipmentInSlot(slot) is Equipment worn) Assert.Contains("itemNameLabel: " + worn.Name, shown);
+                Assert.Contains("itemNameLabel: " + Human.GetEquipmentInSlot(slot).Name, shown);
             Assert.Contains("equipmentSlotsLabel: 4 of 4 SLOTS USED", shown);
             Assert.Contains("description: " + CYVERAGameState.Instance.GetItemInSlot(0).Title, shown);
             Assert.Contains("facilitiesButton: FACILITIES", shown);

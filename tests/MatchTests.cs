@@ -13,11 +13,11 @@ namespace Game.Tests
         static CYVERAGameState State => CYVERAGameState.Instance;
         static IPlayer Human => State.HumanPlayer;
 
-        /// <summary>A new career (left fielder of the first franchise), on the main menu with today's game ready.</summary>
-        static void NewCareer()
+        /// <summary>A new career (left fielder of the first franchise, or of TEAM), on the main menu with today's game ready.</summary>
+        static void NewCareer(string team = "00_Team")
         {
             TestGame.Start();
-            TestGame.NewCareer("00_Team", "07_Position");
+            TestGame.NewCareer(team, "07_Position");
             Assert.True(Until(() => SimManager.Instance.UserSim != null, 10), Do("print"));
             Do("wait 1.5");
         }
@@ -193,7 +193,7 @@ namespace Game.Tests
         [Fact]
         public void Calendar()
         {
-            NewCareer();
+            NewCareer("05_Team");   // a team whose games are not listed first on their days
             string month = Go("send CurrencyBar OnCalendarButtonClicked", "wait 2");
             Assert.Contains("monthName: APRIL", month);
             Assert.Contains("NavButton2: STANDINGS", month);

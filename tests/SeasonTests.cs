@@ -78,7 +78,12 @@ namespace Game.Tests
                     Assert.Equal(before, DataManager.Instance.SingleAPlayoffStores[team.League].SeriesInPlayOff.Values.Select(x => x.Series + " " + x.topTeam?.Id + " " + x.bottomTeam?.Id + " " + x.GetGames().Count(g => g.Status == BallGameStatus.Finished)));
                     Assert.True(UserGamePending);
                 }
-                else if (Shown("MainMenu") && UserGamePending) { PlayGame(win: true); games++; }
+                else if (Shown("MainMenu") && UserGamePending)
+                {
+                    // a season total on a goal: a playoff game leaves it there and pays no goal again
+                    if (Sim.IsPlayoffs) ((PlayerStat)Gs.HumanPlayer.GetSeasonStat(PlayerStatType.GamesPlayed, Tier.A_Advanced)).Value = 20;
+                    PlayGame(win: true); games++;
+                }
                 else TestGame.Do("wait 1");
             }
             Assert.True(restarted);
@@ -94,6 +99,7 @@ namespace Game.Tests
             Assert.Single(rewards, r => r.body.Contains("MVP"));
             Assert.Contains(("You have been awarded the MVP trophy for your season in A_Advanced!", 10L), rewards);
             Assert.Contains(rewards, r => r.body.Contains("Games Played") && r.bucks > 0);
+            Assert.DoesNotContain(rewards, r => r.body.Contains("goal of 20 Games Played"));
             Assert.True(DataManager.Instance.PlayoffDataStore.PlayoffsAreOver() && DataManager.Instance.AAAPlayoffStore.PlayoffsAreOver()
                 && DataManager.Instance.AAPlayoffStores.Values.Concat(DataManager.Instance.SingleAPlayoffStores.Values).All(s => s.PlayoffsAreOver()));
             Assert.Equal("ADVANCE", Label("NavButton4"));
@@ -115,6 +121,9 @@ namespace Game.Tests
             Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*Playoffs*"));
             Assert.Equal(0, Gs.HumanPlayer.GetSeasonStat(PlayerStatType.GamesPlayed).Value);
             Assert.Equal(11, Gs.HumanPlayer.GetStat(PlayerStatType.GamesPlayed).Value);   // playoff games leave the totals alone
+            TestGame.Do("send NavButton2 OnClick");   // the milestones' season rows start again
+            var gamesPlayed = Object.FindObjectsOfType<MilestoneRow>().Where(r => r.gameObject.activeInHierarchy).OrderBy(r => int.Parse(r.name.Substring(3))).First();
+            Assert.Equal("0/10", gamesPlayed.transform.Find("value").GetComponent<UILabel>().text);
         }
 
         [Fact]
@@ -199,7 +208,8 @@ namespace Game.Tests
             TestGame.Do("send NavButton1 OnClick");
             Assert.True(Shown("Career"));
             var rows = Object.FindObjectsOfType<StatRow>().Where(r => r.gameObject.activeInHierarchy).ToDictionary(r => r.StatLabel);
-            Assert.Equal(new[] { "HITS", "HR", "RBI" }, rows.Keys.OrderBy(k => k));   // no pitching row for a second baseman
+            var listed = Career.DisplayStatsForPos[2].Except(new[] { PlayerStatType.AtBats, PlayerStatType.GamesPlayed });   // a row for each ranked stat of a fielder
+            Assert.Equal(listed.OrderBy(t => t), rows.Values.Select(r => r.Type).OrderBy(t => t));
             IPlayer p = Gs.HumanPlayer;
             StatRow hits = rows["HITS"];
             Assert.Equal(p.GetSeasonStat(PlayerStatType.Hits).DisplayValue, hits.YearLabel);
@@ -209,7 +219,8 @@ namespace Game.Tests
             Assert.Equal(DataManager.Instance.StatRanking.GetPlayerRanking(p, PlayerStatType.Hits, 2, players).ToString(), hits.CareerRankLabel);
             Assert.Equal("YEAR " + Gs.CurrentDate.Year + " / RANK", Label("2tabYearRank").Replace("\n", " / "));
             TestGame.Do("send 2tabYearRank OnClick");
-            Assert.Equal(rows.Values.Min(r => int.Parse(r.YearRankLabel)), int.Parse(rows.Values.Single(r => r.name.StartsWith("00_")).YearRankLabel));
+            int Rank(StatRow r) => r.YearRankLabel == "---" ? 0 : int.Parse(r.YearRankLabel);   // an unranked row sorts first
+            Assert.Equal(rows.Values.Min(Rank), Rank(rows.Values.Single(r => r.name.StartsWith("00_"))));
         }
 
         // ---- rules ----
@@ -324,11 +335,14 @@ namespace Game.Tests
             Gs.PromotionScore = 1f;
             Assert.Equal(-1, promoter.GetTransferDirection(p, out to));
 
-            Gs.ChangeTier(Tier.A_Advanced);   // the contract clause item: no demotion below AA
-            promoter.ApplyTierLock(Tier.AA);
+            Gs.ChangeTier(Tier.A_Advanced);   // the contract clause item: no demotion below AA this season
+            Gs.AddItem(DataManager.Instance.ItemStore.GetItemById(8));
+            Gs.UseItem(Gs.GetItemById(8));
             Assert.Equal(Tier.AA, p.Team.TeamTier);
             Assert.Equal(Tier.AA, promoter.SelectTier(p));
-            promoter.RemoveTierLock(Tier.AA);
+            Sim.IsPlayoffs = true;            // the season ends after the playoffs
+            Sim.PrepareForNewSeason();
+            Assert.DoesNotContain(Gs.ItemsPurchased, i => i.Id == 8);
             Assert.Equal(Tier.A_Advanced, p.Team.TeamTier);
         }
 

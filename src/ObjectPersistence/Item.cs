@@ -150,11 +150,11 @@ namespace ObjectPersistence
 
         /// <summary>
         /// In playoffs a demotion-preventing item holds at least one point and keeps its
-        /// subscription, so it outlasts the expiry.
+        /// subscription, so it outlasts the expiry until the playoffs end.
         /// </summary>
         private void removeSelfFromItems()
         {
-            if( SimManager.Instance.IsPlayoffs )
+            if( SimManager.Instance.IsPlayoffs && !SimManager.Instance.EndOfPlayoffs )
             {
                 foreach(IEffect effect in Effects)
                 {

@@ -674,11 +674,11 @@ namespace ObjectPersistence {
 
       IncreaseStatValue(type, amount);
 
-      // The event carries the totals after the increase.
+      // The event carries the totals after the increase and what the totals grew by.
       if (StatUpdated != null) {
         var newSeasonValue = (GetSeasonStat(type) as PlayerStat).Value;
         var newCareerValue = (GetStat(type) as PlayerStat).Value;
-        StatUpdated(type, newSeasonValue, newCareerValue, amount);
+        StatUpdated(type, newSeasonValue, newCareerValue, SimManager.Instance.IsPlayoffs ? 0 : amount);
       }
     }
 
