@@ -89,7 +89,7 @@ namespace Host
         static void BuildPitchingTest()
         {
             var hud = new GameObject("PitchingTest");
-            var fsm = new GameObject("PitchingTestFsm").AddComponent<PitchingTestFsm>();
+            new GameObject("PitchingTestScene").AddComponent<PitchingTestScene>();
             GameObject side = ProtoCamera(new Vector3(-40, 1.2f, 9), Quaternion.LookRotation(Vector3.right));
             var known = new Dictionary<string, GameObject> { ["hud"] = hud };
             ProtoBox("Ground", new Vector3(0, -5, 40), new Vector3(400, 10, 400));
@@ -120,8 +120,8 @@ namespace Host
                 pitches.Add(pitch);
             }
             known["m_Curveball"] = known["m_CurveBall"];
-            fsm.m_pitches = pitches.ToArray();
             var ball = known["m_ball"] = new GameObject("PitchingBall", typeof(Rigidbody), typeof(PlayMakerFSM));
+            ball.AddComponent<PitchThrower>().m_pitches = pitches.ToArray();
             ball.transform.position = new Vector3(0, 1.5f, 18);
             ball.AddComponent<SphereCollider>().radius = 0.2f;
             var pb = ball.AddComponent<PitchingBall>();
@@ -210,26 +210,10 @@ namespace Host
         }
     }
 
-    /// <summary>Stands in for the pitching test scene's state-graph actions: a traced pitch (score 0..1)
-    /// sets the throw type and pitches, good from 0.4 up (the analyzer's medium accuracy).</summary>
-    public class PitchingTestFsm : MonoBehaviour
+    /// <summary>The pitching test scene's bare MicroGamesManager object that Pitch looks up, made when the scene
+    /// wakes (after its build), so its references get no placeholders.</summary>
+    public class PitchingTestScene : MonoBehaviour
     {
-        internal Pitch[] m_pitches;
-
         void Awake() { new GameObject("MicroGamesManager").AddComponent<MicroGamesManager>().enabled = false; }
-
-        void Start()
-        {
-            foreach (Pitch p in m_pitches)
-            {
-                Pitch pitch = p;
-                pitch.PitchStart += score =>
-                {
-                    if (!GameEventManager.TriggerCanThrowBall()) return;
-                    GameEventManager.TriggerSetThrowType(pitch.PathName);
-                    GameEventManager.TriggerPitchBall(score >= 0.4f);
-                };
-            }
-        }
     }
 }

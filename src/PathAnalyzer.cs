@@ -72,7 +72,7 @@ public class PathAnalyzer : MonoBehaviour
 	private List<Vector2> m_idealScreenPath = new List<Vector2>();
 	private List<Vector2> m_traceScreenPath = new List<Vector2>();
 	private readonly float BadTouchTimeLimit = 0.1f;
-	private readonly float WildPitchThreshold = 0.4f;
+	public readonly float WildPitchThreshold = 0.4f;
 	private float lastBadTouchTime;
 	private Vector3 lastInput = Vector3.zero;
 	
