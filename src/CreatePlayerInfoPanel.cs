@@ -26,6 +26,11 @@ public class CreatePlayerInfoPanel : MonoBehaviour
 
 	private void OnCreateClicked()
 	{
+		// Does nothing until both names are given, as NewSelectTeam's CONFIRM.
+		if (string.IsNullOrEmpty(FirstName) || string.IsNullOrEmpty(LastName))
+		{
+			return;
+		}
 		NGUITools.FindInParents<SelectTeam>(gameObject).CreatePlayer();
 	}
 }

@@ -143,6 +143,13 @@ public class Hub : ScreenBase
             FindSimManager();
         }
 
+        // Today's games are set up before the panels read them, so a game day offers its game.
+        if (m_simManager.UserSim == null)
+        {
+            m_simManager.PrepareTodaysGames();
+            m_simManager.SimTodaysBallGames();
+        }
+
         if (m_simManager.SimEntireSeason)
         {
             m_simManager.SimToEndOfSeason();

@@ -452,6 +452,9 @@ public class StorePanel : MonoBehaviour {
 			break;
 		case StoreItem.Type.Currency:
 			Debug.Log("Buy: " + si.currency.Title);
+			if (si.currency.Effect.EffectType == EffectType.CoinPurchase) {
+				CYVERAGameState.Instance.InGameCurrency += Convert.ToInt64(si.currency.Effect.EffectValue);
+			}
 			break;
 		}
 

@@ -31,6 +31,11 @@ namespace Game.Tests
             TestGame.Do("send StorePanel OnItemClicked " + row.name);
             TestGame.Do("send buyButton OnClick");
             Assert.Equal(coins - (int)row.item.Cost.Amount, CYVERAGameState.Instance.InGameCurrency);
+            TestGame.Do("send currency OnClick");
+            TestGame.Do("wait 2");
+            TestGame.Do("send StorePanel OnItemClicked 000a_Facility (Bag of Coins)");
+            TestGame.Do("send buyButton OnClick");
+            Assert.Equal(coins - (int)row.item.Cost.Amount + 1000, CYVERAGameState.Instance.InGameCurrency);
             Assert.Contains("label: GEAR", TestGame.Do("send gear OnClick"));
             Assert.Contains("nameLabel: " + DataManager.Instance.EquipmentStore.GetEquipment().First(e => e.EquipmentType == EquipmentType.Bat).Name, TestGame.Do("wait 2"));
             TestGame.Do("send Hub OnStoreToggleClicked");
@@ -61,12 +66,7 @@ namespace Game.Tests
             Assert.False(CYVERAGameState.Instance.Training.LastTrainingDate.LessThan(CYVERAGameState.Instance.CurrentDate));
 
             ScreenManager.ShowScreen("Hub");   // the older PostEvent went back to the hub; now it opens MainMenu
-            BallGameDate now = CYVERAGameState.Instance.CurrentDate, today = new BallGameDate(now.Day, now.Month, now.Year);
-            Assert.Contains("headerLabel: DAY OFF!", TestGame.Do("send Hub OnPlayClicked"));
-            Assert.Contains("label: Continue", TestGame.Do("wait 2"));
-            Assert.True(today.LessThan(CYVERAGameState.Instance.CurrentDate));
-            ScreenManager.ShowScreen("Hub");
-            Assert.Contains("playLabel: PLAY", TestGame.Do("wait 1"));
+            Assert.Contains("playLabel: PLAY", TestGame.Do("wait 1"));   // the first day is a game day
             IBallGame game = SimManager.Instance.UserSim.BallGame;
             Assert.Contains("homeTeamNameLabel: " + game.HomeclubTeam.Name.ToUpper(), TestGame.Do("send Hub OnPlayClicked"));
             Assert.Contains("[screen MatchScreen]", TestGame.Do("send MatchLobbyPanel OnPlayClicked"));
@@ -91,6 +91,8 @@ namespace Game.Tests
             TestGame.Do("send TeamContainer(Clone) OnClick");
             Assert.DoesNotContain("(disabled)", TestGame.Do("send CatcherContainer OnClick"));
             TestGame.Do("send CatcherContainer OnClick");
+            TestGame.Do("send createButton OnClick");
+            Assert.Contains("[screen SelectTeam]", TestGame.Do("wait 2"));   // no name yet
             TestGame.Do("send firstNameInput OnInput Sam");
             TestGame.Do("send lastNameInput OnInput Reed");
             TestGame.Do("send createButton OnClick");
