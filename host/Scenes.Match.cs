@@ -13,7 +13,7 @@ namespace Host
             EngineLoop.RegisterPrefab("MatchSimulator", () =>
             {
                 var go = new GameObject("MatchSimulator", typeof(PlayMakerFSM));
-                go.AddComponent<MatchSimulation>();
+                go.AddComponent<MatchSimulation>().m_bUseDatabase = true;   // the bat, catch and throw actions read the weight tables
                 return go;
             });
             EngineLoop.RegisterPrefab("PlayByPlayItem", () =>
@@ -32,7 +32,11 @@ namespace Host
                 return go;
             });
 
-            s_wiring["PreMatchLobby"] = go => UseItems(go, go);
+            s_wiring["PreMatchLobby"] = go =>
+            {
+                UseItems(go, go);
+                go.GetComponent<PreMatchLobby>().Set("tutorial", Child(go, "tutorial", typeof(OnRampTutorial), typeof(BoxCollider)).GetComponent<OnRampTutorial>());
+            };
             s_wiring["MatchScreen"] = go =>
             {
                 var screen = go.GetComponent<MatchScreen>();
@@ -79,6 +83,7 @@ namespace Host
                     return buff.Set("m_container", shrink.gameObject);
                 }).ToArray());
                 UseItems(go, Child(go, "useItems")).Set("m_matchButtonBar", bar);
+                screen.Set("tutorial", Child(go, "tutorial", typeof(OnRampTutorial), typeof(BoxCollider)).GetComponent<OnRampTutorial>());
             };
             s_wiring["PostMatchSummary"] = go =>
             {

@@ -129,7 +129,7 @@ namespace Host
                     (p.m_pathAnalyzer, p.m_lineRenderer, p.m_planeTracer) = (Micro.None<PathAnalyzer>(), Micro.None<LineRenderer>(), Micro.None<PlaneTracer>());
                     return p;
                 }).ToList();
-                (game.m_pitchDelay, game.m_maxPitchElementA) = (1f, 2);
+                game.m_pitchDelay = 1f;
                 (game.m_perfectSwipeSpeed, game.m_goodSwipeSpeed, game.m_averageSwipeSpeed) = (6f, 4f, 2.5f);
                 return go;
             });

@@ -110,6 +110,7 @@ public class DepthChart : MonoBehaviour {
 				// Reaching base 0 safely counts as a run. Safe leaves a steal state as it is, so
 				// the steal animation is kept.
 				MatchPlayerMarker runner = GetPlayerOnBase( runnerBaseIndex, true );
+				if( runner == null ) break;
 				
 				if( !run.m_action.Runner.Safe )
 				{
@@ -136,13 +137,14 @@ public class DepthChart : MonoBehaviour {
 			case PlayByPlayType.BaseRunAttemptSafeAtHome:
                 PlayByPlayDataRunAttemptSafeAtHome safeData = playByPlayData as PlayByPlayDataRunAttemptSafeAtHome;
                 MatchPlayerMarker player = GetPlayerOnBase(safeData.m_player.StartingBase, true);
+                if( player == null ) break;
                 player.MarkerState = MatchPlayerMarkerState.Run;
                 player.AnimateBaseRun( m_baseLocators[ 0 ], m_baseLocators, false, m_matchScreen.MatchSimulation.Match.FieldersChoice );
 			break;
 			
 			case PlayByPlayType.BaseRunSafeAtHome:
 				MatchPlayerMarker marker = GetPlayerOnBase( 0, true );
-				marker.MarkerState = MatchPlayerMarkerState.Run;
+				if( marker != null ) marker.MarkerState = MatchPlayerMarkerState.Run;
 			break;
 			
 			case PlayByPlayType.RunScored:

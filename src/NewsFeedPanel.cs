@@ -3,8 +3,8 @@ using UnityEngine;
 using ObjectPersistence;
 
 /// <summary>
-/// The news ticker along the bottom of the navigation bar. The career's visible news items, then
-/// one ad, enter one by one at the right edge (x runs from the left screen edge); once none is left
+/// The news ticker along the bottom of the navigation bar. The career's visible news items (shown
+/// again whenever the feed changes), then one ad, enter one by one at the right edge (x runs from the left screen edge); once none is left
 /// to add, items leaving on the left wrap round behind the last one.
 /// </summary>
 public class NewsFeedPanel : MonoBehaviour
@@ -21,6 +21,8 @@ public class NewsFeedPanel : MonoBehaviour
 	private bool m_adPending;
 	private List<MonoBehaviour> m_items = new List<MonoBehaviour>();
 	private float m_totalItemWidth;
+	private NewsFeed m_shownFeed;
+	private int m_shownVersion;
 
 	public bool IsNewsRemaining { get { return m_pendingNews.Count > 0 || m_adPending; } }
 	public float TotalItemWidth { get { return m_totalItemWidth; } }
@@ -61,7 +63,9 @@ public class NewsFeedPanel : MonoBehaviour
 		rootPos.x = -ScreenManager.ScreenDipWidth / 2f;
 		m_itemRoot.transform.localPosition = rootPos;
 
-		m_pendingNews = new Queue<NewsFeed.Item>(CYVERAGameState.Instance.NewsFeed.VisibleItems());
+		m_shownFeed = CYVERAGameState.Instance.NewsFeed;
+		m_shownVersion = m_shownFeed.Version;
+		m_pendingNews = new Queue<NewsFeed.Item>(m_shownFeed.VisibleItems());
 		m_adPending = (AdManager.Instance != null);
 		AddNextItem(ScreenManager.ScreenDipWidth);
 	}
@@ -107,6 +111,12 @@ public class NewsFeedPanel : MonoBehaviour
 
 	void Update()
 	{
+		// The feed changed since it was shown (e.g. the next game announced after the bar showed).
+		if (m_shownFeed != CYVERAGameState.Instance.NewsFeed || m_shownVersion != m_shownFeed.Version)
+		{
+			Rebuild();
+			return;
+		}
 		float amount = -m_scrollSpeed * Time.deltaTime;
 		int count = m_items.Count;
 		for (int i = 0; i < count; i++)

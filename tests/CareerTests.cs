@@ -49,7 +49,7 @@ namespace Game.Tests
             TestGame.NewCareer("00_Team", "03_Position", "Bo", "Ray");
             CYVERAGameState.Instance.InGameCurrency = 1234;
             CYVERAGameState.Instance.MLBucks = 56;
-            string shown = TestGame.Do("send CurrencyBar OnCloseClicked");
+            string shown = TestGame.Do("send closeButton OnClick");
             Assert.Contains("continueButton: CONTINUE", shown);
             Assert.Contains("caption: NEW GAME", TestGame.Do("send newGameButton OnClick"));
             Assert.DoesNotContain("[popup", TestGame.Do("send noButton OnClick"));
@@ -93,9 +93,7 @@ namespace Game.Tests
             Assert.Contains("buckLabel: (buck)" + CYVERAGameState.Instance.MLBucks, shown);
             Assert.Contains("monthLabel: " + CYVERAGameState.Instance.CurrentDate.ToMonthString().ToUpper(), shown);
 
-            Assert.DoesNotContain("news: ", shown);
-            ScreenManager.ShowScreen("MainMenu");   // the ticker is rebuilt when the bar shows again
-            Assert.Contains("news: NEXT GAME", TestGame.Do("wait 1"));
+            Assert.Contains("news: NEXT GAME", shown);   // announced after the bar showed
         }
 
         [Fact]

@@ -80,6 +80,9 @@ namespace Game.Tests
             Assert.Contains("titleLabel: REGULAR SEASON", lobby);
             Assert.Contains("gameNumberLabel: GAME 1", lobby);
             Assert.Contains("homeRankLabel: # ", lobby);
+            int errors = EngineLoop.Errors.Count;
+            Do("send CurrencyBar OnHelpClicked");   // help in the lobby shows its tutorial and closes
+            Assert.Equal(errors, EngineLoop.Errors.Count);
             string items = Do("send NavButton3 OnClick");
             Assert.Contains("description: Energy Drink", items);
             Assert.Contains("quantityLabel: x1", items);
@@ -88,7 +91,8 @@ namespace Game.Tests
             sim.m_bDisableMiniGames = true; // hands-off: the player sims the game without its micro games
             IBallGame game = sim.BallGame;
             long coins = State.InGameCurrency;
-            string match = Do("send NavButton4 OnClick", "send playButton OnClick", "send SimSpeed OnClick", "send SimSpeed OnClick", "send Effort OnClick");
+            Assert.Contains("playButton: PLAY BALL", Do("send NavButton4 OnClick", "send MatchScreen OnHelpClicked", "wait 1"));   // help before the match leaves PLAY BALL
+            string match = Do("send playButton OnClick", "send SimSpeed OnClick", "send SimSpeed OnClick", "send Effort OnClick");
             Assert.Contains("m_homeTeamNameLabel: " + game.HomeclubTeam.ShortName, match);
             Assert.Equal(2, State.MatchSpeedIndex);
             Assert.Equal(2, State.MatchEffortIndex);
@@ -103,7 +107,9 @@ namespace Game.Tests
 
             DepthChart bases = UnityEngine.Object.FindObjectOfType<DepthChart>();
             Assert.True(Until(() => bases.ActivePlayerMarkers.Count > 0, 200));     // a runner on the diagram
-            Assert.True(Until(sim.IsComplete, 400), sim.GetComponent<PlayMakerFSM>().ActiveStateName + string.Join("\n", EngineLoop.Errors));
+            var balls = new System.Collections.Generic.HashSet<BallLocation?>();
+            Assert.True(Until(() => { balls.Add(sim.BatAction.CurrentBallLocation); return sim.IsComplete(); }, 400), sim.GetComponent<PlayMakerFSM>().ActiveStateName + string.Join("\n", EngineLoop.Errors));
+            Assert.True(balls.Any(b => b.ToString().Contains("Left")) && balls.Any(b => b.ToString().Contains("Right")), string.Join(" ", balls));   // the weight tables spread the balls in play
             string final = Do("wait 1");
             Assert.Contains("m_inningLabel: FINAL", final);
             Assert.Contains("continueButton: CONTINUE", final);
@@ -139,7 +145,7 @@ namespace Game.Tests
             Assert.Contains("energy: ", summary);
             Assert.Contains("label: AA", summary);
 
-            string menu = Go("send NavButton4 OnClick", "wait 3");
+            string menu = Go("send NavButton4 OnClick", "wait 10");   // the ticker's items come in one by one
             Assert.Contains("[screen MainMenu]", menu);
             Assert.Contains("LAST GAME: YOU " + (UserWon(game) ? "WON" : "LOST"), menu);
 

@@ -60,6 +60,7 @@ namespace Game.Tests
             Shows("DOWN FOR A GROUND BALL", TestGame.Do("touch 160 240"));
             Shows("TAP TO CONTINUE", shown: false, text: TestGame.Do("touch 160 240"));
             var game = UnityEngine.Object.FindObjectOfType<BattingGame>();
+            Assert.True(Get<int>(game, "m_maxPitchElement") <= game.m_maxPitchElementAA);   // A throws no pitch that AA does not
             Ball ball = Manager.Ball;
             string shown = "";
             while (game != null && !shown.Contains("CONTACT!") && !shown.Contains("POP FLY!"))
@@ -104,6 +105,10 @@ namespace Game.Tests
         {
             Shows("HOLD TO MOVE TOWARDS THE BALL", Practice("Catching"));
             TestGame.Do("touch 160 240");
+            foreach (var (location, zone) in new[] { (BallLocation.ShallowLeftOutfield, Manager.LeftField), (BallLocation.DeepLeftOutfield, Manager.DeepLeftField),
+                (BallLocation.ShallowCenterOutfield, Manager.CenterField), (BallLocation.DeepCenterOutfield, Manager.DeepCenterField),
+                (BallLocation.ShallowRightOutfield, Manager.RightField), (BallLocation.DeepRightOutfield, Manager.DeepRightField) })
+                Assert.Same(zone, Manager.GetFieldZone(location));   // each landing spot has its own zone
             var game = UnityEngine.Object.FindObjectOfType<CatchingGame>();
             UnitPlayer fielder = Get<UnitPlayer>(game, "m_fielder");
             Vector3 target = Get<Vector3>(game, "m_vTarget"), start = fielder.Position;

@@ -1,5 +1,6 @@
 namespace ObjectPersistence
 {
+	// MicroGamesManager's field zones are listed in this order and looked up by the number.
 	public enum BallLocation
 	{
 		CatcherZone,
@@ -9,10 +10,10 @@ namespace ObjectPersistence
 		LeftInfield,
 		FarLeftInfield,
 		ShallowLeftOutfield,
-		ShallowCenterOutfield,
-		ShallowRightOutfield,
 		DeepLeftOutfield,
+		ShallowCenterOutfield,
 		DeepCenterOutfield,
+		ShallowRightOutfield,
 		DeepRightOutfield
 	}
 }

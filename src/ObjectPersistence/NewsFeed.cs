@@ -6,7 +6,8 @@ namespace ObjectPersistence
 {
 	/// <summary>
 	/// The career's news: dated items made from the news templates, one per id and level (a repeat
-	/// trigger replaces the older one). An item stays until the current date passes its date.
+	/// trigger replaces the older one). An item stays through the day after its date (a game's
+	/// result is announced on the next day).
 	/// </summary>
 	public class NewsFeed
 	{
@@ -27,6 +28,9 @@ namespace ObjectPersistence
 
 		private List<Item> items = new List<Item>();
 
+		/// <summary>Counts the changes to the items, so a view can tell when to show them again.</summary>
+		public int Version { get; private set; }
+
 		public void TriggerItem(NewsItemID id, BallGameDate date, params object[] args)
 		{
 			TriggerItem(id, 0, date, args);
@@ -41,11 +45,13 @@ namespace ObjectPersistence
 			newItem.Arg1 = (args.Length > 1 && args[1] != null) ? args[1].ToString() : null;
 			newItem.Arg2 = (args.Length > 2 && args[2] != null) ? args[2].ToString() : null;
 			items.Add(newItem);
+			Version++;
 		}
 
 		public void RemoveItem(NewsItemID id)
 		{
 			items.RemoveAll(item => item.Id == id);
+			Version++;
 		}
 
 		/// <summary>
@@ -59,7 +65,8 @@ namespace ObjectPersistence
 		public void OnDateAdvanced()
 		{
 			BallGameDate today = CYVERAGameState.Instance.CurrentDate;
-			items.RemoveAll(item => item.Date.LessThan(today));
+			items.RemoveAll(item => new BallGameDate(item.Date.ToDateTime().AddDays(1)).LessThan(today));
+			Version++;
 		}
 
 		public XElement ToXElement()
