@@ -56,24 +56,32 @@ namespace Host
             return Print();
         }
 
-        /// <summary>Sends a message by name to the object, as a button wired to it does; the argument is
+        /// <summary>Sends a message by name to a shown object, as a tap on a button wired to it does; the argument is
         /// read as the receiving method's parameter type (a number, an enum, a name of an object).</summary>
         public static void Send(string objectName, string message, string arg = null)
         {
-            GameObject go = Find(objectName);
-            if (go == null) { Console.WriteLine("no object named " + objectName); return; }
+            GameObject go = Shown(objectName);
+            if (go == null) { Console.WriteLine("nothing shown named " + objectName); return; }
+            for (Transform t = go.transform; t != null; t = t.parent)   // a tap on a text reaches the button it lies on
+                if (Handles(t.gameObject, message)) { go = t.gameObject; break; }
             if (arg == null) { go.SendMessage(message, SendMessageOptions.DontRequireReceiver); return; }
             MethodInfo m = go.GetComponents<Component>().Select(c => c.GetType().GetMethod(message, Members, null, new[] { typeof(string) }, null)
                 ?? c.GetType().GetMethods(Members).FirstOrDefault(x => x.Name == message && x.GetParameters().Length == 1)).FirstOrDefault(x => x != null);
             go.SendMessage(message, m == null ? arg : Convert(arg, m.GetParameters()[0].ParameterType), SendMessageOptions.DontRequireReceiver);
         }
 
+        static bool Handles(GameObject go, string message) => go.GetComponents<Component>().Any(c =>
+        {
+            for (Type t = c.GetType(); t != null; t = t.BaseType) if (t.GetMethods(Members | BindingFlags.DeclaredOnly).Any(m => m.Name == message)) return true;
+            return false;
+        });
+
         static object Convert(string arg, Type type)
         {
             if (type == typeof(string) || type == typeof(object)) return arg;
             if (type.IsEnum) return Enum.Parse(type, arg, true);
-            if (type == typeof(GameObject)) return Find(arg);
-            if (typeof(Component).IsAssignableFrom(type)) return Find(arg)?.GetComponent(type);
+            if (type == typeof(GameObject)) return Shown(arg);
+            if (typeof(Component).IsAssignableFrom(type)) return Shown(arg)?.GetComponent(type);
             return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
         }
 
@@ -84,6 +92,18 @@ namespace Host
                        .FirstOrDefault(g => g.activeInHierarchy && (g.name == name || EngineLoop.PathOf(g).EndsWith("/" + name)))
                    ?? EngineLoop.FindAny(name);
         }
+
+        /// <summary>A shown object of that name (as printed) or path, in the printout's order; NAME#N is the Nth of them.</summary>
+        static GameObject Shown(string name)
+        {
+            int hash = name.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash); else n = 1;
+            return EngineLoop.Roots().SelectMany(r => Tree(r.transform)).Select(t => t.gameObject)
+                .Where(g => g.activeInHierarchy && (g.name == name || ("/" + EngineLoop.PathOf(g).Replace("(Clone)", "")).EndsWith("/" + name)))
+                .Skip(n - 1).FirstOrDefault();
+        }
+
+        static IEnumerable<Transform> Tree(Transform t) => new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Tree(t.GetChild(i))));
 
         /// <summary>The shown screens, overlays and popups with the text of their visible labels,
         /// indented by hierarchy.</summary>
@@ -108,7 +128,8 @@ namespace Host
             if (kind != null) { sb.AppendLine("[" + kind + " " + name + "]"); depth = 0; inScreen = true; }
             UILabel label = t.GetComponent<UILabel>();
             string text = label != null ? (label.enabled ? label.text : null) : t.GetComponent<UIInput>() is UIInput input ? "[" + input.text + "]"
-                : t.GetComponent<UIPopupList>() is UIPopupList list ? "[" + list.selection + "]" : t.GetComponent<UISlider>() is UISlider slider ? slider.sliderValue.ToString("0%") : null;
+                : t.GetComponent<UIPopupList>() is UIPopupList list ? "[" + list.selection + "]" : t.GetComponent<UISlider>() is UISlider slider ? slider.sliderValue.ToString("0%")
+                : t.GetComponent<IconButton>() is IconButton icon ? "(icon " + (string.IsNullOrEmpty(icon.IconName) ? "empty" : icon.IconName) + ")" : null;
             BoxButton button = t.GetComponent<BoxButton>();
             string state = button == null ? "Enabled" : typeof(BoxButton).GetField("state", Members).GetValue(button).ToString();
             if (inScreen && !string.IsNullOrEmpty(text) && Mathf.Abs(t.position.x) <= Screen.width)   // not moved off the screen

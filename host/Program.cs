@@ -14,7 +14,7 @@ namespace Host
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             Scenes.RegisterAll();
-            if (args.Length > 0) EngineLoop.LoadLevel(args[0]); else EngineLoop.LoadFirstScene();
+            if (args.Length > 0) Scenes.StartAlone(args[0]); else EngineLoop.LoadFirstScene();
             EngineLoop.RunFor(2f);
             Console.WriteLine(Commands.Print());
             string line;

@@ -1,6 +1,6 @@
 // The boot screens' wiring (title, options, credits, terms, kit preview), the overlays every screen
-// shows (navigation bar with its news ticker; background, currency bar and info popup need only
-// their placeholders), the modal popup prefab and the uniform assets the kit compositor reads.
+// shows (navigation bar with its news ticker, currency bar with its buttons; background and info popup
+// need only their placeholders), the modal popup prefab and the uniform assets the kit compositor reads.
 using System;
 using System.IO;
 using System.Linq;
@@ -111,16 +111,32 @@ namespace Host
                 news.Set("m_adItemPrefab", Resources.Load<GameObject>("NewsAdItem"));
                 nav.Set("newsFeedPanel", news);
             };
+            s_wiring["CurrencyBar"] = go =>
+            {
+                foreach (var (field, text, function) in new[] { ("closeButton", "CLOSE", "OnCloseClicked"), ("helpButton", "HELP", "OnHelpClicked"),
+                    ("dateButton", "CALENDAR", "OnCalendarButtonClicked"), ("coinButton", "+ COINS", "OnCoinButtonClicked"), ("buckButton", "+ BUCKS", "OnMLBuckButtonClicked") })
+                {
+                    GameObject button = Button(go, field, text, go, function);   // a BoxButton field, or a ButtonWrapper one
+                    go.GetComponent<CurrencyBar>().Set(field, button.GetComponent(typeof(CurrencyBar).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType));
+                }
+            };
             s_wiring["InfoPopup"] = go =>
             {
                 var message = Child<TransitionTargets>(go, "message");
                 Targets(message, ("HideRight", 2 * Screen.width), ("Show", 0), ("HideLeft", -2 * Screen.width));
                 go.GetComponent<InfoPopup>().Set("messageTransition", message).Set("messageLabel", Child<UILabel>(message.gameObject, "messageLabel"));
             };
-            s_wiring["GameIntro"] = go => go.GetComponent<GameIntro>()
-                .Set("continueButton", Button(go, "continueButton", "CONTINUE", go, "OnNextScreenClicked"))
-                .Set("newGameButton", Button(go, "newGameButton", "NEW GAME", go, "OnNewGameClicked"))
-                .Set("newGameLabel", Child(go, "newGameLabel", typeof(UIAnchor)).transform);
+            s_wiring["GameIntro"] = go =>
+            {
+                go.GetComponent<GameIntro>()
+                    .Set("continueButton", Button(go, "continueButton", "CONTINUE", go, "OnNextScreenClicked"))
+                    .Set("newGameButton", Button(go, "newGameButton", "NEW GAME", go, "OnNewGameClicked"))
+                    .Set("newGameLabel", Child(go, "newGameLabel", typeof(UIAnchor)).transform);
+                Button(go, "optionsButton", "OPTIONS", go, "OnOptionsClicked");
+                Button(go, "termsButton", "TERMS", go, "OnTermsAndConditionsClicked");
+                Button(go, "tutorialsButton", "PRACTICE", go, "OnTutorialsBtnClicked");
+                Button(go, "kitPreviewButton", "KIT PREVIEW", go, "OnKitPreviewClicked");
+            };
             s_wiring["Options"] = go =>
             {
                 foreach (string kind in new[] { "sfx", "music" })
@@ -128,6 +144,8 @@ namespace Host
                         go.GetComponent<Options>().Set(kind + level + "Button", Button(go, kind + level + "Button", (kind + " " + level).ToUpper(), go,
                             (kind == "sfx" ? "OnSoundEffects" : "OnMusic") + level + "Click").GetComponent<BoxButton>());
                 Child(go, "language", typeof(UIPopupList), typeof(LanguageSelection));
+                Button(go, "restorePurchasesButton", "RESTORE PURCHASES", go, "OnRefreshPurchasesClick");
+                Button(go, "resetTutorialsButton", "RESET TUTORIALS", go, "OnResetTutorialsClicked");
             };
             s_wiring["Credits"] = go => go.GetComponent<Credits>()
                 .Set("m_CreditsGroupPrefab", Resources.Load<GameObject>("CreditsGroup"))
@@ -141,12 +159,19 @@ namespace Host
                 Child<UILabel>(panel.gameObject, "terms").text = db.m_termsData.Text;
                 Child<UILabel>(panel.gameObject, "copyright").text = db.m_termsData.Copyright;
                 go.GetComponent<TermsAndConditions>().Set("termsPanel", panel);
+                Button(go, "termsOfUseButton", "TERMS OF USE", go, "OnTermsClicked");
+                Button(go, "mobileTermsButton", "MOBILE TERMS", go, "OnMobileTermsClicked");
+                Button(go, "privacyPolicyButton", "PRIVACY POLICY", go, "OnPrivacyPolicyClicked");
             };
             s_wiring["KitPreview"] = go =>
             {
                 var model = Child<UiPlayerModel>(go, "playerModel");
                 model.Set("skinTones", Enumerable.Range(0, 3).Select(i => new Texture2D(2, 2) { name = "Skintone" + i }).ToList());
                 go.GetComponent<KitPreview>().Set("playerModel", model);
+                Button(go, "prevTeamButton", "PREVIOUS", go, "OnPrevTeamClicked");
+                Button(go, "nextTeamButton", "NEXT", go, "OnNextTeamClicked");
+                Button(go, "homeAwayButton", "HOME / AWAY", go, "OnToggleHomeClicked");
+                Button(go, "backButton", "BACK", go, "OnBackClicked");
             };
         }
 

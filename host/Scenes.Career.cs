@@ -70,13 +70,11 @@ namespace Host
                 foreach (var (field, type) in new[] { ("slotHat", EquipmentType.HeadWear), ("slotGlove", EquipmentType.Glove), ("slotShoe", EquipmentType.Footwear), ("slotAccessory", EquipmentType.Accessory) })
                 {
                     var slot = Child<EquipmentSlot>(go, field).Set("slotType", type);
-                    menu.Set(field, slot.Set("iconButton", Icon(slot.gameObject, "iconButton")));
+                    var icon = Icon(slot.gameObject, "iconButton");
+                    StoreMessage(icon.gameObject, go, "OnEquipmentSlotClicked");
+                    menu.Set(field, slot.Set("iconButton", icon));
                 }
-                menu.Set("itemSlots", Enumerable.Range(0, 3).Select(i =>
-                {
-                    var slot = Child<ItemSlot>(go, "itemSlot" + i).Set("index", i);
-                    return slot.Set("itemButton", Icon(slot.gameObject, "itemButton"));
-                }).ToArray());
+                menu.Set("itemSlots", StoreItemSlots(go));
                 menu.Set("facilitiesButton", Button(go, "facilitiesButton", "FACILITIES", go, "OnFacilitiesPressed").GetComponent<BoxButton>());
                 menu.Set("tutorial", Child(go, "tutorial", typeof(OnRampTutorial), typeof(BoxCollider)).GetComponent<OnRampTutorial>());
             };

@@ -12,7 +12,9 @@ namespace Host
             EngineLoop.RegisterPrefab("CurrencyUIItem", () =>
             {
                 var item = new GameObject("CurrencyUIItem").AddComponent<CurrencyUIItem>();
-                item.Set("bannerObject", StoreBanner(item.gameObject, "bannerObject", item.gameObject, "OnBannerItemClicked"));
+                var banner = StoreBanner(item.gameObject, "bannerObject", item.gameObject, "OnBannerItemClicked");
+                var text = Child<UILabel>(banner.gameObject, "bannerText");   // the banner's own text
+                item.Set("bannerObject", banner.Set("label", text)).Set("bannerText", text);
                 return item.gameObject;
             });
 
@@ -28,6 +30,10 @@ namespace Host
                     bars[i].Set("m_bannerButton", StoreBanner(Child(bars[i].gameObject, "Train"), "Banner", go, "OnBannerClicked"));
                 }
                 go.GetComponent<Skills>().Set("m_skillBars", bars).Set("skillTable", table).Set("itemSlots", StoreItemSlots(go));
+                StoreButton(go, "upgradesButton", go, "OnUpgradesClicked", "UPGRADES");
+                var energy = EnergyForm(go, EnergyFormBar.Type.Energy);
+                energy.enableShortcut = true;
+                energy.Set("itemStoreShortcut", StoreButton(energy.gameObject, "itemStoreShortcut", energy.gameObject, "OnShortcutClicked", "ITEMS").gameObject);
             };
 
             s_wiring["Equipment"] = go =>

@@ -63,6 +63,31 @@ namespace Host
             ads.m_defaultLoadingAdTexture = Resources.Load<Texture2D>("Ads/DefaultLoadingAd");
         }
 
+        /// <summary>Starts a scene alone, with what the first scene (DeviceCheck, then Master) would have loaded before it:
+        /// Master's managers without a screen group, and for a screen the other screens of its group, registered and
+        /// switched off as a group load does, the scene shown. A screen no group holds (Login) is reached from the hub.</summary>
+        public static void StartAlone(string scene)
+        {
+            EngineLoop.LoadLevel(scene);
+            if (scene == "DeviceCheck" || EngineLoop.FindAny("ScreenManager") != null) return;   // the first scene, or one holding a manager
+            bool screen = EngineLoop.FindAny(scene)?.GetComponent<ScreenBase>() != null;
+            IEnumerable<string> group = new[] { "BootFlowScreenGroup", "MainScreenGroup", "ExampleScreenGroup" }
+                .Select(g => (IEnumerable<string>)Resources.Load<ScreenGroup>(g).Screens).FirstOrDefault(g => screen && g.Contains(scene));
+            if (screen && group == null)
+            {
+                EngineLoop.LoadLevel("Hub");   // the hub started alone loads it among the screens its flows reach
+                ScreenSet hub = EngineLoop.FindAny("ScreenSet").GetComponent<ScreenSet>();
+                hub.screens = new[] { scene }.Concat(hub.screens.Where(s => s != scene)).ToArray();
+                return;
+            }
+            EngineLoop.LoadLevel("Master", true);
+            EngineLoop.FindAny("ScreenManager").GetComponent<ScreenManager>().Set("initialScreenGroup", "");
+            if (group == null) return;
+            string[] screens = new[] { scene }.Concat(group.Where(g => g != scene)).ToArray();
+            foreach (string other in screens.Skip(1)) EngineLoop.LoadLevel(other, true);
+            new GameObject("ScreenSet", typeof(ScreenSet)).GetComponent<ScreenSet>().screens = screens;
+        }
+
         /// <summary>A screen root: the screen's class on an object of the screen's name, with its UIResizer.</summary>
         public static GameObject BuildScreen(string name, Type type)
         {

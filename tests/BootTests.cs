@@ -21,10 +21,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SceneStartedAloneHasWhatTheFirstSceneLoadsBeforeItSoItsBackWorks()
+        {
+            Assert.Contains("NavButton1: BACK", TestGame.Start("Options"));
+            Assert.Contains("[screen GameIntro]", TestGame.Do("send NavButton1 OnClick"));
+            TestGame.Start("Login");
+            Assert.Contains("[screen Hub]", TestGame.Do("send Login OnBackClicked"));
+            TestGame.Start("PitchingTest");
+            Assert.Contains("[screen MicroGames]", TestGame.Do("send GameManager OnBackButtonClicked"));
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
         public void OptionsKeepVolumesForTheNextStartPickLanguageAndRestoreNothing()
         {
             TestGame.Start();
-            Assert.Contains("musicHighButton: MUSIC HIGH (pressed)", TestGame.Do("send GameIntro OnOptionsClicked"));
+            Assert.Contains("musicHighButton: MUSIC HIGH (pressed)", TestGame.Do("send optionsButton OnClick"));
             TestGame.Do("send musicLowButton OnClick");
             string shown = TestGame.Do("send sfxOffButton OnClick");
             Assert.Contains("musicLowButton: MUSIC LOW (pressed)", shown);
@@ -33,23 +45,21 @@ namespace Game.Tests
             Assert.Equal("Spanish", Localization.instance.currentLanguage);
             Assert.Equal("Atrás", Localization.instance.Get("Back"));
 
-            shown = TestGame.Do("send Options OnRefreshPurchasesClick");
-            Assert.Contains("[popup ModalPopup]", shown);
-            Assert.Contains("caption: Error", shown);
+            Assert.Contains("text: Restore transactions succeeded.", TestGame.Do("send restorePurchasesButton OnClick"));   // the store owns nothing
             TestGame.Do("send okButton OnClick");
             Assert.False(CYVERAGameState.Instance.HasCoinDoubler || CYVERAGameState.Instance.HasMLBuckDoubler);
 
             TestGame.Start(keepData: true);
             Assert.Equal(0.5f, AudioController.GetCategoryVolume("USER_MUSIC"));
             Assert.Equal(0f, AudioController.GetCategoryVolume("USER_SFX"));
-            Assert.Contains("musicLowButton: MUSIC LOW (pressed)", TestGame.Do("send GameIntro OnOptionsClicked"));
+            Assert.Contains("musicLowButton: MUSIC LOW (pressed)", TestGame.Do("send optionsButton OnClick"));
         }
 
         [Fact]
         public void CreditsRollGroupByGroupAndGoBackToOptions()
         {
             TestGame.Start();
-            TestGame.Do("send GameIntro OnOptionsClicked");
+            TestGame.Do("send optionsButton OnClick");
             string shown = TestGame.Do("send NavButton4 OnClick");
             Assert.Contains("[screen Credits]", shown);
             Assert.Contains(DataManager.CreditsDb.m_creditsData.Legal, shown);
@@ -65,15 +75,15 @@ namespace Game.Tests
         public void TermsShowTheTextOpenTheLinksAndGoBack()
         {
             TestGame.Start();
-            Assert.Contains("copyright: ", TestGame.Do("send GameIntro OnTermsAndConditionsClicked"));
+            Assert.Contains("copyright: ", TestGame.Do("send termsButton OnClick"));
             var console = Console.Out;
             var printed = new StringWriter();
             Console.SetOut(printed);
             try
             {
-                TestGame.Do("send TermsAndConditions OnTermsClicked");
-                TestGame.Do("send TermsAndConditions OnMobileTermsClicked");
-                TestGame.Do("send TermsAndConditions OnPrivacyPolicyClicked");
+                TestGame.Do("send termsOfUseButton OnClick");
+                TestGame.Do("send mobileTermsButton OnClick");
+                TestGame.Do("send privacyPolicyButton OnClick");
             }
             finally { Console.SetOut(console); }
             Assert.Equal(3, printed.ToString().Split('\n').Count(l => l.StartsWith("[OpenURL] http://")));
@@ -83,17 +93,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void KitPreviewCompositesHomeAndAwayUniformsFromTheTeamColours()
+        public void KitPreviewCompositesHomeAndAwayUniformsCyclesTeamsAndGoesBackToTheTitle()
         {
             TestGame.Start();
-            Assert.Contains("teamLabel: Team: ", TestGame.Do("send GameIntro OnKitPreviewClicked"));
+            Assert.Contains("teamLabel: Team: ", TestGame.Do("send kitPreviewButton OnClick"));
             ITeam team = DataManager.Instance.TeamDataStore.GetTeams().First();
             Color32 Pixel() => ((Texture2D)UiAssetCache.PlayerUniformTexture).GetPixels32()[0];
             Color32 Team(ColorComponent c) => DataManager.Instance.ColourStore.GetUnityColor(team, c);
             Assert.Equal(Team(ColorComponent.PrimaryColour), Pixel());
-            Assert.Contains(" - away", TestGame.Do("send KitPreview OnToggleHomeClicked"));
+            Assert.Contains(" - away", TestGame.Do("send homeAwayButton OnClick"));
             Assert.Equal(Team(ColorComponent.SecondaryColour), Pixel());
             Assert.NotNull(UiAssetCache.PlayerNumberTexture);
+            ITeam last = DataManager.Instance.TeamDataStore.GetTeams().Last();
+            Assert.Contains("teamLabel: Team: " + last.ShortName.ToUpper(), TestGame.Do("send prevTeamButton OnClick"));
+            Assert.Contains("teamLabel: Team: " + team.ShortName.ToUpper(), TestGame.Do("send nextTeamButton OnClick"));
+            Assert.DoesNotContain("[screen KitPreview]", TestGame.Do("send backButton OnClick"));
+            Assert.Contains("[screen MicroGames]", TestGame.Do("send tutorialsButton OnClick"));   // practice
         }
     }
 }

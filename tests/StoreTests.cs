@@ -45,7 +45,7 @@ namespace Game.Tests
         public void EquipmentIsBoughtEquippedWornAndRepaired()
         {
             NewCareer();
-            string shown = TestGame.Do("send MainMenu OnEquipmentSlotClicked slotHat");
+            string shown = TestGame.Do("send iconButton OnClick");   // the hat slot
             Assert.Contains("BATTING HELMET", shown);
             Assert.Contains("(coin)400", TestGame.Do("send item2/bannerButton OnClick"));
             shown = TestGame.Do("send yesButton OnClick");
@@ -72,7 +72,7 @@ namespace Game.Tests
         public void ItemIsBoughtUsedAndItsEffectEnds()
         {
             NewCareer();
-            TestGame.Do("send MainMenu OnItemSlotClicked itemSlot1");
+            TestGame.Do("send itemButton#2 OnClick");
             Assert.Contains("(coin)150", TestGame.Do("send item4/buyBanner OnClick"));
             string shown = TestGame.Do("send yesButton OnClick");
             Assert.Equal(350, State.InGameCurrency);
@@ -108,16 +108,16 @@ namespace Game.Tests
         public void CurrencyPacksAreBoughtWithBucksAndRealMoneyIsNeverCredited()
         {
             NewCareer();
-            string shown = TestGame.Do("send CurrencyBar OnCoinButtonClicked");
-            Assert.Contains("nameLabel: BAG OF COINS", shown);
-            Assert.Contains("noInternetLabel", shown);
-            TestGame.Do("send bannerObject OnClick");
-            shown = TestGame.Do("send yesButton OnClick");
+            Assert.Contains("nameLabel: CHEST OF COINS", TestGame.Do("send coinButton OnClick"));
+            Assert.Contains("itemLabel: CHEST OF COINS", TestGame.Do("send bannerText#2 OnClick"));
+            TestGame.Do("send noButton OnClick");
+            TestGame.Do("send bannerText OnClick");
+            string shown = TestGame.Do("send yesButton OnClick");
             Assert.Equal((1500L, 0L), (State.InGameCurrency, State.MLBucks));
             Assert.Contains("coinLabel: (coin)1500", shown);
 
-            GoogleIAB.purchaseProduct("bucks_20");
-            Assert.Contains("Purchase failed", TestGame.Do("wait 0.5"));
+            Assert.Contains("nameLabel: STACK OF BUCKS", TestGame.Do("send MLBuckButton OnClick"));
+            Assert.Contains("text: Purchase failed", TestGame.Do("send bannerText OnClick"));
             Assert.Equal(0L, State.MLBucks);
             GoogleIAB.TestOnlyCompletePurchase("bucks_20");
             Assert.Equal(20L, State.MLBucks);
@@ -155,11 +155,13 @@ namespace Game.Tests
             int level = con.ToLevel();
             State.MLBucks = 0;
             BuySkill.SetupForSkill(con);
-            TestGame.Do("send BuySkill OnConfirmClicked");
+            ScreenManager.ShowScreen("BuySkill");   // as the hub's skill item does
+            TestGame.Do("send confirmButton OnClick");
             Assert.Equal((0L, level), (State.MLBucks, con.ToLevel()));
             State.MLBucks = 100;
             BuySkill.SetupForSkill(con);
-            TestGame.Do("send BuySkill OnConfirmClicked");
+            ScreenManager.ShowScreen("BuySkill");
+            TestGame.Do("send confirmButton OnClick");
             Assert.Equal(level + 1, con.ToLevel());
             Assert.True(State.MLBucks < 100 && State.MLBucks >= 100 - (level + 1));
         }

@@ -21,7 +21,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             ResetStatics();
             Scenes.RegisterAll();
-            if (scene == null) EngineLoop.LoadFirstScene(); else EngineLoop.LoadLevel(scene);
+            if (scene == null) EngineLoop.LoadFirstScene(); else Scenes.StartAlone(scene);
             EngineLoop.RunFor(2f);
             return Commands.Print();
         }
