@@ -103,6 +103,12 @@ namespace Host
                 offline.text = "NO CONNECTION TO THE STORE";
                 popup.Set("noInternetLabel", offline);
                 popup.Set("currencyItemPrefab", Resources.Load<GameObject>("CurrencyUIItem"));
+                foreach (string field in new[] { "coinItemGrid", "MLBuckItemGrid" })   // the packs in a column down the scroll panel
+                {
+                    var grid = Child<UIGrid>(go, field);
+                    grid.arrangement = UIGrid.Arrangement.Vertical;
+                    popup.Set(field, grid);
+                }
             };
 
             s_wiring["PurchasePopup"] = go =>
