@@ -31,7 +31,7 @@ namespace Game.Tests
             TestGame.Do("send StorePanel OnItemClicked " + row.name);
             TestGame.Do("send buyButton OnClick");
             Assert.Equal(coins - (int)row.item.Cost.Amount, CYVERAGameState.Instance.InGameCurrency);
-            TestGame.Do("send currency OnClick");
+            TestGame.Do("send currency#2 OnClick");
             TestGame.Do("wait 2");
             TestGame.Do("send StorePanel OnItemClicked 000a_Facility (Bag of Coins)");
             TestGame.Do("send buyButton OnClick");
