@@ -32,6 +32,9 @@ namespace Host
             return go;
         }
 
+        /// <summary>A screen's first-play tutorial: its cover takes the taps while it shows.</summary>
+        public static OnRampTutorial Tutorial(GameObject screen) => Child(screen, "tutorial", typeof(OnRampTutorial), typeof(BoxCollider)).GetComponent<OnRampTutorial>();
+
         /// <summary>An icon button with its collider and a team-coloured frame.</summary>
         public static IconButton Icon(GameObject parent, string name)
         {

@@ -76,7 +76,7 @@ namespace Host
                 }
                 menu.Set("itemSlots", StoreItemSlots(go));
                 menu.Set("facilitiesButton", Button(go, "facilitiesButton", "FACILITIES", go, "OnFacilitiesPressed").GetComponent<BoxButton>());
-                menu.Set("tutorial", Child(go, "tutorial", typeof(OnRampTutorial), typeof(BoxCollider)).GetComponent<OnRampTutorial>());
+                menu.Set("tutorial", Tutorial(go));
             };
         }
     }

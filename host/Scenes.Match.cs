@@ -35,7 +35,7 @@ namespace Host
             s_wiring["PreMatchLobby"] = go =>
             {
                 UseItems(go, go);
-                go.GetComponent<PreMatchLobby>().Set("tutorial", Child(go, "tutorial", typeof(OnRampTutorial), typeof(BoxCollider)).GetComponent<OnRampTutorial>());
+                go.GetComponent<PreMatchLobby>().Set("tutorial", Tutorial(go));
             };
             s_wiring["MatchScreen"] = go =>
             {
@@ -83,7 +83,7 @@ namespace Host
                     return buff.Set("m_container", shrink.gameObject);
                 }).ToArray());
                 UseItems(go, Child(go, "useItems")).Set("m_matchButtonBar", bar);
-                screen.Set("tutorial", Child(go, "tutorial", typeof(OnRampTutorial), typeof(BoxCollider)).GetComponent<OnRampTutorial>());
+                screen.Set("tutorial", Tutorial(go));
             };
             s_wiring["PostMatchSummary"] = go =>
             {

@@ -50,8 +50,10 @@ namespace ObjectPersistence
 
 		public void RemoveItem(NewsItemID id)
 		{
-			items.RemoveAll(item => item.Id == id);
-			Version++;
+			if (items.RemoveAll(item => item.Id == id) > 0)
+			{
+				Version++;
+			}
 		}
 
 		/// <summary>
@@ -65,8 +67,17 @@ namespace ObjectPersistence
 		public void OnDateAdvanced()
 		{
 			BallGameDate today = CYVERAGameState.Instance.CurrentDate;
-			items.RemoveAll(item => new BallGameDate(item.Date.ToDateTime().AddDays(1)).LessThan(today));
-			Version++;
+			if (items.RemoveAll(item => DayAfter(item.Date).LessThan(today)) > 0)
+			{
+				Version++;
+			}
+		}
+
+		private static BallGameDate DayAfter(BallGameDate date)
+		{
+			BallGameDate next = new BallGameDate(date);
+			next.Advance();
+			return next;
 		}
 
 		public XElement ToXElement()
