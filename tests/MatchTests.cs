@@ -269,7 +269,8 @@ namespace Game.Tests
         public void MatchRules()
         {
             TestGame.Start("Master");
-            var games = DataManager.Instance.BallGameDataStore.GetBallGames().Where(g => !SimManager.IsUserGame(g)).Take(16).ToList();
+            var games = DataManager.Instance.BallGameDataStore.GetBallGames().Where(g => !SimManager.IsUserGame(g)).Take(40).ToList();
+            int runs = 0, nineInnings = 0;
             foreach (IBallGame game in games)
             {
                 var homePlayers = game.HomeclubTeam.GetPlayers().ToList();
@@ -292,6 +293,8 @@ namespace Game.Tests
                 // a game ends going into a bottom half the home side leads, or with the visitors ahead after a full extra inning
                 Assert.Equal(m.IsInningBottom, m.HomeScore > m.AwayScore);
                 if (!m.IsInningBottom) Assert.True(m.CurrentInning + 1 >= 10);
+                runs += m.HomeScore + m.AwayScore;
+                if ((m.IsInningBottom ? m.CurrentInning + 1 : m.CurrentInning) == 9) nineInnings++;
                 bool homeWon = m.HomeScore > m.AwayScore;
                 Assert.Equal(homeWins + (homeWon ? 1 : 0), game.HomeclubTeam.GetStat(TeamStatType.Wins).Value);
                 Assert.Equal(awayLosses + (homeWon ? 1 : 0), game.VisitorTeam.GetStat(TeamStatType.Losses).Value);
@@ -299,6 +302,9 @@ namespace Game.Tests
                 Assert.Equal(m.AwayScore, Runs(awayPlayers) - awayRuns);
                 UnityEngine.Object.Destroy(go);
             }
+            // the weight tables give the run totals the quick sim draws for the other games (about 7 a game), most in nine innings
+            Assert.InRange((float)runs / games.Count, 4f, 11f);
+            Assert.True(nineInnings > games.Count / 2, nineInnings + " of " + games.Count);
         }
     }
 }

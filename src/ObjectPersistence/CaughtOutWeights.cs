@@ -25,7 +25,8 @@ namespace ObjectPersistence
 
 	/// <summary>
 	/// Fielding result of a ball in play: the hit's depth and kind, the fielder's skills and the
-	/// batter's skills multiply. Layout:
+	/// batter's skills multiply. Only the batting micro game marks a grounder, so the NO rows serve
+	/// every simulated ball in play. Layout:
 	/// &lt;CYVERA&gt;&lt;ByHitDepth&gt;&lt;Weight depth="Infield" grounder="YES" caughtOut fielded error/&gt;
 	/// &lt;ByFielderSkill|ByBatterSkill&gt;&lt;Weight skill level caughtOut fielded error/&gt;
 	/// </summary>
