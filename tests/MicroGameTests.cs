@@ -209,8 +209,15 @@ namespace Game.Tests
             TestGame.Do("send NavButton4 OnClick");
             TestGame.Do("send playButton OnClick");
             // The sim runs until the player comes up to bat: the MicroGames screen opens on the batting game.
+            // A ball hit to the player before that opens the catching or throwing game, which the player taps through.
             BattingGame game = null;
-            Assert.True(EngineLoop.RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<BattingGame>()) != null, 300));
+            bool Fielding() => UnityEngine.Object.FindObjectOfType<CatchingGame>() != null || UnityEngine.Object.FindObjectOfType<ThrowingGame>() != null;
+            for (int waited = 0; (game = UnityEngine.Object.FindObjectOfType<BattingGame>()) == null; waited++)
+            {
+                Assert.True(waited < 300);
+                if (Fielding()) TestGame.Do("touch 160 240");
+                EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<BattingGame>() != null, 1);
+            }
             Assert.Equal(MicroGameType.Batting, ScreenBlackboard.CurrentMicroGame);
             Shows("SWIPE TO SWING", Until(() => Manager.TutorialManager.m_pageCount.text == "1/3", 2));
             for (int i = 0; i < 3; i++) TestGame.Do("touch 160 240");
