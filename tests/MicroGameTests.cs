@@ -136,12 +136,13 @@ namespace Game.Tests
             string Throw(float turn)
             {
                 var game = UnityEngine.Object.FindObjectOfType<ThrowingGame>();
-                // Press on the ball and pull back away from the base, as far as the reference arrow reaches.
-                Vector3 ball = Manager.Ball.BallPosition, target = game.ThrowTarget, back = ball - target;
-                back.y = 0;
-                float reach = Mathf.Min(back.magnitude / game.m_maxThrowDistance, 1f) * game.m_maxNormalisedRefArrowLength / 0.9f * game.m_maxDragLength;
+                // Press on the ball and pull back as far as the reference arrow reaches, away from the base as seen
+                // from the fielder (the game judges the aim from where he stands, the ball lies under his glove).
+                Vector3 ball = Manager.Ball.BallPosition, target = game.ThrowTarget, fromBall = ball - target, back = Get<UnitPlayer>(game, "m_fielder").Position - target;
+                fromBall.y = back.y = 0;
+                float reach = Mathf.Min(fromBall.magnitude / game.m_maxThrowDistance, 1f) * game.m_maxNormalisedRefArrowLength / 0.9f * game.m_maxDragLength;
                 Vector2 from = Screen(game.m_camera, ball), to = Screen(game.m_camera, new Vector3(ball.x, 0, ball.z) + Quaternion.Euler(0, turn, 0) * back.normalized * reach);
-                TestGame.Do(FormattableString.Invariant($"drag {from.x:0} {from.y:0} {to.x:0} {to.y:0} 0.5"));
+                TestGame.Do(FormattableString.Invariant($"drag {from.x:0.00} {from.y:0.00} {to.x:0.00} {to.y:0.00} 0.5"));
                 return Until(() => Get<bool>(game, "m_bReset"));
             }
             string shown = Throw(0);

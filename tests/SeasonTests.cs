@@ -30,10 +30,16 @@ namespace Game.Tests
             EngineLoop.RunFor(1f);
         }
 
+        /// <summary>COLLECT REWARD on each Rewards screen shown.</summary>
+        static void CollectRewards()
+        {
+            for (int i = 0; i < 9 && Shown("collectButton"); i++) { TestGame.Do("send collectButton OnClick"); TestGame.Do("wait 3"); }
+        }
+
         /// <summary>PLAY, the user's game played out by its MatchSimulation (no match screen), BACK to MainMenu.</summary>
         static void PlayGame(bool win = false)
         {
-            for (int i = 0; i < 9 && Shown("collectButton"); i++) { TestGame.Do("send collectButton OnClick"); TestGame.Do("wait 3"); }
+            CollectRewards();
             Assert.True(Shown("MainMenu") && UserGamePending);
             TestGame.Do("send NavButton4 OnClick");
             var s = Sim.UserSim;
@@ -148,7 +154,7 @@ namespace Game.Tests
             Assert.True(UserGamePending);
             Assert.True(Sim.UserSim.BallGame.HomeclubTeam == aa || Sim.UserSim.BallGame.VisitorTeam == aa);
 
-            PlayGame();                  // a day passes before the next transfer check
+            PlayGame(); CollectRewards(); Idle();   // a day passes before the next transfer check (a milestone reward shown first holds the day's sim)
             Gs.PromotionScore = 1f;      // a slump
             TestGame.Do("send NavButton1 OnClick"); TestGame.Do("send NavButton1 OnClick");
             Assert.Equal("RELEGATION", Label("header"));
@@ -163,7 +169,7 @@ namespace Game.Tests
             Assert.Equal(Tier.AA, Gs.HumanPlayer.Team.TeamTier);
             Assert.Equal("AA/ASH-Home", UiAssetCache.CachedUniformName);
 
-            PlayGame();
+            PlayGame(); CollectRewards(); Idle();
             Gs.PromotionScore = 1f; Gs.MLBucks = 4;
             TestGame.Do("send NavButton1 OnClick"); TestGame.Do("send NavButton1 OnClick");
             TestGame.Do("send button2 OnClick");
