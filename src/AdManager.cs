@@ -152,7 +152,9 @@ public class AdManager : MonoBehaviour
 				}
 				
 				// Removes already cached names from ads, leaving only the names still to fetch.
+				List<string> saved = new List<string>(ads);
 				VerifyCurrentAdsAgainstCachedAds(Application.persistentDataPath + "/Ads" + adboardPath, ads, m_adboardTextures);
+				saved.RemoveAll(x => ads.Contains(x));
 				if (ads.Count > 0)
 				{
 					adboardWWW = new WWW(m_basePlatformSpecificURL + adboardPath + "/" + ads[0]);
@@ -170,12 +172,13 @@ public class AdManager : MonoBehaviour
 						m_adboardTextures.Add(adboardTexture);
 						
 						File.WriteAllBytes(Application.persistentDataPath + "/Ads" + adboardPath + "/" + ads[0], adboardTexture.EncodeToPNG());
+						saved.Add(ads[0]);
 					}
 				}
 				
 				// Pipe-separated list with a trailing "|". Readers skip the empty last entry.
 				string record = string.Empty;
-				foreach (string ad in ads)
+				foreach (string ad in saved)
 				{
 					record += ad + "|";
 				}
