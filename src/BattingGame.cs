@@ -830,6 +830,7 @@ public class BattingGame : MonoBehaviour
 
     void HitBall()
     {
+        float swingPowerX = m_swingPowerX;
         ResetSwingTypeAdjustments();
         m_ball.StopTweenToPosition();
 
@@ -873,7 +874,7 @@ public class BattingGame : MonoBehaviour
 		// The swing-type power factor, the screen-size factor and the skill boost all scale the
 		// speed before it is compared with the perfect, good and average thresholds.
 		// UpdateTraceColor applies the same scaling, so the trace color matches the tiers.
-		normalizedSwipeSpeed *= m_swingPowerX * m_screenPowerAdjustment * m_UserSkillPowerBoost;
+		normalizedSwipeSpeed *= swingPowerX * m_screenPowerAdjustment * m_UserSkillPowerBoost;
 
         // Angles map to five bands: <= -30, (-30,-10], (-10,10], (10,30], > 30. A NaN angle
         // matches no band and leaves direction null.
