@@ -302,6 +302,14 @@ public class BallWithReticule : MonoBehaviour{
 		}
 	}
 
+	void OnDestroy()
+	{
+		GameEventManager.Swing -= new GameEventManager.SwingEventvent(Swing);
+		GameEventManager.ThrowBall -= new GameEventManager.ThrowBallEvent(ThrowBall);
+		GameEventManager.CanThrowBall -= new GameEventManager.CanThrowBallEvent(CanThrowBall);
+		GameEventManager.CanSwing -= new GameEventManager.CanSwingEvent(CanSwing);
+	}
+
 	//EVENTS
 	private bool CanThrowBall(){
 		return !m_bIsThrown;
