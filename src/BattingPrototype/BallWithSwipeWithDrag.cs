@@ -192,8 +192,8 @@ public class BallWithSwipeWithDrag : MonoBehaviour {
 
 		hitTarget.transform.position = m_hitTargetVect;
 
-		// Handlers are added here and never removed in this class, so each Start adds another
-		// subscription.
+		// Handlers are added here and removed in OnDestroy, so a destroyed ball stops receiving
+		// events.
 		GameEventManager.Swing += new GameEventManager.SwingEventvent(Swing);
 		GameEventManager.ThrowBall += new GameEventManager.ThrowBallEvent(ThrowBall);
 		GameEventManager.CanThrowBall += new GameEventManager.CanThrowBallEvent(CanThrowBall);
@@ -202,6 +202,14 @@ public class BallWithSwipeWithDrag : MonoBehaviour {
 		// Reset runs last because it needs playerAnimation and the screen height set above.
 		Reset();
 	}
+	void OnDestroy ()
+	{
+		GameEventManager.Swing -= new GameEventManager.SwingEventvent(Swing);
+		GameEventManager.ThrowBall -= new GameEventManager.ThrowBallEvent(ThrowBall);
+		GameEventManager.CanThrowBall -= new GameEventManager.CanThrowBallEvent(CanThrowBall);
+		GameEventManager.CanSwing -= new GameEventManager.CanSwingEvent(CanSwing);
+	}
+
 	void Update () {
 
 		m_frameCounter++;
@@ -428,8 +436,10 @@ public class BallWithSwipeWithDrag : MonoBehaviour {
 
 			// A quarter of the magnitude is fixed. The other three quarters scale with the
 			// batter's ready value. A swipe-speed term, in pixels per second divided by 10, is
-			// added on top. If load and exit happen at the same time, the division is by zero.
-			float totalForce = ((magnitude/4)+(magnitude*3/4*playerAnimation.m_playerNotReadyPosition) + (Vector3.Distance(m_loadArea,m_exitHitArea)/(m_exitHitTime-m_loadAreaTime))/10);
+			// added on top. If load and exit happen at the same time, the swipe-speed term is zero.
+			float swipeDuration = m_exitHitTime-m_loadAreaTime;
+			float swipeSpeedTerm = swipeDuration != 0f ? (Vector3.Distance(m_loadArea,m_exitHitArea)/swipeDuration)/10 : 0f;
+			float totalForce = ((magnitude/4)+(magnitude*3/4*playerAnimation.m_playerNotReadyPosition) + swipeSpeedTerm);
 			// Pitch is applied around x and yaw around y, then the result is scaled to the total
 			// force. The velocity is set outright rather than added.
 			direction = (Quaternion.Euler(zDegree, newYaw, 0) * direction * totalForce);
