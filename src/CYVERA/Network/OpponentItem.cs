@@ -7,7 +7,7 @@ namespace CYVERA.Network
         public UILabel ratingLabel;
         public UILabel nameLabel;
 
-        public OpponentItem(string name, int rating) { this.Name = name; this.Rating = rating; }
+        public OpponentItem(string name, int rating) { if (this.nameLabel != null) this.Name = name; if (this.ratingLabel != null) this.Rating = rating; }
         public int Rating 
         {
             set { this.ratingLabel.text = value.ToString(); }
