@@ -50,6 +50,9 @@ public class GamesOnDayRow : MonoBehaviour
 		m_homeTeam.text = string.Format("{0} {1}", ballGame.HomeclubTeam.Location.ToUpper(), ballGame.HomeclubTeam.Name.ToUpper());
 		m_awayTeam.text = string.Format("{0} {1}", ballGame.VisitorTeam.Location.ToUpper(), ballGame.VisitorTeam.Name.ToUpper());
 		
+		m_trophyIcon[0].SetActive(false);
+		m_trophyIcon[1].SetActive(false);
+
 		// Unfinished games keep the vs label unchanged, and a tied final shows no trophy at all.
 		if (ballGame.Status == ObjectPersistence.BallGameStatus.Finished)
 		{
