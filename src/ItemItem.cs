@@ -117,7 +117,7 @@ public class ItemItem : MonoBehaviour {
 					frame.spriteName = equippedFrameSpriteName;
                     useBannerButton.collider.enabled = false;
                     useBannerButton.BannerSpriteName = "Repair_Banners";
-					useBannerButton.LabelText = string.Format("ACTIVE\n{0:P0}", item.Durability.CurrentPercentageLeft);
+					useBannerButton.LabelText = string.Format("ACTIVE\n{0:P0}", item.Durability != null ? (object)item.Durability.CurrentPercentageLeft : string.Empty);
 					useBannerButton.IconSpriteName = string.Empty;
 					useBannerButton.functionName = string.Empty;
 				}
@@ -125,7 +125,7 @@ public class ItemItem : MonoBehaviour {
 					frame.spriteName = "HintBacking_Dark";
                     useBannerButton.collider.enabled = true;
                     useBannerButton.BannerSpriteName = "Repair_Banners";
-                    useBannerButton.LabelText = string.Format("ACTIVE\n{0:P0}", item.Durability.CurrentPercentageLeft);
+                    useBannerButton.LabelText = string.Format("ACTIVE\n{0:P0}", item.Durability != null ? (object)item.Durability.CurrentPercentageLeft : string.Empty);
 					useBannerButton.IconSpriteName = string.Empty;
 					useBannerButton.functionName = "OnAssignClicked";
 				}
@@ -134,7 +134,7 @@ public class ItemItem : MonoBehaviour {
                 useBannerButton.collider.enabled = true;
                 useBannerButton.gameObject.SetActive(true);
                 useBannerButton.BannerSpriteName = "Repair_Banners";
-                useBannerButton.LabelText = string.Format("INACTIVE\n{0:P0}", item.Durability.CurrentPercentageLeft);
+                useBannerButton.LabelText = string.Format("INACTIVE\n{0:P0}", item.Durability != null ? (object)item.Durability.CurrentPercentageLeft : string.Empty);
 				useBannerButton.IconSpriteName = string.Empty;
 				useBannerButton.functionName = "OnAssignClicked";
 			}
