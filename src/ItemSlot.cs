@@ -113,6 +113,7 @@ public class ItemSlot : MonoBehaviour {
 		
 		// Only items usable from the hub get the apply button. A used one shows ACTIVE with its
 		// remaining durability instead.
+		applyButton.gameObject.SetActive(false);
 		if (item.CanUseFromHUB) {
 			if (item.Used) {
 				applyButton.gameObject.SetActive(false);
