@@ -521,6 +521,7 @@ public class MainMenu : ScreenBase
                      // OnShow then rebuilds the bar with PLAY, because IsReadyToStartNewSeason has
                      // changed.
                      SimManager.Instance.CreateNewSeason();
+                     hasShownEndOfSeasonPopup = false;
                      StartCoroutine(SimToNextUserGame());
                      OnShow();
                  }
