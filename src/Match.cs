@@ -208,7 +208,7 @@ public class Match {
 
             // extra innings support
             if( this.CurrentInning + 1 >= 10 && !this.IsInningBottom &&
-                this.m_scoreboard.GetInningScore( TeamSide.Away, this.CurrentInning ) <= 0 && // away finished batting, they're losing
+                ( this.m_scoreboard ? this.m_scoreboard.GetInningScore( TeamSide.Away, this.CurrentInning ) : m_scorecard[ this.CurrentInning ].AwayScore ) <= 0 && // away finished batting, they're losing
                 this.HomeScore != this.AwayScore ) // not tied
             {
                 return true;
