@@ -72,10 +72,10 @@ public class MatchLobbyPanel : MonoBehaviour
 	}
 	void ResizeTransitions()
 	{
-		// The show position depends on the screen height, and the panel is forced back to Hide, so
-		// a resize closes an open lobby without resetting isVisible.
+		// The show position depends on the screen height, and the panel is forced to the target that
+		// matches isVisible, so an open lobby stays open after a resize.
 		transition.SetTarget("Show", new Vector3(0, ScreenManager.ScreenDipHeight - 40, 0));
-		transition.ForceToTarget("Hide");
+		transition.ForceToTarget(isVisible ? "Show" : "Hide");
 	}
 
 	void UpdateInfo(IBallGame ballGame)
