@@ -36,8 +36,8 @@ public class MatchPlayerMarker : MonoBehaviour {
 	[SerializeField]
 	private float m_eventTextTimeMultiplier = 1.0f;
 	/// <summary>
-	/// Seconds after creation before Update hides the text container for good; it is never reset,
-	/// so text shown after about four seconds stays hidden.
+	/// Seconds left before Update hides the text container; it is reset each time event text is
+	/// shown.
 	/// </summary>
 	private float m_killTimer = 4.0f;
 	
@@ -429,6 +429,8 @@ public class MatchPlayerMarker : MonoBehaviour {
 	 */
 	private void AnimateTextStage1() {
 		if ( this.m_enableDebugPrints ) Debug.Log( "MatchPlayerMarker - (" + this.m_myGuid + ")  Animate text stage 1" );
+		this.m_killTimer = 4.0f;
+		this.m_textContainer.SetActive(true);
 		this.m_scaleTween.Time = this.m_tweenTime;
 		this.m_scaleTween.ScaleTo = new Vector3(1.25f,1.25f,1.25f);
 		this.m_scaleTween.EaseType = iTween.EaseType.linear;
