@@ -233,12 +233,19 @@ public class MatchSimulation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the running sum of recorded minigame scores, which the match-end score adds
-	/// directly.
+	/// Returns the average of recorded minigame scores, or the default score when fewer than the
+	/// minimum number of scores were recorded.
 	/// </summary>
 	public float MicroGameScoreAverage
 	{
-		get { return m_microGameScoreSum; }
+		get
+		{
+			if (m_numMicroGames < m_minMiniGameScores || m_numMicroGames <= 0)
+			{
+				return m_defaultMiniGameScore;
+			}
+			return (float)m_microGameScoreSum / m_numMicroGames;
+		}
 	}
 
 	/// <summary>
