@@ -217,6 +217,7 @@ public class Milestones : ScreenBase
                 continue;
             }
 
+            items[ heroIndex ].gameObject.SetActive( true );
             items[ heroIndex ].SetInfo( 
                 data.stat, 
                 data.iconName,
@@ -234,6 +235,7 @@ public class Milestones : ScreenBase
                 break;
             }
 
+            items[ heroIndex ].gameObject.SetActive( true );
             items[ heroIndex ].SetInfo( 
                 data.stat, 
                 data.iconName,
