@@ -77,7 +77,7 @@ public class MonthlyCalendar : MonoBehaviour
 			// always sits at lastRegularSeasonIdx + 1.
 			int lastRegularSeasonIdx = m_allGamesForTier.Count-1;
 			
-			Tier userTier = ObjectPersistence.CYVERAGameState.Instance.HumanPlayer.Team.TeamTier;
+			Tier userTier = tier;
 			if (userTier == Tier.CYVERA)
 			{
 				m_allGamesForTier.AddRange(DataManager.Instance.PlayoffDataStore.GetDisplayGames());
