@@ -37,6 +37,7 @@ public class NavigationBar : ScreenBase
 	[SerializeField] NewsFeedPanel	newsFeedPanel;
 	bool							m_resizeButtons;
 	int 							m_numButtons;
+	Vector3[]						m_labelPositions;
 
 	//NavBar methods
 	public static float				Height = 79;
@@ -167,13 +168,27 @@ public class NavigationBar : ScreenBase
 				UISprite icon = m_navBarButtons[i].transform.FindChild("Icon").gameObject.GetComponent<UISprite>();
 				if(!string.IsNullOrEmpty(buttonData[i].m_spriteName))
 				{
+					if(!icon.gameObject.activeSelf && m_labelPositions != null)
+					{
+						UILabel label = m_navBarButtons[i].gameObject.GetComponentInChildren<UILabel>();
+						label.transform.localPosition = m_labelPositions[i];
+					}
+					icon.gameObject.SetActive(true);
 					icon.spriteName = buttonData[i].m_spriteName;
 					icon.MakePixelPerfect(); 
 				}
 				else
 				{
-					icon.gameObject.SetActive(false);
 					UILabel label = m_navBarButtons[i].gameObject.GetComponentInChildren<UILabel>();
+					if(icon.gameObject.activeSelf)
+					{
+						if(m_labelPositions == null)
+						{
+							m_labelPositions = new Vector3[m_navBarButtons.Length];
+						}
+						m_labelPositions[i] = label.transform.localPosition;
+					}
+					icon.gameObject.SetActive(false);
 					// With no icon the label is centred on the button.
 					label.transform.localPosition = new Vector3(0, 0, label.transform.localPosition.z);
 				}
