@@ -95,11 +95,13 @@ public class NewEquipItem : MonoBehaviour
 		this.equipment = equipment;
 
 	
-		repairBar.SetInfo(equipment);
+		if(equipment != null)
+			repairBar.SetInfo(equipment);
 		
 		// Durability ratings start at 1, so rating 1 maps to index 0; out-of-range ratings are
 		// clamped to the ends of the array.
-		durabilityRating.text = durabilityRatings[Mathf.Clamp((equipment.DurabilityRating - 1), 0, durabilityRatings.Length - 1)];
+		if(equipment != null)
+			durabilityRating.text = durabilityRatings[Mathf.Clamp((equipment.DurabilityRating - 1), 0, durabilityRatings.Length - 1)];
 		
 		// equippedRoot was just deactivated above, so this branch always shows the durability
 		// parent here.
@@ -114,7 +116,7 @@ public class NewEquipItem : MonoBehaviour
 		
 		// Skill values are read from the store template with the same Id, not from the owned
 		// instance.
-		this.equipmentTemplate = System.Array.Find(dataManager.EquipmentStore.GetEquipment(), (e)=>{return e.Id == equipment.Id;});
+		this.equipmentTemplate = equipment == null ? null : System.Array.Find(dataManager.EquipmentStore.GetEquipment(), (e)=>{return e.Id == equipment.Id;});
 		
 
 		// Rows are reused, so frame and icon are reset before the new state is applied.
