@@ -196,6 +196,8 @@ public class NewSelectTeam : ScreenBase
 		
 		positionButton.SetState(BoxButton.eButtonState.Enabled);
 		
+		if(selectedRole.HasValue)
+			UpdateSkillBars(selectedTeam, selectedRole.Value.ToString());
 		UpdateSkillBars(selectedTeam, null);		
 	}
 	
