@@ -15,6 +15,8 @@ namespace ObjectPersistence
 
         public bool Equals(TrainingEvent trainingEvent)
         {
+            if (GetType() != typeof(TrainingEvent))
+                return Equals((object)trainingEvent);
             // This goes through operator !=, which checks a null argument by reference first, so a
             // null argument gives false without calling Equals again.
             return trainingEvent != null &&
