@@ -158,9 +158,8 @@ namespace ObjectPersistence
 		/// </summary>
 		public IBallGame CreateBallGame(BallGameDate date, ITeam homeclub, ITeam visitor)
 		{
-			// The new id is the current game count, so after a removal it can collide with an
-			// existing id and AddBallGame will throw.
-			IBallGame game = new BallGame(_games.Count(), 
+			// The new id comes from getNextId, so it is never 0 and never an id already held.
+			IBallGame game = new BallGame(getNextId(), 
 			                              date, homeclub, visitor,
 			                              BallGameStatus.Scheduled, 0, 0);
 			homeclub.AddBallGame(game);
