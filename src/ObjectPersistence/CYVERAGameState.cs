@@ -4,6 +4,7 @@ using UnityEngine;
 using System.Xml.Linq;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using ObjectPersistence;
 using MoreLinq;
 
@@ -1114,7 +1115,7 @@ namespace ObjectPersistence
 			}
 			else
 			{
-				this.PromotionScore = float.Parse(promotionScoreElement.Value);
+				this.PromotionScore = float.Parse(promotionScoreElement.Value, CultureInfo.InvariantCulture);
 			}
 			
 			XElement effortIndexElement = game.Element("MatchEffortIndex");
@@ -1589,8 +1590,6 @@ namespace ObjectPersistence
 			// Energy is restored before records are calculated for the new CurrentDate.
 			this.HumanPlayer.RestoreEnergyOnDayAdvanced();
 			this.HumanPlayer.CalculateAndSmoothRecords(this.CurrentDate);
-
-			this.newsFeed.OnDateAdvanced();
 			
 			// If on main menu, have the stats update if the day has been advanced
 			MainMenu mainMenu = ScreenManager.GetLoadedScreen("MainMenu") as MainMenu;
