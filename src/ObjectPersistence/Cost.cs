@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using System.Xml.Linq;
 
@@ -61,7 +62,7 @@ namespace ObjectPersistence
             {
                 return 0f;
             }
-            return Convert.ToSingle(element.Attribute(attributeName).Value);
+            return Convert.ToSingle(element.Attribute(attributeName).Value, CultureInfo.InvariantCulture);
         }
 
 
