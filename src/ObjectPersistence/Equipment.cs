@@ -62,7 +62,8 @@ namespace ObjectPersistence
         public Equipment(XElement equipElement)
         {
             // The id and type attributes and the Name, Description, Cost, Durability, Icon and
-            // Skills elements must be present. Numbers are parsed with the current culture.
+            // Skills elements must be present. The id is parsed with the current culture and skill
+            // values with the invariant culture.
             this.Id = Convert.ToInt32(equipElement.Attribute("id").Value);
             this.Name = equipElement.Element("Name").Value;
             this.Description = equipElement.Element("Description").Value;
@@ -90,7 +91,7 @@ namespace ObjectPersistence
             foreach (XElement skill in equipElement.Element("Skills").Elements().ToArray())
             {
                 SkillType key = (SkillType)Enum.Parse(typeof(SkillType), skill.Name.LocalName, true);
-                float value = Convert.ToSingle(skill.Value);
+                float value = Convert.ToSingle(skill.Value, System.Globalization.CultureInfo.InvariantCulture);
 
                 this.originalEffectValues.Add(key, value);
             }
