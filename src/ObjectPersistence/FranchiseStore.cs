@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Linq;
+using System.Globalization;
 
 namespace ObjectPersistence
 {
@@ -37,13 +38,13 @@ namespace ObjectPersistence
 		/// </summary>
 		private static IFranchise createFranchiseFromElement(XElement franchiseElement)
 		{
-			// Convert uses the current culture, so a Weight like "1.5" written under one culture
-			// may fail to parse under another.
+			// Weight is written in invariant form, so it is read back with the invariant culture
+			// whatever the current culture is.
 			return new Franchise(Convert.ToInt32(franchiseElement.Attribute("id").Value), 
 								 franchiseElement.Element("Name").Value, 
 								 franchiseElement.Element("Location").Value,
 								 (franchiseElement.Element("League") == null) ? String.Empty : franchiseElement.Element("League").Value,
-								 Convert.ToSingle(franchiseElement.Element("Weight").Value));
+								 Convert.ToSingle(franchiseElement.Element("Weight").Value, CultureInfo.InvariantCulture));
 		}
 
 		private static XDocument getTemplateDocument()
