@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Xml.Linq;
+using System.Globalization;
 
 namespace ObjectPersistence {
     /// <summary>
@@ -170,11 +171,11 @@ namespace ObjectPersistence {
         #endregion
 
         /// <summary>
-        /// Throws if the attribute is missing. Convert.ToSingle uses the current culture, so the
-        /// decimal separator in the XML must match that culture.
+        /// Throws if the attribute is missing. Values are parsed with the invariant culture, so the
+        /// XML uses a dot as the decimal separator.
         /// </summary>
         private static Single attributeAsFloat(XElement element, String attribute) {
-            return Convert.ToSingle(element.Attribute(attribute).Value);
+            return Convert.ToSingle(element.Attribute(attribute).Value, CultureInfo.InvariantCulture);
         }
 
         public void LoadFromString(String text) {
