@@ -242,7 +242,7 @@ public class LowerTierGameSeries
     public int WinsForTeam(ITeam team)
     {
         // Passing null counts the games with no winner, such as ties and games not yet played.
-        return _games.Where(game => winnerOf(game) == team).Select(game => team.Id).Count();
+        return _games.Where(game => winnerOf(game) == team).Select(game => game.Id).Count();
     }
 
     public IBallGame[] GetGames()
