@@ -109,12 +109,12 @@ namespace ObjectPersistence
         
         private int compareSecondHalfDescending(ITeam teamA, ITeam teamB)
         {
-            // The second-half ordering ranks by total wins first and uses second-half wins only to
-            // break ties, unlike the first-half ordering.
-            int result = compareWinStatsDescending(teamA, teamB);
+            // The second-half ordering ranks by second-half wins first and uses total wins only to
+            // break ties.
+            int result = CompareSecondHalfOfLeague(teamA, teamB);
             if (result == 0)
             {
-                result = CompareSecondHalfOfLeague(teamA, teamB);
+                result = compareWinStatsDescending(teamA, teamB);
                 if (result == 0)
                 {
                     result = compareHumanHasPriorityDescending(teamA, teamB);
@@ -151,13 +151,13 @@ namespace ObjectPersistence
         }
         
         /// <summary>
-        /// Both values are constant, so this always returns 1 and never reports a tie; the random
-        /// coinFlip method is not used by the sort.
+        /// Orders teams by Id so the final tie-break is consistent; the random coinFlip method is
+        /// not used by the sort.
         /// </summary>
         private int compareCoinFlipDescending(ITeam teamA, ITeam teamB)
         {
             int num = 0;
-            int num2 = 1;
+            int num2 = teamA.Id.CompareTo(teamB.Id);
             if (num==num2)
             {
                 return 0;
