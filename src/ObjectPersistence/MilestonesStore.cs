@@ -270,7 +270,7 @@ namespace ObjectPersistence {
 			}
 			else
 			{
-				while (newCareerVal >= milestone.careerGoals[endIndex])
+				while (newCareerVal >= milestone.careerGoals[endIndex] && (endIndex == 0 || milestone.careerGoals[endIndex] > 0))
 				{
 					endIndex++;
 					if (endIndex >= milestone.careerGoals.Length)
@@ -289,7 +289,7 @@ namespace ObjectPersistence {
 			}
 			else
 			{
-				while (oldCareerVal >= milestone.careerGoals[startIndex])
+				while (oldCareerVal >= milestone.careerGoals[startIndex] && (startIndex == 0 || milestone.careerGoals[startIndex] > 0))
 				{
 					startIndex++;
 					if (startIndex >= milestone.careerGoals.Length)
