@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Xml.Linq;
+using System.Globalization;
 
 namespace ObjectPersistence {
 	public class PerformanceValueStore {
@@ -70,9 +71,8 @@ namespace ObjectPersistence {
 		{
 			foreach (var mapping in root.Elements("Mapping"))
 			{
-				// float.Parse follows the current culture, so decimal separators in the file must
-				// match it.
-				statMappings.Add((PlayerStatType)Enum.Parse(typeof(PlayerStatType), mapping.Attribute("stat").Value), float.Parse(mapping.Attribute("points").Value));
+				// float.Parse uses the invariant culture, so decimal separators in the file are dots.
+				statMappings.Add((PlayerStatType)Enum.Parse(typeof(PlayerStatType), mapping.Attribute("stat").Value), float.Parse(mapping.Attribute("points").Value, CultureInfo.InvariantCulture));
 			}
 		}
 
