@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
@@ -62,9 +63,9 @@ namespace ObjectPersistence
 		// Helper method to get an XML attribute as a float, note, that exceptions are explicit on failure
 		private static float attributeAsFloat(XElement element, string attributeName)
 		{
-			// Convert.ToSingle uses the current culture, so a decimal point in the XML depends on
-			// the culture's separator.
-			return Convert.ToSingle(element.Attribute(attributeName).Value);
+			// Convert.ToSingle uses the invariant culture, so a decimal point in the XML is read
+			// the same whatever the system's separator.
+			return Convert.ToSingle(element.Attribute(attributeName).Value, CultureInfo.InvariantCulture);
 		}
 
 		// Load and map the arrays associated with the various stats from a given XML file	
