@@ -147,7 +147,9 @@ namespace ObjectPersistence {
 
       if (stats != null) {
         // When stats are given they fill both the career and season sets.
-        SetupStats(stats, GetCalcStatsForPos(_role, this), null, null, stats, -1, -1);
+        var seasonCopy = stats.ToDictionary(kv => kv.Key,
+            kv => kv.Value.Select(s => (IPlayerStat) new PlayerStat(s.Type, s.Value)).ToArray());
+        SetupStats(stats, GetCalcStatsForPos(_role, this), null, null, seasonCopy, -1, -1);
       }
     }
 
