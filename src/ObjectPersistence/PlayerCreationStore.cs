@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
@@ -90,7 +91,7 @@ namespace ObjectPersistence {
 
       return new Skill {
         Type = type,
-        RawValue = Skill.LevelToValue(System.Convert.ToInt32(skillMod))
+        RawValue = (int)skillValue
       };
     }
 
@@ -140,10 +141,10 @@ namespace ObjectPersistence {
 				XElement[] skills = creationObject.Elements().ToArray();
 				foreach (var skill in skills) {
 					String skillType = skill.Name.LocalName.ToString();
-					// float.Parse uses the current culture, so the decimal separator in the file
-					// must match it.
-					float minimum = float.Parse(skill.Attribute("low").Value);
-					float maximum = float.Parse(skill.Attribute("high").Value);
+					// float.Parse uses the invariant culture, so the file must use a dot as the
+					// decimal separator.
+					float minimum = float.Parse(skill.Attribute("low").Value, CultureInfo.InvariantCulture);
+					float maximum = float.Parse(skill.Attribute("high").Value, CultureInfo.InvariantCulture);
 
 					// Add throws on a repeated skill name within one entry. A repeated id throws
 					// the same way at the data.Add below.
