@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
@@ -21,9 +22,9 @@ namespace ObjectPersistence {
     private TextAsset _teamsAsset;
 
     private UnityEngine.Random _random;
-    private Dictionary<Tier, GenerationValue> _tierValues;
-    private Dictionary<ITeam, GenerationValue> _teamValues;
-    private Dictionary<PlayerRole, GenerationValue> _playerRoleValues;
+    private Dictionary<Tier, GenerationValue> _tierValues = new Dictionary<Tier, GenerationValue>();
+    private Dictionary<ITeam, GenerationValue> _teamValues = new Dictionary<ITeam, GenerationValue>();
+    private Dictionary<PlayerRole, GenerationValue> _playerRoleValues = new Dictionary<PlayerRole, GenerationValue>();
 
     public PlayerGenerator() {
       
@@ -37,7 +38,7 @@ namespace ObjectPersistence {
     }
 
     private static float attributeAsFloat(XElement element, string attributeName) {
-      return Convert.ToSingle(element.Attribute(attributeName).Value);
+      return Convert.ToSingle(element.Attribute(attributeName).Value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -112,7 +113,7 @@ namespace ObjectPersistence {
 
       return new Skill {
         Type = type,
-        RawValue = Skill.LevelToValue(Convert.ToInt32(skillMod))
+        RawValue = (int)skillValue
       };
     }
   }
