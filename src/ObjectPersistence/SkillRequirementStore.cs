@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Xml.Linq;
 using SmartFoxClientAPI.Data;
 
@@ -21,7 +22,7 @@ namespace ObjectPersistence
 		/// </summary>
 		private static SkillRequirement createSkillRequirement(XElement req)
 		{
-			float value = Convert.ToSingle(req.Attribute("value").Value);
+			float value = Convert.ToSingle(req.Attribute("value").Value, CultureInfo.InvariantCulture);
 
 			SkillType skill = (SkillType) Enum.Parse(typeof (SkillType), req.Attribute("skill").Value);
 			string positionStr = req.Attribute("position").Value;
@@ -80,11 +81,12 @@ namespace ObjectPersistence
 				// A value of "x" means no requirement, so that element is skipped.
 				if (req.Attribute("value").Value != "x" && !exists)
 				{
-					// The first element in document order with this skill and position supplies
-					// the value.
+					// The first element in document order with this skill and position and a value
+					// other than "x" supplies the value.
 					var element =
 						reqs.Where(
-							r => r.Attribute("skill").Value == req.Attribute("skill").Value &&
+							r => r.Attribute("value").Value != "x" &&
+							     r.Attribute("skill").Value == req.Attribute("skill").Value &&
 							     r.Attribute("position").Value == req.Attribute("position").Value).ToList()[0];
 					_requirements.Add(createSkillRequirement(element));
 				}
