@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 namespace ObjectPersistence {
 	public class StealAttemptWeightStore {
@@ -318,7 +319,7 @@ namespace ObjectPersistence {
 		}
 		
 		private static float attributeAsFloat(XElement element, string attribute) {
-			return Convert.ToSingle(element.Attribute(attribute).Value);
+			return Convert.ToSingle(element.Attribute(attribute).Value, CultureInfo.InvariantCulture);
 		}
 		
 		public static int attributeAsInt(XElement element, string attribute) {
