@@ -76,9 +76,9 @@ namespace ObjectPersistence
 
             float leadWins = leadTeam.GetStat(TeamStatType.Wins).Value;
             float leadLosses = leadTeam.GetStat(TeamStatType.Losses).Value;
-            // Absolute differences are used, so a team ahead of the lead team also shows a
-            // positive value. For example, a lead of 10-5 against 8-7 gives (2 + 2) / 2 = 2.
-            float behind = (Mathf.Abs(leadWins - _provider.GetStat(TeamStatType.Wins).Value) + Mathf.Abs(leadLosses - _provider.GetStat(TeamStatType.Losses).Value)) / 2f;
+            // Signed differences are used, so a team ahead of the lead team shows a
+            // negative value. For example, a lead of 10-5 against 8-7 gives (2 + 2) / 2 = 2.
+            float behind = ((leadWins - _provider.GetStat(TeamStatType.Wins).Value) + (_provider.GetStat(TeamStatType.Losses).Value - leadLosses)) / 2f;
             return behind;
         }
 
