@@ -35,7 +35,7 @@ namespace ObjectPersistence
 					new XAttribute ("id", team.Id),
 					new XAttribute ("active", true),
 					new XElement ("Name", new XAttribute ("short", team.ShortName), team.Name),
-					new XElement ("Franchise", team.TeamFranchise.Id),
+					team.TeamFranchise != null ? new XElement ("Franchise", team.TeamFranchise.Id) : null,
 					new XElement ("Tier", team.TeamTier.ToString()),
 					new XElement ("Location", team.Location), 
 					new XElement ("Division", team.Division),
