@@ -253,7 +253,7 @@ public class PathAnalyzer : MonoBehaviour
 						{
 							// For vertical tracing the crossing is found on y, so the inverse
 							// slope gives x at the target y.
-							float mp = 1.0f / m;
+							float mp = (m != 0.0f) ? 1.0f / m : 0.0f;
 							float target_y = m_idealScreenPath[m_currentTraceIndex].y;
 							float target_x = lastInput.x + mp * (target_y - lastInput.y);
 							
