@@ -90,8 +90,8 @@ public class PitchingBall : MonoBehaviour {
 		{
 			if(transform.position.z < m_hitZoneMinDistance)
 			{
-				// The distance passed is half the zone width, e.g. zone 8 to 12 gives 2.
-				HitBall(m_sweetSpotMinThreshold, (m_hitZoneMaxDistance - m_hitZoneMinDistance) * 0.5f);
+				// The distance passed is the zone midpoint, e.g. zone 8 to 12 gives 10.
+				HitBall(m_sweetSpotMinThreshold, m_hitZoneMinDistance + (m_hitZoneMaxDistance - m_hitZoneMinDistance) * 0.5f);
 			}
 		}
 	}
