@@ -264,7 +264,7 @@ public class PitchingGame : MonoBehaviour
 		// Straight lerp until implemented into the game.
 
 		// Calculate the remap value based on the two set points.
-		m_UserSkillSpeedBoost = Utilities.Remap ((float)pitchingOverall, 20f, 2000f, m_SpeedMultiplierAt20Pitching, m_SpeedMultiplierAt100Pitching * 20f);
+		m_UserSkillSpeedBoost = Utilities.Remap ((float)pitchingOverall, 20f, 100f, m_SpeedMultiplierAt20Pitching, m_SpeedMultiplierAt100Pitching);
 		#endregion
 
         // Sets the max pitch so users won't have to deal with pitches they will never be able to play due to their tier
