@@ -62,9 +62,9 @@ public class ScreenBase : MonoBehaviour {
         // list replaces this one.
         this.transitionComponents = this.gameObject.GetComponentsInChildren<TransitionBase>(true);
 
-        // When a ScreenManager exists, the resizer gizmo is turned off; this assumes a UIResizer
-        // is on the same object.
-        if (ScreenManager.Instance != null) {
+        // When a ScreenManager exists, the resizer gizmo is turned off if a UIResizer is on the
+        // same object.
+        if (ScreenManager.Instance != null && this.uiResizer != null) {
             this.uiResizer.gizmoRegion = UIResizer.GizmoRegion.None;
         }
 
