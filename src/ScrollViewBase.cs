@@ -81,6 +81,7 @@ public class ScrollViewBase : MonoBehaviour {
 
 	public void EnableScrollOnDrag( bool bEnable )
 	{
+		m_bCanScrollOnDrag = bEnable;
 		foreach( GameObject item in m_itemList )
 		{
 			item.transform.collider.enabled = bEnable;
