@@ -78,6 +78,13 @@ public class SelectTeam : ScreenBase
 		playerCreationStore = dataManager.PlayerCreationStore;
 		franchiseSkillBounds = playerCreationStore.FranchiseSkillBounds;
 
+		if (leagues != null)
+		{
+			foreach (GameObject oldLeague in leagues.Values)
+			{
+				NGUITools.Destroy(oldLeague);
+			}
+		}
 		leagues = new Dictionary<string, GameObject>();
 
 		foreach (ITeam team in teams)
