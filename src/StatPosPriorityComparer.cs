@@ -45,11 +45,15 @@ public class StatPosPriorityComparer : IComparer<StatRow>
          priority = Career.DisplayStatsForPos[2];
       }
 
-      // Types missing from the list get index -1 and sort first. Equal types return 1, never 0, so
-      // the comparer is not symmetric for them.
+      // Types missing from the list get index -1 and sort first. Equal types return 0.
       if( priority.IndexOf( x.Type ) < priority.IndexOf( y.Type ) )
       {
          return -1;
+      }
+
+      if( priority.IndexOf( x.Type ) == priority.IndexOf( y.Type ) )
+      {
+         return 0;
       }
 
       return 1;
