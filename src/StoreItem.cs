@@ -293,7 +293,7 @@ public class StoreItem : MonoBehaviour {
         else
         {
             frame.spriteName = UnselectedSpriteName;
-			TeamColorWidget tcw = frame.GetComponent<TeamColorWidget>(); tcw.enabled = true;
+			TeamColorWidget tcw = frame.GetComponent<TeamColorWidget>(); tcw.enabled = false;
 			frame.color = Color.white;
         }
     }
