@@ -175,6 +175,7 @@ public class UiAssetCache : MonoBehaviour
 	/// </summary>
 	public static void CachePlayerUniformAsTeam(ITeam team, bool home)
 	{
+		ValidateInstance();
 		instance.forceTeam = team;
 		instance.forceTeamHome = home;
 		CachePlayerUniform();
@@ -184,6 +185,7 @@ public class UiAssetCache : MonoBehaviour
 
 	public static void CachePlayerUniform()
 	{
+		ValidateInstance();
 		// access through instance so that uses the default instantiation logic
 		var player = CYVERAGameState.Instance.HumanPlayer;
 		var team = player.Team;
