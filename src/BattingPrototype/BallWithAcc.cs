@@ -164,6 +164,14 @@ namespace BattingPrototype
 
 			Reset();
 		}
+		void OnDestroy()
+		{
+			GameEventManager.Swing -= new GameEventManager.SwingEventvent(Swing);
+			GameEventManager.ThrowBall -= new GameEventManager.ThrowBallEvent(ThrowBall);
+			GameEventManager.CanThrowBall -= new GameEventManager.CanThrowBallEvent(CanThrowBall);
+			GameEventManager.CanSwing -= new GameEventManager.CanSwingEvent(CanSwing);
+		}
+
 		void Update()
 		{
 			m_frameCounter++;

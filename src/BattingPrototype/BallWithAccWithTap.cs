@@ -162,6 +162,14 @@ namespace BattingPrototype
             Reset();
         }
         
+        private void OnDestroy()
+        {
+            GameEventManager.Swing -= Swing;
+            GameEventManager.ThrowBall -= ThrowBall;
+            GameEventManager.CanThrowBall -= CanThrowBall;
+            GameEventManager.CanSwing -= CanSwing;
+        }
+        
         private void Update()
         {
             ++m_frameCounter;        

@@ -173,6 +173,14 @@ namespace BattingPrototype{
 			this.Reset();
 		}
 		
+		void OnDestroy()
+		{
+			GameEventManager.Swing        -= Swing;
+			GameEventManager.ThrowBall    -= ThrowBall;
+			GameEventManager.CanThrowBall -= CanThrowBall;
+			GameEventManager.CanSwing     -= CanSwing;
+		}
+		
 		// Update is called once per frame
 		void Update () 
 		{

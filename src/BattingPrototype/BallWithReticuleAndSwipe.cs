@@ -225,6 +225,14 @@ namespace BattingPrototype
 			Reset();
 		}
 		
+		void OnDestroy()
+		{
+			GameEventManager.Swing -= Swing;
+			GameEventManager.ThrowBall -= ThrowBall;
+			GameEventManager.CanThrowBall -= CanThrowBall;
+			GameEventManager.CanSwing -= CanSwing;
+		}
+		
 		void Update()
 		{			
 			if (Input.touchCount > 0)

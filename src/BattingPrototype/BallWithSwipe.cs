@@ -184,14 +184,21 @@ namespace BattingPrototype
 			m_hitTargetVect.z = hitTarget.transform.position.z;            // Position of center of screen
 			hitTarget.transform.position = m_hitTargetVect;
 			
-			// These handlers are added in Start and never removed in the code here. The event
-			// manager keeps holding this object after it is destroyed.
+			// These handlers are added in Start and removed in OnDestroy.
 			GameEventManager.Swing += Swing;
 			GameEventManager.ThrowBall += ThrowBall;
 			GameEventManager.CanThrowBall += CanThrowBall;
 			GameEventManager.CanSwing += CanSwing;
 			
 			Reset ();
+		}
+		
+		void OnDestroy()
+		{
+			GameEventManager.Swing -= Swing;
+			GameEventManager.ThrowBall -= ThrowBall;
+			GameEventManager.CanThrowBall -= CanThrowBall;
+			GameEventManager.CanSwing -= CanSwing;
 		}
 		
 		void Update ()

@@ -186,13 +186,21 @@ namespace BattingPrototype
 			m_hitTargetVect.z = hitTarget.transform.position.z;            // Position of center of screen
 			hitTarget.transform.position = m_hitTargetVect;
 			
-			// These handlers are added in Start and never removed in the code here.
+			// These handlers are added in Start and removed in OnDestroy.
 			GameEventManager.Swing += Swing;
 			GameEventManager.ThrowBall += ThrowBall;
 			GameEventManager.CanThrowBall += CanThrowBall;
 			GameEventManager.CanSwing += CanSwing;
 			
 			Reset ();
+		}
+		
+		void OnDestroy()
+		{
+			GameEventManager.Swing -= Swing;
+			GameEventManager.ThrowBall -= ThrowBall;
+			GameEventManager.CanThrowBall -= CanThrowBall;
+			GameEventManager.CanSwing -= CanSwing;
 		}
 		
 		void Update ()
