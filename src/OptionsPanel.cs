@@ -67,9 +67,9 @@ public class OptionsPanel : MonoBehaviour {
 	private void ResizeTransitions()
 	{
 		// The Show target depends on screen height, so it is rebuilt after a resize and the panel
-		// is snapped hidden.
+		// is snapped to the target that matches isVisible, so an open panel stays open.
 		transition.SetTarget("Show", new Vector3(0, ScreenManager.ScreenDipHeight - 40.0f, 0));
-		transition.ForceToTarget("Hide");
+		transition.ForceToTarget(isVisible ? "Show" : "Hide");
 	}
 
 	private void UpdateInfo()
