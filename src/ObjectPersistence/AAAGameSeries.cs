@@ -265,7 +265,7 @@ namespace ObjectPersistence
         public int WinsForTeam(ITeam team)
         {
             // Counts the games this team won, so ties and unplayed games count for no one.
-            return _games.Where(game => winnerOf(game) == team).Select(game => team.Id).Count();
+            return _games.Where(game => winnerOf(game) == team).Select(game => game.Id).Count();
              
         }
 

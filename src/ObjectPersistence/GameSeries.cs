@@ -277,9 +277,8 @@ namespace ObjectPersistence
         /* Methods */
         public int WinsForTeam(ITeam team)
         {
-            // The projection to team.Id does not affect the result. Only the number of games this
-            // team won is counted.
-            return _games.Where(game => winnerOf(game) == team).Select(game => team.Id).Count();
+            // Only the number of games this team won is counted.
+            return _games.Where(game => winnerOf(game) == team).Select(game => game.Id).Count();
         }
 
         public IBallGame[] GetGames()
