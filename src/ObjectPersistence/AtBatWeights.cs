@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -43,7 +44,7 @@ namespace ObjectPersistence
 
 		internal static float F(XElement e, string name)
 		{
-			return Convert.ToSingle(e.Attribute(name).Value);
+			return Convert.ToSingle(e.Attribute(name).Value, CultureInfo.InvariantCulture);
 		}
 
 		internal static SkillMatrix<T> Matrix<T>(XElement section, Func<XElement, T> parse) where T : IWeight<T>, new()

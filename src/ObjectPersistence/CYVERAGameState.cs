@@ -1014,7 +1014,7 @@ namespace ObjectPersistence
 		// Get the value of an element as a float.
 		private static float elementAsFloat(XElement element)
 		{
-			return Convert.ToSingle(element.Value);
+			return Convert.ToSingle(element.Value, CultureInfo.InvariantCulture);
 		}
 		
 		// Get the value of an element's attribute as an int.

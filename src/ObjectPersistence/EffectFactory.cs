@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml.Linq;
 using System;
+using System.Globalization;
 
 namespace ObjectPersistence
 {
@@ -192,24 +193,24 @@ namespace ObjectPersistence
                 switch (effectType)
                 {
                     case EffectType.FormBoostEffect:
-                        // Convert.ToSingle and Convert.ToInt32 use the current culture. A value
-                        // like "1.5" may not parse the same way on every device locale.
-                        effect = new FormBoostEffect(System.Convert.ToSingle(param1));
+                        // Convert.ToSingle uses the invariant culture, so a value like "1.5"
+                        // parses the same way on every device locale.
+                        effect = new FormBoostEffect(System.Convert.ToSingle(param1, CultureInfo.InvariantCulture));
                         break;
                     case EffectType.EnergyBoostEffect:
-                        effect = new EnergyBoostEffect(System.Convert.ToSingle(param1));
+                        effect = new EnergyBoostEffect(System.Convert.ToSingle(param1, CultureInfo.InvariantCulture));
                         break;
                     case EffectType.PlayerStateBoostEffect:
-                        effect = new PlayerStateBoostEffect(System.Convert.ToSingle(param1));
+                        effect = new PlayerStateBoostEffect(System.Convert.ToSingle(param1, CultureInfo.InvariantCulture));
                         break;
                     case EffectType.PlayerSkillBoostEffect:
-                        effect = new PlayerSkillBoostEffect(System.Convert.ToSingle(param1), param2, System.Convert.ToInt32(param3), param4);
+                        effect = new PlayerSkillBoostEffect(System.Convert.ToSingle(param1, CultureInfo.InvariantCulture), param2, System.Convert.ToInt32(param3), param4);
                         break;
                     case EffectType.PlayerSkillBuffEffect:
-                        effect = new PlayerSkillBuffEffect(System.Convert.ToSingle(param1), param2, System.Convert.ToInt32(param3), param4);
+                        effect = new PlayerSkillBuffEffect(System.Convert.ToSingle(param1, CultureInfo.InvariantCulture), param2, System.Convert.ToInt32(param3), param4);
                         break;
                     case EffectType.TeamSkillBuffEffect:
-                        effect = new TeamSkillBuffEffect(System.Convert.ToSingle(param1), param2, System.Convert.ToInt32(param3), param4);
+                        effect = new TeamSkillBuffEffect(System.Convert.ToSingle(param1, CultureInfo.InvariantCulture), param2, System.Convert.ToInt32(param3), param4);
                         break;
                     case EffectType.CareerScoreBoostEffect:
                         effect = new CareerScoreBoostEffect(System.Convert.ToInt32(param1), System.Convert.ToInt32(param2), param3);
@@ -236,34 +237,34 @@ namespace ObjectPersistence
                     case EffectType.BoostTrainingEffect:
                         if (StringIsSkillGroup(param1))
                         {
-                            effect = new BoostTrainingEffect(System.Convert.ToSingle(param2), (SkillGroupType)System.Enum.Parse(typeof(SkillGroupType), param1, true));
+                            effect = new BoostTrainingEffect(System.Convert.ToSingle(param2, CultureInfo.InvariantCulture), (SkillGroupType)System.Enum.Parse(typeof(SkillGroupType), param1, true));
                         }
                         else if (StringIsSkillType(param1))
                         {
-                            effect = new BoostTrainingEffect(System.Convert.ToSingle(param2), (SkillType)System.Enum.Parse(typeof(SkillType), param1, true));
+                            effect = new BoostTrainingEffect(System.Convert.ToSingle(param2, CultureInfo.InvariantCulture), (SkillType)System.Enum.Parse(typeof(SkillType), param1, true));
                         }
                         break;
                     case EffectType.ItemEffectivenessBoostEffect:
                         // This effect and the next few take their value from param2, not param1.
-                        effect = new ItemEffectivenessBoostEffect(System.Convert.ToSingle(param2));
+                        effect = new ItemEffectivenessBoostEffect(System.Convert.ToSingle(param2, CultureInfo.InvariantCulture));
                         break;
                     case EffectType.EquipmentPriceReductionEffect:
-                        effect = new EquipmentPriceReductionEffect(System.Convert.ToSingle(param2));
+                        effect = new EquipmentPriceReductionEffect(System.Convert.ToSingle(param2, CultureInfo.InvariantCulture));
                         break;
                     case EffectType.EnergyRegainIncreaseEffect:
                         // Arguments are reordered here: param3 is the float amount, param1 the
                         // integer, and param2 a DurabilityType name matched ignoring case.
-                        effect = new EnergyRegainIncreaseEffect(System.Convert.ToSingle(param3), 
+                        effect = new EnergyRegainIncreaseEffect(System.Convert.ToSingle(param3, CultureInfo.InvariantCulture), 
                             System.Convert.ToInt32(param1), (DurabilityType)System.Enum.Parse(typeof(DurabilityType), param2, true));
                         break;
                     case EffectType.TrainingFormIncreaseEffect:
-                        effect = new TrainingFormIncreaseEffect(System.Convert.ToSingle(param2));
+                        effect = new TrainingFormIncreaseEffect(System.Convert.ToSingle(param2, CultureInfo.InvariantCulture));
                         break;
                     case EffectType.EnergyLossReductionEffect:
-                        effect = new EnergyLossReductionEffect(System.Convert.ToSingle(param2));
+                        effect = new EnergyLossReductionEffect(System.Convert.ToSingle(param2, CultureInfo.InvariantCulture));
                         break;
                     case EffectType.TemporaryEnergyRegainInGameEffect:
-                        effect = new TemporaryEnergyRegainInGameEffect(System.Convert.ToSingle(param3), 
+                        effect = new TemporaryEnergyRegainInGameEffect(System.Convert.ToSingle(param3, CultureInfo.InvariantCulture), 
                             System.Convert.ToInt32(param1), (DurabilityType)System.Enum.Parse(typeof(DurabilityType), param2, true));
                         break;
                     case EffectType.CoinDoubler:
@@ -283,7 +284,7 @@ namespace ObjectPersistence
                         effect = new MLBuckPurchaseEffect(System.Convert.ToInt32(mlbuckpurchase));
                         break;
                     case EffectType.EnergyOverloadEffect:
-                        effect = new EnergyOverloadEffect(System.Convert.ToSingle(param1));
+                        effect = new EnergyOverloadEffect(System.Convert.ToSingle(param1, CultureInfo.InvariantCulture));
                         break;
                     default:
                         break;

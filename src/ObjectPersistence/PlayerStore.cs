@@ -1,6 +1,7 @@
 using ObjectPersistence;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -73,7 +74,7 @@ namespace ObjectPersistence
 			PlayerStat[] latestStats = playerElement.Element("LatestRecord")
 				.Element("Stats")
 				.Elements()
-				.Select(statsElement => new PlayerStat((PlayerStatType)Enum.Parse(typeof(PlayerStatType), statsElement.Name.ToString()), Convert.ToSingle(statsElement.Value)))
+				.Select(statsElement => new PlayerStat((PlayerStatType)Enum.Parse(typeof(PlayerStatType), statsElement.Name.ToString()), Convert.ToSingle(statsElement.Value, CultureInfo.InvariantCulture)))
 				.ToArray();
 
 			//If smoothed record is null, copy latest
@@ -85,7 +86,7 @@ namespace ObjectPersistence
 				smootedStats = playerElement.Element("LatestRecord")
 				.Element("Stats")
 				.Elements()
-				.Select(statsElement => new PlayerStat((PlayerStatType)Enum.Parse(typeof(PlayerStatType), statsElement.Name.ToString()), Convert.ToSingle(statsElement.Value)))
+				.Select(statsElement => new PlayerStat((PlayerStatType)Enum.Parse(typeof(PlayerStatType), statsElement.Name.ToString()), Convert.ToSingle(statsElement.Value, CultureInfo.InvariantCulture)))
 				.ToArray();
 			}
 			else
@@ -93,7 +94,7 @@ namespace ObjectPersistence
 				smootedStats = playerElement.Element("SmoothedRecord")
 				.Element("Stats")
 				.Elements()
-				.Select(statsElement => new PlayerStat((PlayerStatType)Enum.Parse(typeof(PlayerStatType), statsElement.Name.ToString()), Convert.ToSingle(statsElement.Value)))
+				.Select(statsElement => new PlayerStat((PlayerStatType)Enum.Parse(typeof(PlayerStatType), statsElement.Name.ToString()), Convert.ToSingle(statsElement.Value, CultureInfo.InvariantCulture)))
 				.ToArray();
 			}
 
@@ -125,19 +126,19 @@ namespace ObjectPersistence
 				(PlayerRole)Enum.Parse(typeof(PlayerRole), playerElement.Element("FieldPosition").Value),
 				skills,
 				null,
-				team, playerElement.Element ("FormTrainingBuff") == null ? 0f : Convert.ToSingle (playerElement.Element ("FormTrainingBuff").Value),
-				playerElement.Element ("EnergyTrainingBuff") == null ? 0f : Convert.ToSingle (playerElement.Element ("EnergyTrainingBuff").Value),
-				playerElement.Element ("PerformanceAvg") == null ? 0f : Convert.ToSingle (playerElement.Element ("PerformanceAvg").Value),
-				playerElement.Element ("PerformanceAvgSmoothed") == null ? Player.PerformanceAvgSmoothedDefault : Convert.ToSingle (playerElement.Element ("PerformanceAvgSmoothed").Value),
-				playerElement.Element ("PerformanceScoreLatest") == null ? 0 : Convert.ToSingle (playerElement.Element ("PerformanceScoreLatest").Value),
+				team, playerElement.Element ("FormTrainingBuff") == null ? 0f : Convert.ToSingle(playerElement.Element ("FormTrainingBuff").Value, CultureInfo.InvariantCulture),
+				playerElement.Element ("EnergyTrainingBuff") == null ? 0f : Convert.ToSingle(playerElement.Element ("EnergyTrainingBuff").Value, CultureInfo.InvariantCulture),
+				playerElement.Element ("PerformanceAvg") == null ? 0f : Convert.ToSingle(playerElement.Element ("PerformanceAvg").Value, CultureInfo.InvariantCulture),
+				playerElement.Element ("PerformanceAvgSmoothed") == null ? Player.PerformanceAvgSmoothedDefault : Convert.ToSingle(playerElement.Element ("PerformanceAvgSmoothed").Value, CultureInfo.InvariantCulture),
+				playerElement.Element ("PerformanceScoreLatest") == null ? 0 : Convert.ToSingle(playerElement.Element ("PerformanceScoreLatest").Value, CultureInfo.InvariantCulture),
 				playerElement.Element ("PerformanceCount") == null ? 0 : Convert.ToInt32 (playerElement.Element ("PerformanceCount").Value)
 			);
 
 			// Missing multipliers default to 0.
-			result.EnergyIncreaseMultiplier = Convert.ToSingle (playerElement.Element ("EnergyIncreaseMultiplier") == null ? "0.0" : playerElement.Element ("EnergyIncreaseMultiplier").Value);
-			result.EnergyDecreaseMultiplier = Convert.ToSingle (playerElement.Element ("EnergyDecreaseMultiplier") == null ? "0.0" : playerElement.Element ("EnergyDecreaseMultiplier").Value);
-			result.FormIncreaseMultiplier = Convert.ToSingle (playerElement.Element ("FormIncreaseMultiplier") == null ? "0.0" : playerElement.Element ("FormIncreaseMultiplier").Value);
-			result.FormDecreaseMultiplier = Convert.ToSingle (playerElement.Element ("FormDecreaseMultiplier") == null ? "0.0" : playerElement.Element ("FormDecreaseMultiplier").Value);
+			result.EnergyIncreaseMultiplier = Convert.ToSingle (playerElement.Element ("EnergyIncreaseMultiplier") == null ? "0.0" : playerElement.Element ("EnergyIncreaseMultiplier").Value, CultureInfo.InvariantCulture);
+			result.EnergyDecreaseMultiplier = Convert.ToSingle (playerElement.Element ("EnergyDecreaseMultiplier") == null ? "0.0" : playerElement.Element ("EnergyDecreaseMultiplier").Value, CultureInfo.InvariantCulture);
+			result.FormIncreaseMultiplier = Convert.ToSingle (playerElement.Element ("FormIncreaseMultiplier") == null ? "0.0" : playerElement.Element ("FormIncreaseMultiplier").Value, CultureInfo.InvariantCulture);
+			result.FormDecreaseMultiplier = Convert.ToSingle (playerElement.Element ("FormDecreaseMultiplier") == null ? "0.0" : playerElement.Element ("FormDecreaseMultiplier").Value, CultureInfo.InvariantCulture);
 
 			result.Energy = Convert.ToInt32 (playerElement.Element ("Energy").Value);
 			result.Form = Convert.ToInt32 (playerElement.Element ("Form").Value);

@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace ObjectPersistence {
 	/// <summary>
@@ -37,11 +38,11 @@ namespace ObjectPersistence {
 
 		public static RunBaseWeight FromElement(XElement elem) {
 			return new RunBaseWeight {
-				Base0 = Convert.ToSingle(elem.Attribute("base0").Value),
-				Base1 = Convert.ToSingle(elem.Attribute("base1").Value),
-				Base2 = Convert.ToSingle(elem.Attribute("base2").Value),
-				Base3 = Convert.ToSingle(elem.Attribute("base3").Value),
-				Base4 = Convert.ToSingle(elem.Attribute("base4").Value)
+				Base0 = Convert.ToSingle(elem.Attribute("base0").Value, CultureInfo.InvariantCulture),
+				Base1 = Convert.ToSingle(elem.Attribute("base1").Value, CultureInfo.InvariantCulture),
+				Base2 = Convert.ToSingle(elem.Attribute("base2").Value, CultureInfo.InvariantCulture),
+				Base3 = Convert.ToSingle(elem.Attribute("base3").Value, CultureInfo.InvariantCulture),
+				Base4 = Convert.ToSingle(elem.Attribute("base4").Value, CultureInfo.InvariantCulture)
 			};
 		}
 	}

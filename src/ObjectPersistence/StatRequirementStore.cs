@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using System.Globalization;
 using SmartFoxClientAPI.Data;
 using UnityEngine;
 
@@ -42,8 +43,8 @@ namespace ObjectPersistence
 
 		private static StatRequirement createStatRequirement(XElement reqHigh, XElement reqLow)
 		{
-			float highValue = Convert.ToSingle(reqHigh.Attribute("value").Value);
-			float lowValue = Convert.ToSingle(reqLow.Attribute("value").Value);
+			float highValue = Convert.ToSingle(reqHigh.Attribute("value").Value, CultureInfo.InvariantCulture);
+			float lowValue = Convert.ToSingle(reqLow.Attribute("value").Value, CultureInfo.InvariantCulture);
 
 			string positionStr = reqHigh.Attribute("position").Value;
 			PlayerRole role = GetPlayerRole(positionStr);

@@ -3,6 +3,7 @@ using System.Xml.Linq;
 using System.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace ObjectPersistence {
 	public class TeamMoraleElement {
@@ -64,7 +65,7 @@ namespace ObjectPersistence {
 		}
 		
 		private static float attributeAsFloat(XElement element, string attribute) {
-			return Convert.ToSingle(element.Attribute(attribute).Value);
+			return Convert.ToSingle(element.Attribute(attribute).Value, CultureInfo.InvariantCulture);
 		}
 		
 		private static int attributeAsInt(XElement element, string attribute) {

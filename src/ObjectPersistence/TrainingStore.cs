@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using System.Globalization;
 using UnityEngine;
 
 namespace ObjectPersistence
@@ -66,12 +67,12 @@ namespace ObjectPersistence
 
 		static float attr(XElement e, string name)
 		{
-			return e.Attribute(name) == null ? 0f : Convert.ToSingle(e.Attribute(name).Value);
+			return e.Attribute(name) == null ? 0f : Convert.ToSingle(e.Attribute(name).Value, CultureInfo.InvariantCulture);
 		}
 
 		static float[] days(XElement e)
 		{
-			return e.Attribute("days") == null ? new float[] { 1f } : e.Attribute("days").Value.Split(',').Select(x => Convert.ToSingle(x.Trim())).ToArray();
+			return e.Attribute("days") == null ? new float[] { 1f } : e.Attribute("days").Value.Split(',').Select(x => Convert.ToSingle(x.Trim(), CultureInfo.InvariantCulture)).ToArray();
 		}
 
 		public Cost GetCostForTraining(SkillGroupType group) { return _groups[group].Cost; }
