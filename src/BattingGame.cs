@@ -279,9 +279,9 @@ public class BattingGame : MonoBehaviour
         // A positive value means the pitcher outranks the batter's skill plus gear.
         m_batterPitcherSkillDiff = m_aiPitcherSkill - totalSkill;
 
-        // Skill 0 maps to 1, and 2000 maps to 20 times m_powerMultiplierAt100Batting. Example:
-        // skill 100 with a multiplier of 2 gives 1 + 39 * 0.05 = 2.95.
-        m_UserSkillPowerBoost = Utilities.Remap(totalSkill, 0f, 2000f, 1f, m_powerMultiplierAt100Batting * 20f);
+        // Skill 0 maps to 1, and 100 maps to m_powerMultiplierAt100Batting. Example: skill 50 with
+        // a multiplier of 2 gives 1.5.
+        m_UserSkillPowerBoost = Utilities.Remap(totalSkill, 0f, 100f, 1f, m_powerMultiplierAt100Batting);
 
         for (int i = 0; i < m_pitches.Count; i++)
         {

@@ -243,10 +243,9 @@ public class CatchingGame : MonoBehaviour
         }
 
         int RunnerSkillLevel = runningSkillLevel + runningGearBoost;
-        // Level 20 maps to m_speedMultiplierAt20Running and 2000 to twenty times
-        // m_speedMultiplierAt100Running; with defaults, level 20 gives 1.0 and level 2000 gives
-        // 40.
-        m_UserSkillSpeedBoost = Utilities.Remap(RunnerSkillLevel, 20.0f, 2000.0f, m_speedMultiplierAt20Running, (m_speedMultiplierAt100Running * 20.0f));
+        // Level 20 maps to m_speedMultiplierAt20Running and 100 to m_speedMultiplierAt100Running;
+        // with defaults, level 20 gives 1.0 and level 100 gives 2.0.
+        m_UserSkillSpeedBoost = Utilities.Remap(RunnerSkillLevel, 20.0f, 100.0f, m_speedMultiplierAt20Running, m_speedMultiplierAt100Running);
 
 		//
 		// Setup target

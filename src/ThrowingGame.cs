@@ -288,7 +288,7 @@ public class ThrowingGame : MonoBehaviour {
         int userSkillOverall = userSkillLevel + userSkillGearBoost;
 
         //Set Power Boost Multiplier (user's fielding skill level)
-        m_UserSkillPowerBoost = Utilities.Remap(userSkillOverall, 20.0f, 2000.0f, m_powerMultiplierAt0Fielding, m_powerMultiplierAt100Fielding * 20.0f);
+        m_UserSkillPowerBoost = Utilities.Remap(userSkillOverall, 20.0f, 100.0f, m_powerMultiplierAt0Fielding, m_powerMultiplierAt100Fielding);
 
         // Throw Arc & Time
         float disTraveledBeforeBatter = Utilities.GetDistanceXZ(m_microGamesManager.HomePlatePos, m_microGamesManager.FirstBasePos);
