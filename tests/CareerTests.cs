@@ -43,6 +43,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACareerStartsWithTheSameSkillsOnADeviceWithADecimalComma()
+        {
+            int[] Skills() => Human.Skills.Values.OrderBy(s => s.Type).Select(s => s.RawValue).ToArray();
+            TestGame.Start();
+            TestGame.NewCareer("03_Team", "02_Position");
+            int[] expected = Skills();
+
+            TestGame.Start(culture: "de-DE");
+            Assert.Contains("[screen MainMenu]", TestGame.NewCareer("03_Team", "02_Position"));
+            Assert.Equal(expected, Skills());
+        }
+
+        [Fact]
         public void NewGameOverACareerAsksFirstAndCarriesTheCurrenciesIntoTheNextOne()
         {
             TestGame.Start();

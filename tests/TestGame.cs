@@ -12,10 +12,10 @@ namespace Game.Tests
 {
     public static class TestGame
     {
-        /// <summary>Starts SCENE (or the first scene) as a new process would; keepData restarts on the last data folder.</summary>
-        public static string Start(string scene = null, bool keepData = false)
+        /// <summary>Starts SCENE (or the first scene) as a new process would, on a device set to CULTURE; keepData restarts on the last data folder.</summary>
+        public static string Start(string scene = null, bool keepData = false, string culture = "")
         {
-            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(culture);
             if (!keepData || Environment.GetEnvironmentVariable("GAME_DATA_DIR") == null)
                 Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
             EngineLoop.Reset();
