@@ -129,25 +129,25 @@ namespace ObjectPersistence
         
         private int CompareFirstHalfOfLeague(ITeam teamA, ITeam teamB)
         {
-            int firstHalf = FirstHalfOfLeague(teamA);
-            int secondHalf = FirstHalfOfLeague(teamB);
-            if (firstHalf==secondHalf)
+            int winsA = FirstHalfOfLeague(teamA);
+            int winsB = FirstHalfOfLeague(teamB);
+            if (winsA==winsB)
             {
                 return 0;
             }
             // The sign is inverted so that List.Sort puts the team with more wins first.
-            return (firstHalf < secondHalf) ? 1 : -1;
+            return (winsA < winsB) ? 1 : -1;
         }
 
         private int CompareSecondHalfOfLeague(ITeam teamA, ITeam teamB)
         {
-            int firstHalf = SecondHalfOfLeague(teamA);
-            int secondHalf = SecondHalfOfLeague(teamB);
-            if (firstHalf==secondHalf)
+            int winsA = SecondHalfOfLeague(teamA);
+            int winsB = SecondHalfOfLeague(teamB);
+            if (winsA==winsB)
             {
                 return 0;
             }
-            return (firstHalf < secondHalf) ? 1 : -1;
+            return (winsA < winsB) ? 1 : -1;
         }
         
         /// <summary>
@@ -167,13 +167,13 @@ namespace ObjectPersistence
         
         private int compareHumanHasPriorityDescending(ITeam teamA, ITeam teamB)
         {
-            int firstHalf = HumanHasPriority(teamA);
-            int secondHalf = HumanHasPriority(teamB);
-            if (firstHalf==secondHalf)
+            int priorityA = HumanHasPriority(teamA);
+            int priorityB = HumanHasPriority(teamB);
+            if (priorityA==priorityB)
             {
                 return 0;
             }
-            return (firstHalf < secondHalf) ? 1 : -1;
+            return (priorityA < priorityB) ? 1 : -1;
         }
         
         private int compareWinStatsDescending(ITeam teamA, ITeam teamB)
