@@ -24,9 +24,9 @@ public class ScrollViewBase : MonoBehaviour {
 
 	void Awake()
 	{
-		m_grid = gameObject.GetComponentInChildren<UIGrid>() as UIGrid;
-		m_draggableCamera = gameObject.GetComponentInChildren<UIDraggableCamera>() as UIDraggableCamera;
-		m_viewport = gameObject.GetComponentInChildren<UIViewport>() as UIViewport;
+		m_grid = gameObject.GetComponentInChildren<UIGrid>();
+		m_draggableCamera = gameObject.GetComponentInChildren<UIDraggableCamera>();
+		m_viewport = gameObject.GetComponentInChildren<UIViewport>();
 		// Expects a child named "Container"; its scale is used as the visible area when
 		// auto-scrolling.
 		m_container = this.transform.FindChild("Container").gameObject;

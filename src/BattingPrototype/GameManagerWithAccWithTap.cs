@@ -24,7 +24,7 @@ namespace BattingPrototype {
 			m_elapsedDelayTime = 0.0f;
 			
 			playerAnimation = 
-				m_batter.GetComponent<PlayerAnimation>() as PlayerAnimation;
+				m_batter.GetComponent<PlayerAnimation>();
 		}
 		
 		

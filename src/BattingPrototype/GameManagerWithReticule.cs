@@ -25,7 +25,7 @@ namespace BattingPrototype {
 			bwr = m_ball.GetComponent<BallWithReticule>();
 			
 			playerAnimation = 
-				m_batter.GetComponent<PlayerAnimation>() as PlayerAnimation;
+				m_batter.GetComponent<PlayerAnimation>();
 			
 		}
 		

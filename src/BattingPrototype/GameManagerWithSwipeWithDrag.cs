@@ -20,7 +20,7 @@ namespace BattingPrototype {
 			m_elapsedDelayTime = 0.0f;
 			
 			playerAnimation = 
-				m_batter.GetComponent<PlayerAnimationWithDrag>() as PlayerAnimationWithDrag;
+				m_batter.GetComponent<PlayerAnimationWithDrag>();
 			
 		}
 		

@@ -9,7 +9,7 @@ namespace BattingPrototype {
 		// Use this for initialization
 		void Start ()
 		{
-			bwras = m_ball.GetComponent<BallWithReticuleAndSwipe>() as BallWithReticuleAndSwipe;
+			bwras = m_ball.GetComponent<BallWithReticuleAndSwipe>();
 			
 		}
 		

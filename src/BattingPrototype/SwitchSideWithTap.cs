@@ -9,7 +9,7 @@ namespace BattingPrototype {
 		// Use this for initialization
 		void Start ()
 		{
-			bwrat = m_ball.GetComponent<BallWithReticuleAndTap>() as BallWithReticuleAndTap;
+			bwrat = m_ball.GetComponent<BallWithReticuleAndTap>();
 		}
 		
 		/// <summary>
