@@ -631,16 +631,16 @@ namespace ObjectPersistence
 			game.Add(new XElement("SubCYVERAMonthTally", this.SubCYVERAMonthTally));
 			game.Add(new XElement("CYVERAMonthTally", this.CYVERAMonthTally));
 			game.Add(new XElement("Training"));
-			XElement trinainigElement = game.Element("Training");
+			XElement trainingElement = game.Element("Training");
 			XElement trainingDate = new XElement("Date");
 			trainingDate.Add(new XAttribute("day", this.Training.LastTrainingDate.Day));
 			trainingDate.Add(new XAttribute("month", this.Training.LastTrainingDate.Month));
 			trainingDate.Add(new XAttribute("year", this.Training.LastTrainingDate.Year));
 			
-			trinainigElement.Add(new XElement("Consecutive", this.Training.ConsecutiveTrainingDays));
-			trinainigElement.Add(new XElement("Recent", this.Training.MostRecentTraining.ToString()));
-			trinainigElement.Add(trainingDate);
-			trinainigElement.Add(new XElement("SkillGroup", this.Training.MostRecentSkillGroupTrained.ToString()));
+			trainingElement.Add(new XElement("Consecutive", this.Training.ConsecutiveTrainingDays));
+			trainingElement.Add(new XElement("Recent", this.Training.MostRecentTraining.ToString()));
+			trainingElement.Add(trainingDate);
+			trainingElement.Add(new XElement("SkillGroup", this.Training.MostRecentSkillGroupTrained.ToString()));
 			game.Add(new XElement("GamesToSkip", this.GamesToSkip));
 			game.Add(new XElement("GamesLeftToSkip", this.GamesLeftToSkip));
 
