@@ -16,7 +16,6 @@ public class CatchingTutorial : Tutorial
     private Transform[] waypoints = new Transform[] {};
     private int m_numStages = 1;
     private Vector3 runnerStart = Vector3.zero;
-    private float trailTime = 0;
     private static readonly float FingerTime = 1.5f;
     private static readonly float StarSpeed = 60;
 
@@ -24,7 +23,6 @@ public class CatchingTutorial : Tutorial
     {
         // Captured once so every loop restarts the star from its scene position.
         runnerStart = star.transform.localPosition;
-        trailTime = m_lineAnchor.GetComponent<TrailRenderer>().time;
     }
 
 	protected override void Play(int stage)
@@ -63,7 +61,7 @@ public class CatchingTutorial : Tutorial
 
         m_lineAnchor.SetActive(true);
         yield return null;
-        m_lineAnchor.GetComponent<TrailRenderer>().time = trailTime;
+        m_lineAnchor.GetComponent<TrailRenderer>().time = m_trailTime;
 
         star.transform.localPosition = runnerStart;
         goalCircle.transform.localScale = Vector3.one * 64;

@@ -37,16 +37,14 @@ public class PitchingTutorial : Tutorial
 		m_arrowFinger.transform.localScale = Vector3.one;
 		m_lineAnchor.SetActive (false);
 		// Zero trail time so the jump back to the first waypoint leaves no streak.
-		TrailRenderer trail = m_lineAnchor.GetComponent<TrailRenderer> ();
-		float trailTime = trail.time;
-		trail.time = 0;
+		m_lineAnchor.GetComponent<TrailRenderer> ().time = 0;
 		m_arrowFinger.transform.FindChild ("Arrow").gameObject.SetActive (false);
 		m_arrowFinger.transform.FindChild ("Finger").gameObject.SetActive (true);
 		m_arrowFinger.transform.FindChild ("Finger").transform.localPosition = Vector3.zero;
 		m_arrowFinger.transform.localPosition = waypoints [0].localPosition;
 		m_lineAnchor.SetActive (true);
 		yield return null;
-		trail.time = trailTime;
+		m_lineAnchor.GetComponent<TrailRenderer> ().time = m_trailTime;
 
 		// Each of the Length-1 segments takes TraceTime/Length, e.g. 5 waypoints give 0.3s each,
 		// so a pass lasts 1.2s, not 1.5s.

@@ -21,7 +21,6 @@ public class ThrowingTutorial : Tutorial
 
     #region Private Properties
     private int m_numStages = 1;
-    private float trailTime = 0;
     private Color32 arrowDefaultWhite = new Color32(255, 255, 255, 180);
     private static readonly float FingerTime = 1.5F;
     private static Color32 trafficLightGreen = new Color32(0, 153, 17, 255);
@@ -32,11 +31,6 @@ public class ThrowingTutorial : Tutorial
     #endregion
 
 	#region Event Handlers
-    void Awake()
-    {
-        trailTime = m_lineAnchor.GetComponent<TrailRenderer>().time;
-    }
-
     protected override void Play(int stage)
     {
         // Shows the page count, e.g. "1/1" for the only stage.
@@ -159,7 +153,7 @@ public class ThrowingTutorial : Tutorial
         fingerScale = finger.transform.localScale;
         fingerAlpha = finger.alpha;
         yield return StartCoroutine(doTouchDownAnimation());
-        m_lineAnchor.GetComponent<TrailRenderer>().time = trailTime;
+        m_lineAnchor.GetComponent<TrailRenderer>().time = m_trailTime;
         // Not awaited, so the color change runs alongside the moves. Its 4.5s matches three 1.5s
         // legs, that is four waypoints.
         StartCoroutine(ChangeColors());

@@ -21,6 +21,9 @@ public class Tutorial : MonoBehaviour
     private bool m_bStarted = false;
     private bool m_bComplete = false;
     private int m_stage = 1;
+    // The line anchor's trail time as set up; the animations zero it for each jump back to the
+    // first waypoint and restore it from here.
+    protected float m_trailTime;
 
     #endregion
 
@@ -41,6 +44,7 @@ public class Tutorial : MonoBehaviour
     void Start()
     {
         m_arrowFinger.animation.wrapMode = WrapMode.Loop;
+        m_trailTime = m_lineAnchor.GetComponent<TrailRenderer>().time;
     }
 
     void OnEnable()
