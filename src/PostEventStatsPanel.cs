@@ -66,7 +66,7 @@ public class PostEventStatsPanel : MonoBehaviour
     {
       new PlayerStatMapping(PlayerStatType.HitsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
       new PlayerStatMapping(PlayerStatType.RunsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
-      new PlayerStatMapping(PlayerStatType.EarnedRunsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
+      new PlayerStatMapping(PlayerStatType.EarnedRuns, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
       new PlayerStatMapping(PlayerStatType.BasesOnBalls, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
       new PlayerStatMapping(PlayerStatType.PitcherStrikeOuts, NewsItemID.MILESTONE_S_SO, 50f, NewsItemID.MILESTONE_C_SO, 500f),
       new PlayerStatMapping(PlayerStatType.HomeRunsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f), 
