@@ -67,7 +67,7 @@ public class PostEventStatsPanel : MonoBehaviour
       new PlayerStatMapping(PlayerStatType.HitsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
       new PlayerStatMapping(PlayerStatType.RunsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
       new PlayerStatMapping(PlayerStatType.EarnedRuns, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
-      new PlayerStatMapping(PlayerStatType.BasesOnBalls, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
+      new PlayerStatMapping(PlayerStatType.Walks, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
       new PlayerStatMapping(PlayerStatType.PitcherStrikeOuts, NewsItemID.MILESTONE_S_SO, 50f, NewsItemID.MILESTONE_C_SO, 500f),
       new PlayerStatMapping(PlayerStatType.HomeRunsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f), 
       new PlayerStatMapping(PlayerStatType.EarnedRunsAllowed, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f)
@@ -82,7 +82,7 @@ public class PostEventStatsPanel : MonoBehaviour
       new PlayerStatMapping(PlayerStatType.Triples, NewsItemID.MILESTONE_S_3B, 5f, NewsItemID.MILESTONE_C_3B, 20f),
       new PlayerStatMapping(PlayerStatType.HomeRuns, NewsItemID.MILESTONE_S_HR, 10f, NewsItemID.MILESTONE_C_HR, 50f),
       new PlayerStatMapping(PlayerStatType.RunsBattedIn, NewsItemID.MILESTONE_S_RBI, 25f, NewsItemID.MILESTONE_C_RBI, 250f), 
-      new PlayerStatMapping(PlayerStatType.Walks, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
+      new PlayerStatMapping(PlayerStatType.BasesOnBalls, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f),
       new PlayerStatMapping(PlayerStatType.BatterStrikeOuts, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f), 
       new PlayerStatMapping(PlayerStatType.Average, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f), 
       new PlayerStatMapping(PlayerStatType.StolenBases, NewsItemID.NONE, 0f, NewsItemID.NONE, 0f)
