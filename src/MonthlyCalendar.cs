@@ -147,9 +147,7 @@ public class MonthlyCalendar : MonoBehaviour
 	
 	public bool IsPlayoffDate()
 	{
-		// The comparison is strict, so the playoff start day itself is not counted as a playoff
-		// date.
-		if (m_selectedCell.Date.CompareTo(m_playoffStartDate) > 0)
+		if (m_selectedCell.Date.CompareTo(m_playoffStartDate) >= 0)
 		{
 			return true;
 		}
