@@ -785,9 +785,10 @@ namespace BattingPrototype
 			if (distance < tweakables.m_hitZoneMaxDistance)
 			{
 				// Speed is the shot magnitude plus the swipe speed in pixels per second divided by
-				// 200. A 400 px swipe over 0.2 s is 2000 px/s, which adds 10. The velocity is set
-				// directly, so it replaces the pitch velocity.
-				initialDirection = (hitMagnitude + (Vector3.Distance(m_enterSwingHitArea, m_exitSwingHitArea) / (m_exitSwingHitTime - m_enterSwingHitTime) / 200)) * (Quaternion.Euler(hitPitch, hitYaw, 0.0f) * initialDirection);
+				// 200. A 400 px swipe over 0.2 s is 2000 px/s, which adds 10; a swipe seen in one
+				// frame counts as lasting that frame. The velocity is set directly, so it replaces
+				// the pitch velocity.
+				initialDirection = (hitMagnitude + (Vector3.Distance(m_enterSwingHitArea, m_exitSwingHitArea) / Mathf.Max(m_exitSwingHitTime - m_enterSwingHitTime, Time.deltaTime) / 200)) * (Quaternion.Euler(hitPitch, hitYaw, 0.0f) * initialDirection);
 				
 				rigidbody.velocity = initialDirection;
 			}
