@@ -168,7 +168,7 @@ public class PostEventStatsPanel : MonoBehaviour
         if (stat == null)
           continue;
         
-        IPlayerStat         seasonStat = player.GetStat(stat.Type);
+        IPlayerStat         seasonStat = player.GetSeasonStat(stat.Type);
         // The index keeps increasing across every section, so row positions stay in one continuous
         // list.
         PostEventSeasonStat pest = PostEventSeasonStat.Create(dragPanel.gameObject, seasonStatItemPrefab, stat, seasonStat, index++);
@@ -210,7 +210,7 @@ public class PostEventStatsPanel : MonoBehaviour
         if (stat == null)
           continue;
         
-        IPlayerStat         seasonStat = player.GetStat(stat.Type);
+        IPlayerStat         seasonStat = player.GetSeasonStat(stat.Type);
         PostEventSeasonStat pest = PostEventSeasonStat.Create(dragPanel.gameObject, seasonStatItemPrefab, stat, seasonStat, index++);
         Vector3             springToPos = Vector3.zero;
 
@@ -239,7 +239,7 @@ public class PostEventStatsPanel : MonoBehaviour
       if (stat == null)
         continue;
       
-      IPlayerStat         seasonStat = player.GetStat(stat.Type);
+      IPlayerStat         seasonStat = player.GetSeasonStat(stat.Type);
       PostEventSeasonStat pest = PostEventSeasonStat.Create(dragPanel.gameObject, seasonStatItemPrefab, stat, seasonStat, index++);
       Vector3             springToPos = Vector3.zero;
 
@@ -269,7 +269,7 @@ public class PostEventStatsPanel : MonoBehaviour
       if (stat == null)
         continue;
       
-      IPlayerStat         seasonStat = player.GetStat(stat.Type);
+      IPlayerStat         seasonStat = player.GetSeasonStat(stat.Type);
       
       if (statMapping.seasonMilestoneId != NewsItemID.NONE)
       {
